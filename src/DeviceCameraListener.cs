@@ -1,0 +1,12 @@
+using Core.Utils;
+
+public class DeviceCameraListener : MonoSingleton<DeviceCameraListener>
+{
+    protected override void Init() { }
+
+    public void _OnCameraAuthorised(string granted)
+    {
+        DeviceCamera.OnCameraAuthorised(bool.Parse(granted));
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Inventory/Dravovia Item")]
+public class DravoviaInventoryItemAccessor : InventoryItemAccessor
+{
+    public GameObject themeItem;
+}

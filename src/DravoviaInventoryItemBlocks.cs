@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Inventory/Dravovia Item Block")]
+public class DravoviaInventoryItemBlocks : InventoryItemAccessor
+{
+	public GameObject[] blockList;
+}

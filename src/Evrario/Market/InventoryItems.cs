@@ -1,0 +1,9 @@
+namespace Evrario.Market
+{
+    public class InventoryItems
+    {
+        public InventoryItems()
+        {
+        }
+    }
+}
