@@ -1,0 +1,146 @@
+/*
+ * Stand-in for the scenes, prefabs and art that are not in the project. A prefab asked for by path
+ * is a blank GameObject carrying the component whose class name equals the path's last part
+ * (ignoring case); a sprite, clip, texture or ScriptableObject is a blank object of its type. Fill
+ * gives the serialized fields an inspector would have set a blank value, to a small fixed depth:
+ * a component field gets a child object carrying that component, an object field a blank asset,
+ * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Placeholder
+    {
+        /// <summary>How many levels of child objects the filler makes below an object.</summary>
+        public const int DEPTH = 3;
+
+        private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The component type whose class name is the given name, ignoring case; the game's own before the stand-in's.</summary>
+        public static Type ComponentType(string name)
+        {
+            lock (s_componentTypes)
+            {
+                if (s_componentTypes.TryGetValue(name, out Type found))
+                    return found;
+                found = AppDomain.CurrentDomain.GetAssemblies()
+                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                    .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase))
+                    .OrderBy(t => t.Assembly == typeof(Object).Assembly ? 1 : 0)
+                    .FirstOrDefault();
+                return s_componentTypes[name] = found;
+            }
+        }
+
+        internal static Object Asset(string path, Type type)
+        {
+            string name = path.Split('/').Last();
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                Type component = typeof(Component).IsAssignableFrom(type) ? type : ComponentType(name);
+                if (component != null && component.IsAbstract)
+                    return null;
+                GameObject prefab = Prefab(name, component);
+                return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(component);
+            }
+            if (type.IsAbstract)
+                return null;
+            Object blank = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)SerializedFields.New(type);
+            blank.name = name;
+            if (blank is ScriptableObject)
+                FillObject(blank, null, DEPTH);
+            return blank;
+        }
+
+        /// <summary>A prefab asset (outside the scene) named as given, carrying the component if one is given, filled.</summary>
+        public static GameObject Prefab(string name, Type component)
+        {
+            GameObject prefab = new GameObject(name, true, typeof(RectTransform));
+            if (component != null)
+                prefab.AddComponent(component);
+            Fill(prefab, DEPTH);
+            return prefab;
+        }
+
+        /// <summary>Gives each component's unset serialized fields a blank value, making child objects down to the given depth.</summary>
+        public static void Fill(GameObject go, int depth)
+        {
+            foreach (Component component in go.m_components.ToList())
+                FillObject(component, go, depth);
+        }
+
+        private static void FillObject(object target, GameObject owner, int depth)
+        {
+            foreach (FieldInfo field in SerializedFields.Of(target.GetType()))
+            {
+                if (field.DeclaringType.Assembly == typeof(Object).Assembly)
+                    continue;
+                object value = field.GetValue(target);
+                Type type = field.FieldType;
+                bool isSet = value is Object existing ? (bool)existing : value != null;
+                if (isSet)
+                {
+                    if (!(value is Object) && !(value is string) && !type.IsValueType && !(value is IList) && depth > 0)
+                        FillObject(value, owner, depth - 1);
+                    continue;
+                }
+                object blank = Blank(type, field.Name, owner, depth);
+                if (blank != null)
+                    field.SetValue(target, blank);
+            }
+        }
+
+        private static object Blank(Type type, string name, GameObject owner, int depth)
+        {
+            if (type == typeof(string))
+                return string.Empty;
+            if (type.IsArray)
+                return Array.CreateInstance(type.GetElementType(), 0);
+            if (SerializedFields.IsList(type))
+                return Activator.CreateInstance(type);
+            if (type.IsValueType || type.IsAbstract || depth <= 0)
+                return null;
+            if (type == typeof(GameObject))
+                return Child(owner, name, null, depth);
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject child = Child(owner, name, type, depth);
+                return child == null ? null : typeof(Transform).IsAssignableFrom(type) ? child.transform : (object)child.GetComponent(type);
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                ScriptableObject so = ScriptableObject.CreateInstance(type);
+                so.name = name;
+                FillObject(so, owner, depth - 1);
+                return so;
+            }
+            object blank = SerializedFields.New(type);
+            if (blank is Object asset)
+                asset.name = name;
+            else
+                FillObject(blank, owner, depth - 1);
+            return blank;
+        }
+
+        private static GameObject Child(GameObject owner, string name, Type component, int depth)
+        {
+            if (owner == null)
+                return null;
+            GameObject child = new GameObject(name.StartsWith("m_") ? name.Substring(2) : name, owner.m_isAsset, typeof(RectTransform));
+            bool activeParent = owner.m_activeSelf;
+            owner.m_activeSelf = false;
+            child.transform.SetParent(owner.transform, false);
+            if (component != null && !typeof(Transform).IsAssignableFrom(component))
+                child.AddComponent(component);
+            Fill(child, depth - 1);
+            owner.m_activeSelf = activeParent;
+            Engine.HierarchyActivationChanged(child, false);
+            return child;
+        }
+    }
+}
