@@ -295,6 +295,7 @@ namespace UnityEngine
             s_stage = Stage.EndOfFrame;
             Coroutines.Resume(Stage.EndOfFrame);
             ProcessDestroys();
+            Input.EndFrame();
             s_stage = Stage.Outside;
 
             FrameEnded?.Invoke();

@@ -323,6 +323,12 @@ namespace UnityEngine
             get { return m_request.isDone ? m_request.downloadHandler.text : string.Empty; }
         }
 
+        /// <summary>Images are not decoded here: a finished download gives a blank texture.</summary>
+        public Texture2D texture
+        {
+            get { return m_request.isDone ? new Texture2D(0, 0) { name = url } : null; }
+        }
+
         public override bool keepWaiting
         {
             get { return !m_request.isDone; }

@@ -3,7 +3,8 @@
  * is a blank GameObject carrying the component whose class name equals the path's last part
  * (ignoring case); a sprite, clip, texture or ScriptableObject is a blank object of its type. Fill
  * gives the serialized fields an inspector would have set a blank value, to a small fixed depth:
- * a component field gets a child object carrying that component, an object field a blank asset,
+ * a component field gets a child object carrying that component (also the engine's own, such as
+ * a ScrollRect's content), an object field a blank asset,
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
  */
 using System;
@@ -78,10 +79,10 @@ namespace UnityEngine
         {
             foreach (FieldInfo field in SerializedFields.Of(target.GetType()))
             {
-                if (field.DeclaringType.Assembly == typeof(Object).Assembly)
+                Type type = field.FieldType;
+                if (field.DeclaringType.Assembly == typeof(Object).Assembly && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
                     continue;
                 object value = field.GetValue(target);
-                Type type = field.FieldType;
                 bool isSet = value is Object existing ? (bool)existing : value != null;
                 if (isSet)
                 {

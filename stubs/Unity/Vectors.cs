@@ -27,6 +27,11 @@ namespace UnityEngine
         public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
         public Vector2 normalized { get { return magnitude > 1E-05f ? this / magnitude : zero; } }
 
+        public void Normalize()
+        {
+            this = normalized;
+        }
+
         public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
 
