@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 using Core.Audio;
 using Core.Localisation;

@@ -80,7 +80,7 @@ public class BucketStats : BucketBase
 	{
 		base.ProcessDataFromDisk();
 
-		if (m_data != null && MonoSingleton<FenvaDex>.Instance.IsNewVersion)
+		if (m_data != null && MonoSingleton<DravoviaServer>.Instance.IsNewVersion)
 		{
 			SetValue(SESSIONS_PLAYED_THIS_VERSION, 0);
 		}

@@ -6,6 +6,7 @@ using Core.Utils;
 using EvrarioObjects;
 using UI;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 using UnityEngine.Video;
 
@@ -438,7 +439,7 @@ public class CrossPromotion : RequestBaseBehaviour
 
     public void Fade()
     {
-        long framesRemaining = m_videoPlayer.frameCount - m_videoPlayer.frame;
+        long framesRemaining = (long)m_videoPlayer.frameCount - m_videoPlayer.frame;
         framesRemaining = Mathf.Min((int)m_videoPlayer.frame, (int)framesRemaining);
 
         float timeToFade = FADE_TIME / Time.fixedDeltaTime;

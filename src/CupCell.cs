@@ -155,7 +155,7 @@ public class CupCell : DravoviaBaseBehaviour
 
     private void ProductPurchased(Evrario.Market.ProductManager.PurchaseResult result)
     {
-        if (result == Evrario.Market.ProductManager.PurchaseResult.Success)
+        if (result == Evrario.Market.ProductManager.PurchaseResult.SUCCESS)
         {
             m_delegate.CupPurchased();
         }

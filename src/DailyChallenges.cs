@@ -7,6 +7,7 @@ using Evrario.Utils;
 using DravoviaServerObjects;
 using UI;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDelegate
 {
@@ -70,7 +71,7 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
     {
         System.DateTime now = System.DateTime.Now;
         System.Random random = new System.Random(now.DayOfYear);
-        DravoviaLevel[] challengeLevels = LevelManager.Instance.GetLevelSettings();
+        DravoviaLevel[] challengeLevels = LevelManager.Instance.GetLevelSettings(false);
         m_todaysChallenge = random.Next(100, challengeLevels.Length);
         m_today = now.ToLongDateString();
 

@@ -13,6 +13,7 @@ using Evrario.Purchasing;
 using System.Linq;
 using Evrario.Rendering;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.Networking;
 
 using Core.Platform.Parsing;

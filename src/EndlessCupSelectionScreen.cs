@@ -276,7 +276,7 @@ public class EndlessCupSelectionScreen : UI.XPBarScreen, CupSelectionWidget.IDel
 
     private void OnPurchased(ProductManager.PurchaseResult result)
     {
-        if (result == ProductManager.PurchaseResult.Success)
+        if (result == ProductManager.PurchaseResult.SUCCESS)
         {
             CupSelectionChanged();
             m_uiAnimator.PlayAnimation(ANIM_CUPUNLOCK);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using Core.Utils;
 using JetBrains.Annotations;
 

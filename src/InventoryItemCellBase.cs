@@ -7,6 +7,7 @@ using Core.Platform;
 using Core.Ads;
 using Core.Popups;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -64,7 +64,7 @@ public class MenuObserver : MonoSingleton<MenuObserver>
 	protected override void Init() 
 	{
 		int sessionsSinceUpdate = PlayerPrefs.GetInt(SESSIONS_SINCE_UPDATE_KEY, 0);
-		if (FenvaDex.Instance.IsNewVersion)
+		if (DravoviaServer.Instance.IsNewVersion)
 			sessionsSinceUpdate = 0;
 		++sessionsSinceUpdate;
 		FireTrigger(MenuObserver.Triggers.SESSIONS_SINCE_UPDATE, sessionsSinceUpdate);

@@ -1,5 +1,6 @@
 using UI.Menus;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 using Core.Analytics;
 using Core;
@@ -65,7 +66,7 @@ public class NoAdsPopup : DravoviaBaseBehaviour
 
     private void NoAdsFinished(Product product, Evrario.Market.ProductManager.PurchaseResult result)
     {
-        if (result == Evrario.Market.ProductManager.PurchaseResult.Success)
+        if (result == Evrario.Market.ProductManager.PurchaseResult.SUCCESS)
         {
             Core.Utils.MonoSingleton<Core.Ads.AdsManager>.Instance.OnPurchasedNoAds();
 

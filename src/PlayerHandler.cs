@@ -36,7 +36,7 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
 	protected override void Start () 
 	{
 		base.Start();
-		if(string.IsNullOrEmpty (FenvaDex.Instance.AuthDetails.authPlayerId))
+		if(string.IsNullOrEmpty (DravoviaServer.Instance.AuthDetails.authPlayerId))
 		{
 			CreatePlayer();
 		}
@@ -53,7 +53,7 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
 
 	public bool HasAuthPlayer()
     {
-		return (!string.IsNullOrEmpty(FenvaDex.Instance.AuthDetails.authPlayerId));
+		return (!string.IsNullOrEmpty(DravoviaServer.Instance.AuthDetails.authPlayerId));
 	}
 	
 	public Player GetPlayer()
@@ -62,7 +62,7 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
 	}
 	public string GetPlayerID()
 	{
-		return FenvaDex.Instance.AuthDetails.authPlayerId;
+		return DravoviaServer.Instance.AuthDetails.authPlayerId;
 	}
 	
     public void HandleConversionData(Player.Acquisition conversionData)
@@ -131,7 +131,7 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
             }
             if (acquisitionUpdated)
             {
-                bool isAnonPlayer = string.IsNullOrEmpty(FenvaDex.Instance.AuthDetails.authPlayerId);
+                bool isAnonPlayer = string.IsNullOrEmpty(DravoviaServer.Instance.AuthDetails.authPlayerId);
                 if (!isAnonPlayer)
                 {
                     if(!string.IsNullOrEmpty(m_conversionData.campaign))

@@ -11,6 +11,7 @@ using System.Collections;
 using System.IO;
 using Core.Utils;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using Evrario;
 using Evrario.Utils;
 using EvrarioObjects;
@@ -59,7 +60,7 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 
 			// On a new version the count returns to 1000 and the reviewed flag is cleared, so
 			// RetrieveSettings registers interests again.
-			if (MonoSingleton<FenvaDex>.Instance.IsNewVersion) {
+			if (MonoSingleton<DravoviaServer>.Instance.IsNewVersion) {
 				m_sessionsSinceRatingNotNow = 1000;
 				m_appReviewed = false;
 			}

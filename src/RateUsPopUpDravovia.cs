@@ -1,6 +1,7 @@
 using System.Collections;
 using DravoviaServerObjects;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 using Core.Utils;
 using Core.Analytics;

@@ -25,6 +25,7 @@ using Evrario;
 using Evrario.Market;
 using UI;
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 namespace Core
 {

@@ -8,6 +8,7 @@ using Core.Analytics;
 using EvrarioObjects;
 using Core.Events;
 using UnityEngine;
+using Application = UnityEngine.Application;
 using Core.XP;
 
 namespace UI

@@ -347,10 +347,12 @@ namespace UnityEngine
         /// <summary>Destroys every object and starts time again: a fresh scene.</summary>
         public static void Reset()
         {
-            foreach (GameObject root in s_roots.ToList())
-                DestroyNow(root);
-            foreach (GameObject go in s_gameObjects.ToList())
-                DestroyNow(go);
+            // OnDestroy may make new objects (a singleton asked for again): repeat until none is left.
+            for (int pass = 0; pass < 5 && s_gameObjects.Count > 0; pass++)
+            {
+                foreach (GameObject go in s_gameObjects.ToList())
+                    DestroyNow(go);
+            }
             s_gameObjects.Clear();
             s_roots.Clear();
             s_behaviours.Clear();

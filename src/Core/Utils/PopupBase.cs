@@ -1,5 +1,6 @@
 using UnityEngine;
 using Core.Utils;
+using UI;
 
 namespace Core.Utils
 {

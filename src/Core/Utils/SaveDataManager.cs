@@ -83,7 +83,7 @@ namespace Core.Utils
 			//call load-from-disk from each bucket.
 			LoadFromDisk();
 
-			if (Evrario.MonoSingleton<PlayerHandler>.Instance.HasAuthPlayer())
+			if (MonoSingleton<PlayerHandler>.Instance.HasAuthPlayer())
 				LoadFromServer();
 		}
 
@@ -527,7 +527,7 @@ namespace Core.Utils
 		{
 			// Outside play mode only PlayerPrefs is cleared and the singleton is not touched. In
 			// play mode only the buckets are cleared, and PlayerPrefs is left alone.
-			if(Application.isPlaying)
+			if(UnityEngine.Application.isPlaying)
 				SaveDataManager.Instance.DeleteAllInternal();
 			else
 				PlayerPrefs.DeleteAll();

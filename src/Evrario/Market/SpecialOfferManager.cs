@@ -1,4 +1,5 @@
 using UnityEngine;
+using Application = UnityEngine.Application;
 using System.Collections.Generic;
 using EvrarioObjects;
 using Core;

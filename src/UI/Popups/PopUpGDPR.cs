@@ -10,6 +10,7 @@ using Core.Localisation;
 using Core.Utils;
 
 using UnityEngine;
+using Application = UnityEngine.Application;
 using UnityEngine.UI;
 
 namespace UI.Popups

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Application = UnityEngine.Application;
 
 using Core.Analytics;
 using Core.Events;

@@ -1,0 +1,21 @@
+/*
+ * Namespaces that first-commit files import but that hold none of this project's types; declared
+ * here so those using lines resolve.
+ */
+namespace Core.Commands { }
+namespace Core.Extensions { }
+namespace Core.Managers { }
+namespace Core.Manager { }
+namespace Core.Messaging { }
+namespace Core.Platform.Parsing { }
+namespace Core.VideoPlayer { }
+namespace Evrario.Accel { }
+namespace Evrario.Audio { }
+namespace Evrario.ChatSystem { }
+namespace Evrario.Competitions { }
+namespace Evrario.Monetisation { }
+namespace Evrario.Platform { }
+namespace Evrario.Purchasing { }
+namespace Evrario.Rendering { }
+namespace Evrario.Tween { }
+namespace Stores { }
