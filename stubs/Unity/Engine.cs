@@ -308,20 +308,6 @@ namespace UnityEngine
                 Frame();
         }
 
-        /// <summary>Runs frames until the condition holds or the frame budget is spent.</summary>
-        public static bool FramesUntil(Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition())
-                    return true;
-                Frame();
-                if (s_operations.Count > 0)
-                    System.Threading.Thread.Sleep(1);
-            }
-            return condition();
-        }
-
         /// <summary>OnApplicationPause to every active behaviour, as when the app goes to the background or returns.</summary>
         public static void Pause(bool paused)
         {

@@ -1,11 +1,12 @@
 /*
  * A component of which the game keeps one live instance. Instance finds it in the scene or, when
  * there is none, creates it on a new object that is kept across scenes; Init runs once, when the
- * instance wakes. A subclass of a singleton (a game's own save manager, server or bootstrap) is
- * found through its base: MonoSingleton<Base>.Instance and MonoSingleton<Subclass>.Instance both
- * reach the one live object.
+ * instance wakes. A singleton that the game subclasses (its own save manager, server or
+ * bootstrap) is made as that subclass and found through either name: MonoSingleton<Base>.Instance
+ * and MonoSingleton<Subclass>.Instance reach the one live object.
  */
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Core.Utils
@@ -32,13 +33,21 @@ namespace Core.Utils
             return s_instance as U;
         }
 
+        /// <summary>The live singleton of the type, else a new one of the game's own subclass of it
+        /// (the one class at the end of its line of subclasses), else of the type itself.</summary>
         private static T Find(Type type)
         {
             T found = (T)FindObjectOfType(type);
-            if (found != null || type.IsAbstract)
+            if (found != null)
                 return found;
-            GameObject holder = new GameObject(type.Name);
-            return (T)holder.AddComponent(type);
+            Type[] leaves = type.Assembly.GetTypes()
+                .Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.Assembly.GetTypes().Any(s => s.BaseType == t))
+                .ToArray();
+            Type create = leaves.Length == 1 ? leaves[0] : type;
+            if (create.IsAbstract)
+                return null;
+            GameObject holder = new GameObject(create.Name);
+            return (T)holder.AddComponent(create);
         }
 
         /// <summary>Makes sure the singleton exists.</summary>

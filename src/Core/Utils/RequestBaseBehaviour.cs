@@ -1,6 +1,6 @@
 /*
- * A behaviour that sends server requests. Its requests go out under its own request group, so the
- * server client can tell whose they are.
+ * A behaviour that sends server requests. Its requests go out under its own request group; when
+ * the behaviour is destroyed, answers still to come for that group are dropped.
  */
 namespace Core.Utils
 {
@@ -14,6 +14,13 @@ namespace Core.Utils
             if (m_requestGroupId == null)
                 m_requestGroupId = GetType().Name + "_" + GetInstanceID();
             return m_requestGroupId;
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (m_requestGroupId != null)
+                Evrario.Server.CancelRequestGroup(m_requestGroupId);
         }
     }
 }

@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using Evrario;
+using EvrarioRequests;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Base of the tests that talk to the GameServer stand-in, started on a free loopback port, with
+    /// the client's backend host mapped to it.
+    /// </summary>
+    public abstract class ServerTest : EngineTest
+    {
+        protected GameServer m_server = GameServer.Start("http://127.0.0.1:0");
+
+        protected ServerTest()
+        {
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=" + new Uri(m_server.Url).Authority);
+        }
+
+        /// <summary>Runs frames until the condition holds; fails after ten seconds.</summary>
+        protected static void RunUntil(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "the condition was not met in time");
+                Engine.Frame();
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>Creates the player the game's later requests are signed as.</summary>
+        protected void CreatePlayer()
+        {
+            bool created = false;
+            Players.CreatePlayer(new BaseOptions(), error => throw new Exception("create failed"), response => created = true);
+            RunUntil(() => created);
+        }
+
+        protected void StopServer()
+        {
+            m_server?.DisposeAsync().AsTask().Wait();
+            m_server = null;
+        }
+
+        public override void Dispose()
+        {
+            StopServer();
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", null);
+            base.Dispose();
+        }
+    }
+}
