@@ -2,12 +2,18 @@
  * Namespaces that first-commit files import but that hold none of this project's types; declared
  * here so those using lines resolve.
  */
+namespace Core.Ads { }
 namespace Core.Commands { }
+namespace Core.IAP { }
+namespace Core.Logging { }
 namespace Core.Extensions { }
 namespace Core.Managers { }
 namespace Core.Manager { }
 namespace Core.Messaging { }
+namespace Core.Personalising { }
 namespace Core.Platform.Parsing { }
+namespace Core.Popups { }
+namespace Core.Transitions { }
 namespace Core.VideoPlayer { }
 namespace Evrario.Accel { }
 namespace Evrario.Audio { }

@@ -6,7 +6,10 @@
  * newest first, answer first (cache callback) or alone (onlyUseCache), and a GET asked again within its cacheTimeOut is answered from the cache.
  * A request marked retryRequestFromDisk that cannot reach the server is kept on disk and sent again
  * at the next start or FlushQueue. Each answer also brings the server's clock, which
- * GetServerAdjustedEpochTimeMills follows. Requests of a destroyed behaviour's group get no answer.
+ * GetServerAdjustedEpochTimeMills follows, the oldest game edition it still takes (an older one
+ * opens the force-upgrade popup) and any message it has for every player (the god message popup).
+ * A request that someone waits for (it has a callback) shows the full-screen loading spinner while
+ * it is out. Requests of a destroyed behaviour's group get no answer.
  * The wire format is described at the top of stubs/GameServer/Program.cs.
  */
 using System;
@@ -17,6 +20,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Core.Utils;
+using UI;
+using UI.Popups;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -35,14 +40,13 @@ namespace Evrario
         private Hashtable m_cachedReplies = new Hashtable();
         private ArrayList m_retries = new ArrayList();
         private long m_serverTimeOffset;
+        private bool m_upgradeShown;
+        private string m_lastGodMessage;
 
         public AuthDetails AuthDetails { get; private set; }
 
         /// <summary>True on the first run of this game edition on the device.</summary>
         public bool IsNewVersion { get; private set; }
-
-        /// <summary>How many requests are out waiting for the server.</summary>
-        public int RequestsInProgress { get; private set; }
 
         protected override void Init()
         {
@@ -144,10 +148,14 @@ namespace Evrario
                 yield break;
             }
 
+            // A request someone waits for shows the loading spinner while it is out.
+            bool spinner = (successCallback != null || errorCallback != null) && MonoSingleton<ScreenManager>.Instance.GetCanvas() != null;
+            if (spinner)
+                MonoSingleton<FullScreenLoading>.Instance.RequestSent();
             UnityWebRequest web = Build(request, query);
-            RequestsInProgress++;
             yield return web.SendWebRequest();
-            RequestsInProgress--;
+            if (spinner)
+                MonoSingleton<FullScreenLoading>.Instance.RequestReceived();
 
             Hashtable reply = JSON.JsonDecode(web.downloadHandler.text) as Hashtable ?? new Hashtable();
             ReadServerState(reply);
@@ -263,9 +271,21 @@ namespace Evrario
             return web;
         }
 
-        /// <summary>What every answer may carry besides its documents: the server's clock and new credentials.</summary>
+        /// <summary>What every answer may carry besides its documents: the server's clock, new
+        /// credentials, the oldest edition it takes and a message for every player.</summary>
         protected virtual void ReadServerState(Hashtable reply)
         {
+            string minimum = reply["min_edition"] as string;
+            if (!m_upgradeShown && !string.IsNullOrEmpty(minimum) && Core.Utils.Application.PrecedesVersion(Core.Utils.Application.GetApplicationVersion(), minimum))
+            {
+                m_upgradeShown = true;
+                PopupBase.ShowPopup<PopupForceUpgrade>(PopupForceUpgrade.PREFAB_NAME);
+            }
+            if (reply["god_message"] is Hashtable message && JSON.JsonEncode(message) != m_lastGodMessage)
+            {
+                m_lastGodMessage = JSON.JsonEncode(message);
+                PopupBase.ShowPopup<GodMessagePopup>(GodMessagePopup.PREFAB_NAME).Init(message["title"] as string, message["body"] as string);
+            }
             if (reply["server_time"] != null)
                 m_serverTimeOffset = Convert.ToInt64(reply["server_time"]) - Date.GetEpochTimeMills();
             if (reply["auth"] is Hashtable auth)

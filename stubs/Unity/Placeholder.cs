@@ -1,7 +1,7 @@
 /*
  * Stand-in for the scenes, prefabs and art that are not in the project. A prefab asked for by path
  * is a blank GameObject carrying the component whose class name equals the path's last part
- * (ignoring case); a sprite, clip, texture or ScriptableObject is a blank object of its type. Fill
+ * (ignoring case), or else the component type asked for; a sprite, clip, texture or ScriptableObject is a blank object of its type. Fill
  * gives the serialized fields an inspector would have set a blank value, to a small fixed depth:
  * a component field gets a child object carrying that component (also the engine's own, such as
  * a ScrollRect's content), an object field a blank asset,
@@ -43,7 +43,8 @@ namespace UnityEngine
             string name = path.Split('/').Last();
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                Type component = typeof(Component).IsAssignableFrom(type) ? type : ComponentType(name);
+                Type named = ComponentType(name);
+                Type component = !typeof(Component).IsAssignableFrom(type) ? named : named != null && type.IsAssignableFrom(named) ? named : type;
                 if (component != null && component.IsAbstract)
                     return null;
                 GameObject prefab = Prefab(name, component);

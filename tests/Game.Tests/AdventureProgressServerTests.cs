@@ -9,12 +9,12 @@ namespace Game.Tests
     {
         private readonly List<AdventureProgress> m_got = new List<AdventureProgress>();
 
-        public void GotAdventureProgress(AdventureProgress playerProgress)
+        void AdventureProgressServer.IDelegate.GotAdventureProgress(AdventureProgress playerProgress)
         {
             m_got.Add(playerProgress);
         }
 
-        public void GotAdventureFriendsProgress(AdventureProgress playerProgress)
+        void AdventureProgressServer.IDelegate.GotAdventureFriendsProgress(AdventureProgress playerProgress)
         {
         }
 

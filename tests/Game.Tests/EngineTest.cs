@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Core.Debugging;
 using UnityEngine;
 
 namespace Game.Tests
@@ -19,6 +20,8 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_dataPath);
             Engine.Reset();
             Application.logMessageReceived += OnLog;
+            // As the bootstrap does first.
+            Debugger.Init(typeof(SharedSystems.Systems));
         }
 
         private void OnLog(string condition, string stackTrace, LogType type)

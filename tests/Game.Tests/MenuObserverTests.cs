@@ -8,7 +8,7 @@ namespace Game.Tests
     {
         private readonly List<object> m_notified = new List<object>();
 
-        public void Notify(object data)
+        void MenuObserver.IDelegate.Notify(object data)
         {
             m_notified.Add(data);
         }

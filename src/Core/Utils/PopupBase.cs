@@ -32,6 +32,26 @@ namespace Core.Utils
             return s_popupsActive;
         }
 
+        /// <summary>
+        /// Shows the popup made from the prefab at the path on top of the screens; the callback gets
+        /// the popup's answer. Close undoes what this does.
+        /// </summary>
+        public static T ShowPopup<T>(string prefabPath, System.Action<int> callback = null) where T : PopupBase
+        {
+            Canvas canvas = MonoSingleton<ScreenManager>.Instance.GetCanvas();
+            T popup = Instantiate(Resources.Load<T>(prefabPath), canvas != null ? canvas.transform : null, false);
+            popup.transform.SetAsLastSibling();
+            popup.m_callback = callback;
+            s_popupsActive++;
+            s_popupPending = false;
+            Core.Events.GeneralEvents.SystemBackPressed += popup.OnBackPressed;
+
+            UIAnimator animator = popup.GetComponent<UIAnimator>();
+            if (animator != null)
+                animator.PlayAnimation(ANIM_INTRO);
+            return popup;
+        }
+
         protected virtual void Close()
         {
             s_popupsActive--;

@@ -12,12 +12,12 @@ namespace Game.Tests.FenvaDex
         private List<HighScoreObject> m_scores;
         private Hashtable m_error;
 
-        public void LeaderboardSuccess(List<HighScoreObject> scores)
+        void LeaderboardServer.IDelegate.LeaderboardSuccess(List<HighScoreObject> scores)
         {
             m_scores = scores;
         }
 
-        public void LeaderboardFail(Hashtable error)
+        void LeaderboardServer.IDelegate.LeaderboardFail(Hashtable error)
         {
             m_error = error;
         }
