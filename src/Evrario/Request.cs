@@ -31,6 +31,9 @@ namespace Evrario
 
         public CacheSearchCriteria hitCacheSearch;
 
+        /// <summary>Cached documents that come with the cached hits, as their helpers.</summary>
+        public CacheSearchCriteria[] relatedCacheSearches;
+
         public string[] cacheObjectIDs;
 
         public string GetPath()

@@ -216,11 +216,15 @@ namespace Evrario
             }
             if (hits.Count == 0)
                 return null;
+            List<string> helpers = new List<string>();
+            foreach (CacheSearchCriteria related in request.relatedCacheSearches ?? new CacheSearchCriteria[0])
+                helpers.AddRange(m_cachedObjects.Keys.Cast<string>().Where(id => m_cachedObjects[id] is Hashtable document && related.Matches(document)));
             Hashtable reply = new Hashtable();
             Hashtable objects = new Hashtable();
-            foreach (string id in hits)
+            foreach (string id in hits.Concat(helpers))
                 objects[id] = m_cachedObjects[id];
             reply["hits"] = new ArrayList(hits);
+            reply["helpers"] = new ArrayList(helpers);
             reply["objects"] = objects;
             return reply;
         }

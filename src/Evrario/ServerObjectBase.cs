@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq.Expressions;
 using System.Reflection;
+using Core.Debugging;
+using Core.Utils;
 
 namespace Evrario
 {
@@ -71,6 +73,12 @@ namespace Evrario
                 if (data.ContainsKey(mapping.m_key))
                     mapping.m_field.SetValue(this, FromWire(data[mapping.m_key], mapping.m_field.FieldType));
             }
+        }
+
+        /// <summary>Writes the object's fields to the log, after the prefix.</summary>
+        public void Print(string prefix, LogChannel channel)
+        {
+            Debugger.Log(channel + ": " + prefix + JSON.JsonEncode(GenerateHashTable(false)), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.SERVER_OBJECT);
         }
 
         private static object ToWire(object value, bool uploadOnly)

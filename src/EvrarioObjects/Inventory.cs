@@ -14,5 +14,11 @@ namespace EvrarioObjects
             AddMapping("balances",()=>balances);
             AddMapping("player_id",()=>playerID);
         }
+
+        public int GetInventoryItemBalance(string code)
+        {
+            int balance;
+            return balances != null && balances.TryGetValue(code, out balance) ? balance : 0;
+        }
     }
 }

@@ -14,6 +14,9 @@ public class Store
         public string Id;
         public string Secret;
         public JsonObject Document;
+        public Dictionary<string, int> Balances = new Dictionary<string, int>();
+        public Dictionary<string, int> Items = new Dictionary<string, int>();
+        public int MutationIndex;
     }
 
     private readonly Dictionary<string, Player> m_players = new Dictionary<string, Player>();
@@ -21,9 +24,18 @@ public class Store
     private readonly Dictionary<string, JsonObject> m_consents = new Dictionary<string, JsonObject>();
     private readonly Dictionary<string, JsonObject> m_progress = new Dictionary<string, JsonObject>();
 
+    private readonly JsonObject m_content;
+
     public Store(JsonObject content)
     {
+        m_content = content;
         MinEdition = (string)content["min_edition"];
+    }
+
+    /// <summary>The seed's documents of one kind (currencies, products, ...).</summary>
+    public IEnumerable<JsonObject> Content(string kind)
+    {
+        return (m_content[kind]?.AsArray() ?? new JsonArray()).Select(d => d.AsObject());
     }
 
     /// <summary>The oldest game edition the server still takes.</summary>
@@ -42,6 +54,8 @@ public class Store
         string id = "player-" + (m_players.Count + 1);
         Player player = new Player { Id = id, Secret = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)), Document = Document("Player", id) };
         player.Document["record_analytics"] = true;
+        foreach (KeyValuePair<string, JsonNode> balance in m_content["starting_balances"]?.AsObject() ?? new JsonObject())
+            player.Balances[balance.Key] = (int)balance.Value;
         m_players[id] = player;
         return player;
     }
@@ -105,5 +119,61 @@ public class Store
         progress["cup_type"] = cup;
         progress["progress"] = levels.DeepClone();
         return m_progress[playerId + ":" + cup] = progress;
+    }
+
+    private static JsonObject Balances(Dictionary<string, int> balances)
+    {
+        JsonObject json = new JsonObject();
+        foreach (KeyValuePair<string, int> balance in balances)
+            json[balance.Key] = balance.Value;
+        return json;
+    }
+
+    public JsonObject Bank(Player player)
+    {
+        JsonObject bank = Document("Bank", "bank:" + player.Id);
+        bank["balances"] = Balances(player.Balances);
+        return bank;
+    }
+
+    public JsonObject Inventory(Player player)
+    {
+        JsonObject inventory = Document("Inventory", "inventory:" + player.Id);
+        inventory["player_id"] = player.Id;
+        inventory["balances"] = Balances(player.Items);
+        return inventory;
+    }
+
+    private static void Add(Dictionary<string, int> balances, string code, int amount)
+    {
+        balances[code] = (balances.TryGetValue(code, out int held) ? held : 0) + amount;
+    }
+
+    /// <summary>Applies the device's changes the server has not seen (numbered after the last it took).</summary>
+    public JsonObject ApplyMutations(Player player, JsonArray mutations)
+    {
+        foreach (JsonNode mutation in mutations.OrderBy(m => (int)m["index"]))
+        {
+            if ((int)mutation["index"] <= player.MutationIndex)
+                continue;
+            Add((string)mutation["kind"] == "bank" ? player.Balances : player.Items, (string)mutation["code"], (int)mutation["amount"]);
+            player.MutationIndex = (int)mutation["index"];
+        }
+        JsonObject history = Document("MutationHistoryData", "mutations:" + player.Id);
+        history["current_mutation_index"] = player.MutationIndex;
+        return history;
+    }
+
+    /// <summary>Grants a store product for a receipt; null when there is no receipt or no such product.</summary>
+    public JsonObject Purchase(Player player, string productCode, string receipt)
+    {
+        JsonObject product = Content("products").FirstOrDefault(p => (string)p["code"] == productCode);
+        if (product == null || string.IsNullOrEmpty(receipt) || product["requires_store_receipt"]?.GetValue<bool>() != true)
+            return null;
+        foreach (JsonNode effect in product["side_effects"]?.AsArray() ?? new JsonArray())
+            Add(player.Items, (string)effect["related_code"], (int)effect["quantity"]);
+        JsonObject purchase = Document("Purchase", "purchase:" + player.Id + ":" + productCode + ":" + GameServer.Now());
+        purchase["product_code"] = productCode;
+        return purchase;
     }
 }

@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using Core.Debugging;
 using UnityEngine;
+using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>
     /// Base of the tests that run the game on the engine stand-in: a fresh scene, a fresh saved-data
-    /// folder and the log lines written during the test.
+    /// folder and the log lines written during the test, none of which may be an error.
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
@@ -27,7 +28,11 @@ namespace Game.Tests
         private void OnLog(string condition, string stackTrace, LogType type)
         {
             m_log.Add(condition);
+            if (type == LogType.Exception || type == LogType.Error)
+                m_errors.Add(type + ": " + condition);
         }
+
+        protected readonly List<string> m_errors = new List<string>();
 
         public virtual void Dispose()
         {
@@ -35,6 +40,8 @@ namespace Game.Tests
             Engine.Reset();
             if (Directory.Exists(m_dataPath))
                 Directory.Delete(m_dataPath, true);
+            // The game logged no error or exception while the test ran.
+            Assert.Empty(m_errors);
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * Sends the game's analytics events: a name and named values. Each event is written to the log on
- * the ANALYTICS channel.
+ * the ANALYTICS channel, unless the player's events are not to be recorded (Handler).
  */
 using System.Linq;
 using Core.Debugging;
@@ -37,6 +37,8 @@ namespace Core.Analytics
 
         public static void SendEvent(string name, params Param[] parameters)
         {
+            if (!Handler.RecordAnalytics)
+                return;
             string values = string.Join(", ", parameters.Select(p => p.name + "=" + p.value));
             Debugger.Log("Event " + name + (values.Length > 0 ? " {" + values + "}" : string.Empty), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.ANALYTICS);
         }

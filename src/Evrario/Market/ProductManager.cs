@@ -74,7 +74,7 @@ namespace Evrario.Market
         private void TryFetchProducts(ResponseObjectHandler objHandler)
         {
             this.m_evrarioProducts.Clear();
-            EvrarioObjects.ProductSpecialOffer[] helperObjects = objHandler.GetHelperObjects<EvrarioObjects.ProductSpecialOffer>();
+            List<EvrarioObjects.ProductSpecialOffer> helperObjects = objHandler.GetHelperObjects<EvrarioObjects.ProductSpecialOffer>();
             MonoSingleton<SpecialOfferManager>.Instance.SetSpecialOffers(helperObjects);
             List<string> productCodes = new List<string>();
             List<string> consumableProductCodes = new List<string>();

@@ -3,11 +3,32 @@
  * synchronously when it has subscribers.
  */
 using System;
+using EvrarioObjects;
 
 namespace Evrario.Utils
 {
 	public class EvrarioEvents
 	{
+		public delegate void PlayerEvent(Player player);
+
+		/// <summary>
+		/// The server created a player for this device: the first run.
+		/// </summary>
+		public static event PlayerEvent NewPlayer;
+
+		public static void SendNewPlayerEvent(Player player)
+		{
+			if (EvrarioEvents.NewPlayer != null)
+			{
+				EvrarioEvents.NewPlayer(player);
+			}
+		}
+
+		/// <summary>
+		/// The device now plays as another player.
+		/// </summary>
+		public static event PlayerEvent PlayerSwappedAccount;
+
 		/// <summary>
 		/// New game settings arrived; readers fetch them again from the settings manager.
 		/// </summary>
