@@ -19,6 +19,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Core.Debugging;
 using Core.Utils;
 using UI;
 using UI.Popups;
@@ -311,6 +312,7 @@ namespace Evrario
             saved["args"] = request.requestData.args;
             m_retries.Add(saved);
             WriteFile(RETRY_FILE, JSON.JsonEncode(m_retries));
+            Debugger.Log("Kept to send again: " + request.method + " " + request.GetPath(), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.HTTP_REQUEST);
         }
 
         private void SendRetries()

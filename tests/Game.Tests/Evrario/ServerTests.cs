@@ -1,8 +1,11 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Core.Events;
 using Core.Utils;
 using FenvaDex;
+using EvrarioObjects;
 using UI;
 using UI.Popups;
 using UnityEngine;
@@ -11,8 +14,56 @@ using Xunit;
 
 namespace Game.Tests.Evrario
 {
-    public class ServerTests : ServerTest
+    public class ServerTests : ServerTest, LeaderboardServer.IDelegate
     {
+        private readonly List<string> m_answers = new List<string>();
+
+        void LeaderboardServer.IDelegate.LeaderboardSuccess(List<HighScoreObject> scores)
+        {
+            m_answers.Add("scores " + scores.Count);
+        }
+
+        void LeaderboardServer.IDelegate.LeaderboardFail(Hashtable error)
+        {
+            m_answers.Add("failed " + error["code"]);
+        }
+
+        private void ServerUnreachable()
+        {
+            System.Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=127.0.0.1:1");
+        }
+
+        [Fact]
+        public void AnUploadThatCouldNotBeSentGoesAtTheNextStart()
+        {
+            CreatePlayer();
+            string reachable = System.Environment.GetEnvironmentVariable("UNITY_HOST_MAP");
+            ServerUnreachable();
+            new GDPRServer().UpdateGDPRAgreed("v3", true, 5L);
+            RunUntil(() => m_log.Contains("[HTTP_REQUEST] Kept to send again: PUT /gdpr"));
+            Assert.Null(m_server.Store.GetConsents("player-1"));
+
+            Engine.Quit();
+            System.Environment.SetEnvironmentVariable("UNITY_HOST_MAP", reachable);
+            global::Evrario.Server.Instance.Touch();
+            RunUntil(() => m_server.Store.GetConsents("player-1") != null);
+        }
+
+        [Fact]
+        public void AGetAskedAgainWithinItsCacheTimeIsAnsweredFromTheCache()
+        {
+            CreatePlayer();
+            LeaderboardServer leaderboard = new LeaderboardServer(this);
+            leaderboard.GetLeaderboard("daily");
+            RunUntil(() => m_answers.Count == 1);
+
+            ServerUnreachable();
+            leaderboard.GetLeaderboard("daily");
+            leaderboard.GetLeaderboard("weekly");
+            RunUntil(() => m_answers.Count == 3);
+            Assert.Equal(new[] { "scores 1", "scores 1", "failed network" }, m_answers);
+        }
+
         [Fact]
         public void AnOutdatedEditionOpensTheForceUpgradePopup()
         {
