@@ -128,9 +128,8 @@ namespace Evrario
             // An answer never comes back inside the call that asked, as over a network.
             yield return null;
 
+            // With onlyUseCache the cache's answer is the answer; otherwise it comes first.
             Hashtable cached = SearchCache(request);
-            if (cached != null && cacheCallback != null)
-                Answer(groupId, () => cacheCallback(new ResponseObjectHandler(cached)));
             if (request.onlyUseCache)
             {
                 if (cached != null)
@@ -139,6 +138,8 @@ namespace Evrario
                     Answer(groupId, () => errorCallback?.Invoke(Error("not_cached", "Nothing cached answers " + request.GetPath())));
                 yield break;
             }
+            if (cached != null && cacheCallback != null)
+                Answer(groupId, () => cacheCallback(new ResponseObjectHandler(cached)));
 
             string query = request.method == "GET" ? Query(request.requestData.args) : string.Empty;
             string key = request.method + " " + request.GetPath() + query;
@@ -173,10 +174,13 @@ namespace Evrario
                 }
                 if (request.hitCacheSearch != null && request.hitCacheSearch.includeInServerResponse && cached != null)
                     Merge(reply, cached);
-                Hashtable stored = new Hashtable();
-                stored["time"] = Date.GetEpochTimeMills();
-                stored["reply"] = reply;
-                m_cachedReplies[key] = stored;
+                if (request.method == "GET")
+                {
+                    Hashtable stored = new Hashtable();
+                    stored["time"] = Date.GetEpochTimeMills();
+                    stored["reply"] = reply;
+                    m_cachedReplies[key] = stored;
+                }
                 Answer(groupId, () => successCallback?.Invoke(new ResponseObjectHandler(reply)));
             }
             else
