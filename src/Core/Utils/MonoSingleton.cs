@@ -6,6 +6,7 @@
  * and MonoSingleton<Subclass>.Instance reach the one live object.
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
@@ -40,9 +41,9 @@ namespace Core.Utils
             T found = (T)FindObjectOfType(type);
             if (found != null)
                 return found;
-            Type[] leaves = type.Assembly.GetTypes()
-                .Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !t.Assembly.GetTypes().Any(s => s.BaseType == t))
-                .ToArray();
+            Type[] types = type.Assembly.GetTypes();
+            HashSet<Type> subclassed = new HashSet<Type>(types.Select(t => t.BaseType));
+            Type[] leaves = types.Where(t => type.IsAssignableFrom(t) && !t.IsAbstract && !subclassed.Contains(t)).ToArray();
             Type create = leaves.Length == 1 ? leaves[0] : type;
             if (create.IsAbstract)
                 return null;
