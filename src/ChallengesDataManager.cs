@@ -25,6 +25,7 @@ public class ChallengesDataManager : MonoSingleton<ChallengesDataManager>,
 		m_progress =  new Dictionary<string, AdventureProgress>();
 		m_server = new AdventureProgressServer(this);
         GetAllProgress();
+        LegacySaveSystem.Instance.Touch();
     }
 
     private void GetAllProgress()

@@ -70,6 +70,7 @@ public class DravoviaSaveManager : EvrarioSaveDataManager {
         AddBucket(new BucketGameplay(), false);
         AddBucket(new BucketXpData(), false);
         AddBucket(new BucketDailyChallenges(), false);
+        AddBucket(new BucketStats(), false);
     }
 
     // ============================ ACTIVE CUP ============================
@@ -123,7 +124,7 @@ public class DravoviaSaveManager : EvrarioSaveDataManager {
         if (cupId == null)
             cupId = LevelManager.Instance.GetCurrentCup().Identifier;
 
-        string suffix = cupId.GetHashCode().ToString();
+        string suffix = cupId;
         return GetInt(ENDLESS_HIGHSCORE + suffix, 0);
     }
 
@@ -135,13 +136,13 @@ public class DravoviaSaveManager : EvrarioSaveDataManager {
         if (cupId == null)
             cupId = LevelManager.Instance.GetCurrentCup().Identifier;
 
-        string suffix = cupId.GetHashCode().ToString();
+        string suffix = cupId;
         SetInt(ENDLESS_HIGHSCORE + suffix, score);
     }
 
     public void SetLastViewedLevelUnlock(string cup, int level)
     {
-        string suffix = cup.GetHashCode().ToString();
+        string suffix = cup;
 
         int current = GetInt(LAST_UNLOCK_SEEN + suffix, -1);
         if (level > current)
@@ -153,7 +154,7 @@ public class DravoviaSaveManager : EvrarioSaveDataManager {
 
     public int GetLastViewedLevelUnlock(string cup)
     {
-        string suffix = cup.GetHashCode().ToString();
+        string suffix = cup;
         return GetInt(LAST_UNLOCK_SEEN + suffix, -1);
     }
 

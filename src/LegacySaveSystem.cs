@@ -84,7 +84,7 @@ public class LegacySaveSystem : MonoSingleton<LegacySaveSystem>
             int oldData = m_saveData.endlessCupData[i].highscore;
             int newData = DravoviaSaveManager.Instance.GetEndlessScore(cupId);
             int highscore = (oldData <= newData ? newData : oldData);
-            DravoviaSaveManager.Instance.SetEndlessScore(highscore, player_cups[i].Identifier);
+            DravoviaSaveManager.Instance.SetEndlessScore(highscore, cupId);
         }
 
         DravoviaSaveManager.Instance.SetActiveCup(true, false, m_arMigration[m_saveData.arCup]);

@@ -11,14 +11,17 @@ namespace Core.Managers { }
 namespace Core.Manager { }
 namespace Core.Messaging { }
 namespace Core.Personalising { }
+namespace Core.SceneFading { }
 namespace Core.Platform.Parsing { }
 namespace Core.Popups { }
 namespace Core.Transitions { }
 namespace Core.VideoPlayer { }
 namespace Evrario.Accel { }
 namespace Evrario.Audio { }
+namespace Evrario.Billing { }
 namespace Evrario.ChatSystem { }
 namespace Evrario.Competitions { }
+namespace Evrario.Data { }
 namespace Evrario.Monetisation { }
 namespace Evrario.Platform { }
 namespace Evrario.Purchasing { }

@@ -23,6 +23,7 @@ public class Store
     private readonly Dictionary<string, Dictionary<string, int>> m_scores = new Dictionary<string, Dictionary<string, int>>();
     private readonly Dictionary<string, JsonObject> m_consents = new Dictionary<string, JsonObject>();
     private readonly Dictionary<string, JsonObject> m_progress = new Dictionary<string, JsonObject>();
+    private readonly Dictionary<string, Dictionary<string, JsonObject>> m_storage = new Dictionary<string, Dictionary<string, JsonObject>>();
 
     private readonly JsonObject m_content;
 
@@ -119,6 +120,22 @@ public class Store
         progress["cup_type"] = cup;
         progress["progress"] = levels.DeepClone();
         return m_progress[playerId + ":" + cup] = progress;
+    }
+
+    /// <summary>The player's cloud save: one document per storage key.</summary>
+    public IEnumerable<JsonObject> Storage(string playerId)
+    {
+        return m_storage.TryGetValue(playerId, out Dictionary<string, JsonObject> storage) ? storage.Values : new JsonObject[0];
+    }
+
+    public JsonObject SetStorage(string playerId, string key, JsonNode data)
+    {
+        if (!m_storage.ContainsKey(playerId))
+            m_storage[playerId] = new Dictionary<string, JsonObject>();
+        JsonObject storage = Document("GameStorage", "storage:" + playerId + ":" + key);
+        storage["storage_key"] = key;
+        storage["stored_data"] = data?.DeepClone() ?? new JsonObject();
+        return m_storage[playerId][key] = storage;
     }
 
     private static JsonObject Balances(Dictionary<string, int> balances)

@@ -34,6 +34,14 @@ namespace Evrario.Utils
 		/// </summary>
 		public static event Action GameSettingsUpdated;
 
+		public static void SendGameSettingsUpdatedEvent()
+		{
+			if (EvrarioEvents.GameSettingsUpdated != null)
+			{
+				EvrarioEvents.GameSettingsUpdated();
+			}
+		}
+
 		/// <summary>
 		/// The server learnt the player's country.
 		/// </summary>
