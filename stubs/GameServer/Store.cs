@@ -110,7 +110,8 @@ public class Store
 
     public JsonObject GetProgress(string playerId, string cup)
     {
-        return m_progress.TryGetValue(playerId + ":" + cup, out JsonObject progress) ? progress : null;
+        lock (this)
+            return m_progress.TryGetValue(playerId + ":" + cup, out JsonObject progress) ? progress : null;
     }
 
     /// <summary>Replaces the player's progress on the cup's levels.</summary>
@@ -122,10 +123,11 @@ public class Store
         return m_progress[playerId + ":" + cup] = progress;
     }
 
-    /// <summary>The player's cloud save: one document per storage key.</summary>
+    /// <summary>The player's cloud save, one document per storage key: a copy, taken under the lock the requests hold.</summary>
     public IEnumerable<JsonObject> Storage(string playerId)
     {
-        return m_storage.TryGetValue(playerId, out Dictionary<string, JsonObject> storage) ? storage.Values : new JsonObject[0];
+        lock (this)
+            return m_storage.TryGetValue(playerId, out Dictionary<string, JsonObject> storage) ? storage.Values.ToList() : new List<JsonObject>();
     }
 
     public JsonObject SetStorage(string playerId, string key, JsonNode data)
