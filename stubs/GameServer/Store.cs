@@ -39,6 +39,12 @@ public class Store
         return (m_content[kind]?.AsArray() ?? new JsonArray()).Select(d => d.AsObject());
     }
 
+    /// <summary>The remote config file's text: the game settings.</summary>
+    public string RemoteConfig()
+    {
+        return m_content["remote_config"].ToJsonString();
+    }
+
     /// <summary>The oldest game edition the server still takes.</summary>
     public string MinEdition { get; set; }
 

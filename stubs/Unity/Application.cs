@@ -53,8 +53,9 @@ namespace UnityEngine
         {
             get
             {
+                // The folder always exists, as on a device.
                 string path = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-                return Path.GetFullPath(string.IsNullOrEmpty(path) ? "PersistentData" : path);
+                return Directory.CreateDirectory(Path.GetFullPath(string.IsNullOrEmpty(path) ? "PersistentData" : path)).FullName;
             }
         }
 

@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -11,34 +9,10 @@ namespace Game.Tests
     {
         private static readonly string[] s_cups = { "regular", "beginner", "decagon", "slim_jim", "star", "circular", "duo_decagon", "hexagon" };
 
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
-        private static GameObject CupPrefab(string id)
-        {
-            GameObject prefab = new GameObject(id);
-            prefab.SetActive(false);
-            Set(prefab.AddComponent<Cup>(), "m_identifier", id);
-            return prefab;
-        }
-
-        /// <summary>The scene's objects with the cups their inspectors list, as the game starts.</summary>
+        /// <summary>The game starts: the scene with the cups, then the challenge data.</summary>
         private static void StartScene()
         {
-            GameObject scene = new GameObject("Scene");
-            scene.SetActive(false);
-            Set(scene.AddComponent<InventoryItemThemeManager>(), "m_itemsList", s_cups.Select(id =>
-            {
-                DravoviaInventoryItemAccessor cup = ScriptableObject.CreateInstance<DravoviaInventoryItemAccessor>();
-                cup.clientID = "cup_" + id;
-                cup.category = "cup";
-                cup.themeItem = CupPrefab(id);
-                return (InventoryItemAccessor)cup;
-            }).ToList());
-            Set(scene.AddComponent<LevelManager>(), "m_arCup", CupPrefab("ar_regular"));
-            scene.SetActive(true);
+            GameScene.WithCups(s_cups);
             ChallengesDataManager.Instance.Touch();
         }
 

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Base of the tests that talk to the GameServer stand-in, started on a free loopback port, with
-    /// the client's backend host mapped to it.
+    /// the client's backend and remote config hosts mapped to it.
     /// </summary>
     public abstract class ServerTest : EngineTest
     {
@@ -18,7 +18,8 @@ namespace Game.Tests
 
         protected ServerTest()
         {
-            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=" + new Uri(m_server.Url).Authority);
+            string server = new Uri(m_server.Url).Authority;
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=" + server + ",storage.example=" + server);
         }
 
         /// <summary>Runs frames until the condition holds; fails after ten seconds.</summary>
