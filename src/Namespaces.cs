@@ -2,7 +2,6 @@
  * Namespaces that first-commit files import but that hold none of this project's types; declared
  * here so those using lines resolve.
  */
-namespace Core.Ads { }
 namespace Core.Commands { }
 namespace Core.IAP { }
 namespace Core.Logging { }

@@ -134,13 +134,13 @@ namespace Core
         {
             // On a first launch, FB.Init is called with the callbacks below. If the SDK is already
             // initialised, only the app activation is logged.
-            if (!Facebook.Unity.FB.IsInitialized)
+            if (!global::Facebook.Unity.FB.IsInitialized)
             {
-                Facebook.Unity.FB.Init(FBInitCallback, FBOnHideUnity);
+                global::Facebook.Unity.FB.Init(FBInitCallback, FBOnHideUnity);
             }
             else
             {
-                Facebook.Unity.FB.ActivateApp();
+                global::Facebook.Unity.FB.ActivateApp();
             }
         }
 
@@ -287,9 +287,9 @@ namespace Core
             AnalyticUAEvents.BeginYTimeSpentInXHours();
             // A resume can arrive before FBInitCallback has fired, so activation is only sent once
             // the SDK reports it is initialised.
-            if (Facebook.Unity.FB.IsInitialized)
+            if (global::Facebook.Unity.FB.IsInitialized)
             {
-                Facebook.Unity.FB.ActivateApp();
+                global::Facebook.Unity.FB.ActivateApp();
             }
             AdsManager.Instance.LockScreen();
         }
@@ -303,9 +303,9 @@ namespace Core
 
         private void FBInitCallback()
         {
-            if (Facebook.Unity.FB.IsInitialized)
+            if (global::Facebook.Unity.FB.IsInitialized)
             {
-                Facebook.Unity.FB.ActivateApp();
+                global::Facebook.Unity.FB.ActivateApp();
             }
             else
             {

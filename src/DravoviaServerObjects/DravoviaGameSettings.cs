@@ -1,7 +1,7 @@
 /*
  * The game's settings (the remote config) on top of the framework's: ball and shape physics, the
  * spouts, difficulty steps, auto-generated levels, the tilt hint, the daily challenge invite, the
- * bonus spinner's power-ups and the share moment. Read with JsonUtility; the field names are the
+ * bonus spinner's power-ups, the share moment and where interstitials may show. Read with JsonUtility; the field names are the
  * config's keys.
  */
 using System;
@@ -19,6 +19,8 @@ namespace DravoviaServerObjects
         public DailyChallengeSettings dailyChallengeSettings;
         public PowerUpInfo[] powerUpInfos;
         public ShareMomentSettings shareMomentSettings;
+        /// <summary>The locations where an interstitial may show.</summary>
+        public InterstitialLocation[] interstitialLocations;
         /// <summary>Failed tries of a level before its spout offers extra balls.</summary>
         public int numFailsForChallengeSpout;
         public int challengesBetweenSpouts;

@@ -33,6 +33,11 @@ namespace Facebook.Unity
     {
         public static bool IsInitialized { get; private set; }
 
+        public static bool IsLoggedIn
+        {
+            get { return false; }
+        }
+
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
             IsInitialized = true;

@@ -6,6 +6,8 @@
  * a component field gets a child object carrying that component (also the engine's own, such as
  * a ScrollRect's content), an object field a blank asset,
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
+ * Where the names do not tell which component a prefab or a field's object carries, the host's
+ * wiring table says it (s_prefabs, s_fieldComponents).
  */
 using System;
 using System.Collections;
@@ -19,6 +21,12 @@ namespace UnityEngine
     {
         /// <summary>How many levels of child objects the filler makes below an object.</summary>
         public const int DEPTH = 3;
+
+        /// <summary>The inspector's wiring where names do not tell it, set by the host: a prefab path's component.</summary>
+        public static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The same for fields: "Class.m_field" -> the components the object it points at carries.</summary>
+        public static readonly Dictionary<string, Type[]> s_fieldComponents = new Dictionary<string, Type[]>();
 
         private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
@@ -43,7 +51,7 @@ namespace UnityEngine
             string name = path.Split('/').Last();
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                Type named = ComponentType(name);
+                Type named = s_prefabs.TryGetValue(path, out Type wired) ? wired : ComponentType(name);
                 Type component = !typeof(Component).IsAssignableFrom(type) ? named : named != null && type.IsAssignableFrom(named) ? named : type;
                 if (component != null && component.IsAbstract)
                     return null;
@@ -94,6 +102,15 @@ namespace UnityEngine
                 object blank = Blank(type, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
+                if (blank is Component made && s_fieldComponents.TryGetValue(field.DeclaringType.Name + "." + field.Name, out Type[] components))
+                {
+                    foreach (Type component in components)
+                    {
+                        if (made.gameObject.GetComponent(component) == null)
+                            made.gameObject.AddComponent(component);
+                    }
+                    Fill(made.gameObject, depth - 1);
+                }
             }
         }
 

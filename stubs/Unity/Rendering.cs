@@ -135,6 +135,21 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The machine the host runs on.</summary>
+    public static class SystemInfo
+    {
+        public static int processorCount
+        {
+            get { return System.Environment.ProcessorCount; }
+        }
+
+        /// <summary>Megabytes of memory.</summary>
+        public static int systemMemorySize
+        {
+            get { return (int)(System.GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); }
+        }
+    }
+
     public static class Screen
     {
         public static int width

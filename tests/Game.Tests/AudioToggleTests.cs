@@ -28,7 +28,7 @@ namespace Game.Tests
             toggle.OnToggleSFX();
             Assert.False(AudioManager.Instance.AudioEnabled);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
-            Assert.Contains("[ANALYTICS] Event pause_menu_sound {enabled=False}", m_log);
+            Assert.Contains("Analytics: pause_menu_sound {enabled=False}", m_log);
 
             Engine.Quit();
             MakeToggle(out animator);

@@ -10,7 +10,7 @@ namespace Game.Tests
         {
             CreatePlayer();
             m_server.Store.SetProgress("player-1", "regular", new JsonArray { new JsonObject { ["level_id"] = 0, ["max_stars"] = 2, ["high_score"] = 10 } });
-            GameScene.WithCups("regular", "star");
+            MainScene.LoadContent("regular", "star");
             ChallengesDataManager.Instance.Touch();
             RunUntil(() => ChallengesDataManager.Instance.GetLevelStars("regular", 0) == 2);
 

@@ -41,7 +41,7 @@ namespace Game.Tests
             if (Directory.Exists(m_dataPath))
                 Directory.Delete(m_dataPath, true);
             // The game logged no error or exception while the test ran.
-            Assert.Empty(m_errors);
+            Assert.True(m_errors.Count == 0, string.Join("\n", m_errors));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Game.Tests
         /// <summary>The game starts: the scene with the cups, then the challenge data.</summary>
         private static void StartScene()
         {
-            GameScene.WithCups(s_cups);
+            MainScene.LoadContent(s_cups);
             ChallengesDataManager.Instance.Touch();
         }
 

@@ -1,17 +1,23 @@
 /*
- * The install-attribution service's side of the game: it reports purchases with their price.
- * Each report is written to the log on the APPS_FLYER channel.
+ * The install-attribution service's side of the game: at start it asks the SDK for the install's
+ * conversion data, which the SDK sends by name to the AppsFlyerTrackerCallbacks object, and it
+ * reports purchases with their price.
  */
-using Core.Debugging;
+using AppsFlyerSDK;
 using Core.Utils;
 
 namespace Core.Analytics
 {
     public class AppsFlyerSetup : MonoSingleton<AppsFlyerSetup>
     {
+        protected override void Init()
+        {
+            AppsFlyer.getConversionData(AppsFlyerTrackerCallbacks.Instance.name);
+        }
+
         public void ProductPurchased(decimal price, string currency, string name)
         {
-            Debugger.Log("Purchase of " + name + ": " + price + " " + currency, Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.APPS_FLYER);
+            AppsFlyer.trackPurchase(name, price, currency);
         }
     }
 }

@@ -1,9 +1,9 @@
 /*
- * Sends the game's analytics events: a name and named values. Each event is written to the log on
- * the ANALYTICS channel, unless the player's events are not to be recorded (Handler).
+ * Sends the game's analytics events, a name and named values, to the analytics SDK, unless the
+ * player's events are not to be recorded (Handler).
  */
 using System.Linq;
-using Core.Debugging;
+using GameAnalyticsSDK;
 
 namespace Core.Analytics
 {
@@ -39,8 +39,7 @@ namespace Core.Analytics
         {
             if (!Handler.RecordAnalytics)
                 return;
-            string values = string.Join(", ", parameters.Select(p => p.name + "=" + p.value));
-            Debugger.Log("Event " + name + (values.Length > 0 ? " {" + values + "}" : string.Empty), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.ANALYTICS);
+            GameAnalytics.NewDesignEvent(name, parameters.ToDictionary(p => p.name, p => p.value));
         }
     }
 }

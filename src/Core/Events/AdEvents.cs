@@ -10,5 +10,21 @@ namespace Core.Events
 		public static event Action AdStartedShow;
 
 		public static event Action AdShown;
+
+		public static void SendAdStartedShowEvent()
+		{
+			if (AdEvents.AdStartedShow != null)
+			{
+				AdEvents.AdStartedShow();
+			}
+		}
+
+		public static void SendAdShownEvent()
+		{
+			if (AdEvents.AdShown != null)
+			{
+				AdEvents.AdShown();
+			}
+		}
 	}
 }

@@ -73,7 +73,7 @@ namespace Game.Tests.Evrario
 
             Assert.NotNull(Object.FindObjectOfType<PopupForceUpgrade>());
             Assert.Equal(popups + 1, PopupBase.NumPopupsActive());
-            Assert.Contains("[ANALYTICS] Event forced_upgrade_popup {game_edition_version=1.1.8.3542}", m_log);
+            Assert.Contains("Analytics: forced_upgrade_popup {game_edition_version=1.1.8.3542}", m_log);
 
             // Later answers do not open it again.
             CreatePlayer();

@@ -1,0 +1,152 @@
+/*
+ * The game's ads over the ad network: the banner, interstitials at the locations the game lets
+ * them show, and rewarded videos the player asks for, which answer how the video ended. An
+ * interstitial right after the game comes back from the background is skipped (LockScreen). The
+ * no-ads product, once bought, ends banners and interstitials; rewarded videos stay. AdEvents tell the game
+ * when a full-screen ad covers it and when it has gone.
+ */
+using System;
+using AdNetwork;
+using Core.Analytics;
+using Core.Events;
+using Core.Utils;
+using Evrario.Market;
+using UnityEngine;
+using Application = UnityEngine.Application;
+
+namespace Core.Ads
+{
+	public class AdsManager : MonoSingleton<AdsManager>
+	{
+		public enum BannerPosition
+		{
+			TOP,
+			BOTTOM
+		}
+
+		public enum VideoResult
+		{
+			Finished,
+			Skipped,
+			Failed,
+			FailedNoInternet
+		}
+
+		private AdProvider m_provider;
+		private BannerPosition m_bannerPosition = BannerPosition.BOTTOM;
+		private bool m_screenLocked;
+		private Func<string, bool> m_canShowInterstitial = location => false;
+		private Action<VideoResult> m_videoCallback;
+
+		protected override void Init()
+		{
+			m_provider = new AdProvider();
+			m_provider.onAdShowing += HandleAdShowing;
+			m_provider.onAdClosed += HandleAdClosed;
+		}
+
+		public AdProvider GetAdProvider()
+		{
+			return m_provider;
+		}
+
+		private bool HasNoAds()
+		{
+			return ProductManager.Instance.HasPurchasedNoAds();
+		}
+
+		public void SetBannerPosition(BannerPosition position)
+		{
+			m_bannerPosition = position;
+		}
+
+		public void EnableBannerAds(bool enable)
+		{
+			if (enable && !HasNoAds())
+				m_provider.loadBanner();
+			else
+				m_provider.destroyBanner();
+		}
+
+		public void LoadInterstitial()
+		{
+			if (!HasNoAds())
+				m_provider.loadInterstitial();
+		}
+
+		/// <summary>The rule that says whether an interstitial may show at a location.</summary>
+		public void SetCanShowInterstitial(Func<string, bool> canShow)
+		{
+			m_canShowInterstitial = canShow;
+		}
+
+		/// <summary>Shows an interstitial at the location when its rule, the no-ads purchase and the lock allow.</summary>
+		public bool ShowInterstitial(string location)
+		{
+			if (HasNoAds() || !m_canShowInterstitial(location))
+				return false;
+			if (m_screenLocked)
+			{
+				m_screenLocked = false;
+				return false;
+			}
+			if (!m_provider.isInterstitialReady())
+			{
+				Dispatcher.SendEvent(Core.Analytics.Events.AD_INTERSTITIAL_NOT_LOADED, "location", location);
+				LoadInterstitial();
+				return false;
+			}
+			Dispatcher.SendEvent(Core.Analytics.Events.AD_INTERSTITIAL_DISPLAYED, "location", location);
+			m_provider.showInterstitial(location);
+			return true;
+		}
+
+		public void LockScreen()
+		{
+			m_screenLocked = true;
+		}
+
+		public bool CanShowUserRequestedAd(string placement)
+		{
+			return Application.internetReachability != NetworkReachability.NotReachable && m_provider.isRewardedVideoReady();
+		}
+
+		public void ShowUserRequestedAd(Action<VideoResult> callback, string placement)
+		{
+			if (Application.internetReachability == NetworkReachability.NotReachable)
+			{
+				callback(VideoResult.FailedNoInternet);
+				return;
+			}
+			if (!m_provider.isRewardedVideoReady())
+			{
+				callback(VideoResult.Failed);
+				return;
+			}
+			m_videoCallback = callback;
+			m_provider.showRewardedVideo(placement);
+		}
+
+		/// <summary>The no-ads product is bought: the banner goes at once.</summary>
+		public void OnPurchasedNoAds()
+		{
+			EnableBannerAds(false);
+		}
+
+		private void HandleAdShowing(string placement)
+		{
+			AdEvents.SendAdStartedShowEvent();
+		}
+
+		private void HandleAdClosed(string placement, bool watched)
+		{
+			AdEvents.SendAdShownEvent();
+			Action<VideoResult> callback = m_videoCallback;
+			m_videoCallback = null;
+			if (callback != null)
+				callback(watched ? VideoResult.Finished : VideoResult.Skipped);
+			else
+				LoadInterstitial();
+		}
+	}
+}

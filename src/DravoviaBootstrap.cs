@@ -1,0 +1,57 @@
+/*
+ * The game's start: the framework's steps, then what the game itself needs started. The game's
+ * products are registered with the shop, and once the inventory is asked for, the levels, worlds
+ * and the challenge progress load. Interstitials show only at the locations the game settings
+ * allow; each start counts towards the cross-promotion's boot rules.
+ */
+using System.Linq;
+using Core;
+using Core.Ads;
+using Core.Utils;
+using DravoviaServerObjects;
+using Evrario.Market;
+using UnityEngine;
+
+public class DravoviaBootstrap : Bootstrap
+{
+	/// <summary>The device is too slow for the extras that cost frames.</summary>
+	public bool slowDevice;
+
+	protected override void AmmendInitList()
+	{
+		m_initList.Insert(m_initList.IndexOf(InitProductManager) + 1, RegisterProducts);
+		m_initList.Insert(m_initList.IndexOf(InitInventoryItemManager) + 1, InitLevelData);
+	}
+
+	private void RegisterProducts()
+	{
+		ProductManager.Instance.RegisterProducts(new DravoviaProducts());
+	}
+
+	private void InitLevelData()
+	{
+		LevelManager.Instance.RequestAllLevels();
+		ChallengesDataManager.Instance.Touch();
+	}
+
+	protected override void InitAdsManager()
+	{
+		slowDevice = SlowDeviceCheck.IsSlowDevice();
+		base.InitAdsManager();
+	}
+
+	protected override void InitCrossPromotionInterstitialsAndBanners()
+	{
+		SaveDataManager.SetInt(BucketCrossPromotion.CROSSPROMO_BOOT_COUNTER, SaveDataManager.GetInt(BucketCrossPromotion.CROSSPROMO_BOOT_COUNTER, 0) + 1);
+		SaveDataManager.SetBool(BucketCrossPromotion.INTERSTITITAL_SHOWN_THIS_SESSION, false);
+	}
+
+	protected override void InitAdsCanShowInterstitial()
+	{
+		AdsManager.Instance.SetCanShowInterstitial(location =>
+		{
+			InterstitialLocation[] locations = DravoviaGameSettingsManager.Instance.GetGameSettings().interstitialLocations;
+			return locations != null && locations.Any(l => l.location == location && l.canShow);
+		});
+	}
+}

@@ -1,0 +1,128 @@
+/*
+ * Stand-in for the Unity player (shared/DESIGN.md, "The host"): it loads the main scene, runs the
+ * player loop and prints the game's log, and reads one command a line on stdin, standing in for
+ * the touch screen and the physics engine:
+ *   frames N                     run N frames
+ *   show                         print the active objects with their texts
+ *   tap Type.Method [arg]        call the method on the active component of that type, as a button does
+ *   touch Type                   OnMouseDown on it
+ *   trigger Type OtherType       OnTriggerEnter2D between two active objects
+ *   collide Type OtherType       OnCollisionEnter2D between them
+ *   key escape                   the back button
+ *   pause | resume | quit
+ * Start it with --debug for the development build's debug objects. Settings: see README.md.
+ */
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Application.logMessageReceived += (text, stack, type) => Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
+        MainScene.Load(args.Contains("--debug"));
+        Engine.Frame();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                continue;
+            try
+            {
+                if (!Run(words))
+                    return;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("? " + (e.InnerException ?? e).Message);
+            }
+        }
+        Engine.Quit();
+    }
+
+    private static bool Run(string[] words)
+    {
+        switch (words[0])
+        {
+            case "frames":
+                Engine.Frames(int.Parse(words[1]));
+                break;
+            case "show":
+                Show();
+                break;
+            case "tap":
+                Tap(words[1], words.Length > 2 ? words[2] : null);
+                Engine.Frame();
+                break;
+            case "touch":
+                Find(words[1]).gameObject.SendMessage("OnMouseDown");
+                Engine.Frame();
+                break;
+            case "trigger":
+                Find(words[1]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[2]));
+                Engine.Frame();
+                break;
+            case "collide":
+                Find(words[1]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[2]), Vector2.zero));
+                Engine.Frame();
+                break;
+            case "key":
+                Input.PressKey(KeyCode.Escape);
+                Engine.Frame();
+                break;
+            case "pause":
+            case "resume":
+                Engine.Pause(words[0] == "pause");
+                break;
+            case "quit":
+                Engine.Quit();
+                return false;
+            default:
+                Console.WriteLine("? unknown command " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    private static Component Find(string typeName)
+    {
+        Type type = Placeholder.ComponentType(typeName) ?? throw new ArgumentException("no component type " + typeName);
+        return Engine.AllGameObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null)
+            ?? throw new ArgumentException("no active " + typeName);
+    }
+
+    private static Collider2D Collider(string typeName)
+    {
+        Component other = Find(typeName);
+        return other.GetComponent<Collider2D>() ?? other.gameObject.AddComponent<Collider2D>();
+    }
+
+    private static void Tap(string target, string arg)
+    {
+        string[] parts = target.Split('.');
+        Component component = Find(parts[0]);
+        MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+            .First(m => m.Name == parts[1] && m.GetParameters().Length == (arg == null ? 0 : 1));
+        object[] values = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
+        method.Invoke(component, values);
+    }
+
+    private static object Convert(string arg, Type type)
+    {
+        return type.IsEnum ? Enum.Parse(type, arg, true) : System.Convert.ChangeType(arg, type);
+    }
+
+    private static void Show()
+    {
+        foreach (GameObject go in Engine.AllGameObjects().Where(go => go.activeInHierarchy))
+        {
+            string texts = string.Join(" | ", go.GetComponents<UnityEngine.UI.Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+            string components = string.Join(", ", go.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name));
+            if (components.Length > 0 || texts.Length > 0)
+                Console.WriteLine(go.name + " [" + components + "]" + (texts.Length > 0 ? " \"" + texts + "\"" : ""));
+        }
+    }
+}
