@@ -1,6 +1,7 @@
 /*
- * Namespaces that first-commit files import but that hold none of this project's types; declared
- * here so those using lines resolve.
+ * Namespaces that first-commit files import but that hold none of this project's types, and those of
+ * libraries the game imports without calling any of their members; declared here so those using
+ * lines resolve.
  */
 namespace Core.Commands { }
 namespace Core.IAP { }
@@ -26,4 +27,5 @@ namespace Evrario.Platform { }
 namespace Evrario.Purchasing { }
 namespace Evrario.Rendering { }
 namespace Evrario.Tween { }
+namespace DG.Tweening { }
 namespace Stores { }

@@ -2,7 +2,8 @@
  * The client of the game's backend. Requests are queued and sent over UnityWebRequest to
  * CloudDomains.Api, signed with the player's secret (Core.Utils.Crypto.GetHMAC), and answered
  * through their callbacks in a later frame. The disk cache keeps the documents of answers asked to
- * be cached, the documents uploads change, and the last answer of each request: cached documents,
+ * be cached, the documents uploads change, and the last answer of each request (written to disk
+ * when asked and on pause and quit): cached documents,
  * newest first, answer first (cache callback) or alone (onlyUseCache), and a GET asked again within its cacheTimeOut is answered from the cache.
  * A request marked retryRequestFromDisk that cannot reach the server is kept on disk and sent again
  * at the next start or FlushQueue. Each answer also brings the server's clock, which
@@ -113,6 +114,18 @@ namespace Evrario
         {
             WriteFile(RETRY_FILE, JSON.JsonEncode(m_retries));
             SendRetries();
+        }
+
+        /// <summary>The cache goes to disk when the game may be ended: on pause and on quit.</summary>
+        protected virtual void OnApplicationPause(bool paused)
+        {
+            if (paused)
+                WriteOutCache();
+        }
+
+        protected virtual void OnApplicationQuit()
+        {
+            WriteOutCache();
         }
 
         public void WriteOutCache()

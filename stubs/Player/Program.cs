@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Unity player (shared/DESIGN.md, "The host"): it loads the main scene, runs the
- * player loop and prints the game's log, and reads one command a line on stdin, standing in for
- * the touch screen and the physics engine:
+ * player loop (the engine stand-in prints the game's log), and reads one command a line on stdin,
+ * standing in for the touch screen and the physics engine:
  *   frames N                     run N frames
  *   show                         print the active objects with their texts
  *   tap Type.Method [arg]        call the method on the active component of that type, as a button does
@@ -21,7 +21,6 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Application.logMessageReceived += (text, stack, type) => Console.WriteLine((type == LogType.Log ? "" : type + ": ") + text);
         MainScene.Load(args.Contains("--debug"));
         Engine.Frame();
         string line;

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using Core.Events;
+using PopupBase = Core.Utils.PopupBase;
 using Core.Debugging;
 using UnityEngine;
 using Xunit;
@@ -20,6 +23,10 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_dataPath);
             Engine.Reset();
+            // A new run of the app: no popup counted, none listening to the back key.
+            typeof(PopupBase).GetField("s_popupsActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
+            typeof(PopupBase).GetField("s_popupPending", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            typeof(GeneralEvents).GetField("SystemBackPressed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             Application.logMessageReceived += OnLog;
             // As the bootstrap does first.
             Debugger.Init(typeof(SharedSystems.Systems));

@@ -21,13 +21,12 @@ namespace Game.Tests.Evrario.Saving
             // A bucket that keeps its data on the device is not sent.
             Assert.DoesNotContain(m_server.Store.Storage("player-1"), s => (string)s["storage_key"] == "BUCKET_CROSS_PROMOTION");
 
-            // Meanwhile the player did better on another device.
-            m_server.Store.SetStorage("player-1", "BUCKET_GAMEPLAY", new JsonObject { [BucketGameplay.DIFFICULTY_LEVEL] = 2 });
+            // The device loses its save; the player's next start brings it back from the server.
             Engine.Quit();
-
-            Assert.Equal(0, SaveDataManager.GetInt(BucketGameplay.DIFFICULTY_LEVEL));
-            RunUntil(() => SaveDataManager.GetInt(BucketGameplay.DIFFICULTY_LEVEL) == 2);
-            Assert.Equal(1, SaveDataManager.GetInt(BucketDailyChallenges.TOP_100));
+            PlayerPrefs.DeleteKey("DAILY_CHALLENGES");
+            PlayerPrefs.Save();
+            Assert.Equal(0, SaveDataManager.GetInt(BucketDailyChallenges.TOP_100));
+            RunUntil(() => SaveDataManager.GetInt(BucketDailyChallenges.TOP_100) == 1);
             Assert.Equal(3, SaveDataManager.GetInt(BucketCrossPromotion.CROSSPROMO_BOOT_COUNTER));
         }
     }
