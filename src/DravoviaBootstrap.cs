@@ -1,8 +1,9 @@
 /*
  * The game's start: the framework's steps, then what the game itself needs started. The game's
  * products are registered with the shop, and once the inventory is asked for, the levels, worlds
- * and the challenge progress load. Interstitials show only at the locations the game settings
- * allow; each start counts towards the cross-promotion's boot rules.
+ * and the challenge progress load; the start screen shows before the consent popup can open over
+ * it. Interstitials show only at the locations the game settings allow; each start counts towards
+ * the cross-promotion's boot rules.
  */
 using System.Linq;
 using Core;
@@ -21,6 +22,7 @@ public class DravoviaBootstrap : Bootstrap
 	{
 		m_initList.Insert(m_initList.IndexOf(InitProductManager) + 1, RegisterProducts);
 		m_initList.Insert(m_initList.IndexOf(InitInventoryItemManager) + 1, InitLevelData);
+		m_initList.Insert(m_initList.IndexOf(InitGDPR), ShowStartScreen);
 	}
 
 	private void RegisterProducts()
@@ -32,6 +34,11 @@ public class DravoviaBootstrap : Bootstrap
 	{
 		LevelManager.Instance.RequestAllLevels();
 		ChallengesDataManager.Instance.Touch();
+	}
+
+	private void ShowStartScreen()
+	{
+		DravoviaScreenManager.ReplaceAllScreens(ScreenID.START_SCREEN);
 	}
 
 	protected override void InitAdsManager()

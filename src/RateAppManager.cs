@@ -41,6 +41,7 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 	/// </summary>
 	private int m_sessionsSinceRatingNotNow									= 1000;
 	private ScreenID m_popupScreen                                          = ScreenID.CHALLENGES_SCREEN;
+	private const string RATE_US_POPUP                                      = "Prefabs/PopUps/RateUsPopUpDravovia";
 
 	protected override void Init() {
 		//Load Settings
@@ -259,6 +260,7 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 	}
 	
 	public void SendShowRateAppEvent() {
+		PopupBase.ShowPopup<RateUsPopUpDravovia>(RATE_US_POPUP);
 	}
 	
 	private class TriggerGroup {

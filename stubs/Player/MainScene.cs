@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using Core.GDPR;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class MainScene
 {
@@ -76,8 +77,8 @@ public static class MainScene
         root.SetActive(true);
         if (debug)
         {
-            new GameObject("IMGUIDebug").AddComponent<IMGUIDebug>();
-            new GameObject("FPSCounter").AddComponent<FPSCounter>();
+            Object.Instantiate(Placeholder.Prefab("IMGUIDebug", typeof(IMGUIDebug)));
+            Object.Instantiate(Placeholder.Prefab("FPSCounter", typeof(FPSCounter)));
         }
     }
 }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the inspector's wiring that names alone do not tell (shared/DESIGN.md, "The host"):
- * which of the game's components a prefab carries, and which components the object a field points
- * at carries. Only the entries a job needs.
+ * which of the game's components a prefab carries, which components the object a field points at
+ * carries, and which of those objects start inactive. Only the entries a job needs.
  */
 using System;
 using UnityEngine;
@@ -13,5 +13,8 @@ public static class Wiring
     {
         // The consent popup's link texts are buttons.
         Placeholder.s_fieldComponents["PopUpGDPR.m_link"] = new Type[] { typeof(Button) };
+        // The start screen's panels open from its buttons.
+        Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
+        Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");
     }
 }

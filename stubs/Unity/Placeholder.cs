@@ -7,7 +7,7 @@
  * a ScrollRect's content), an object field a blank asset,
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
  * Where the names do not tell which component a prefab or a field's object carries, the host's
- * wiring table says it (s_prefabs, s_fieldComponents).
+ * wiring table says it (s_prefabs, s_fieldComponents), and which objects start inactive.
  */
 using System;
 using System.Collections;
@@ -27,6 +27,9 @@ namespace UnityEngine
 
         /// <summary>The same for fields: "Class.m_field" -> the components the object it points at carries.</summary>
         public static readonly Dictionary<string, Type[]> s_fieldComponents = new Dictionary<string, Type[]>();
+
+        /// <summary>And "Class.m_field" whose object the prefab holds inactive (a panel shown later).</summary>
+        public static readonly HashSet<string> s_inactiveFields = new HashSet<string>();
 
         private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
@@ -102,6 +105,8 @@ namespace UnityEngine
                 object blank = Blank(type, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
+                if (s_inactiveFields.Contains(field.DeclaringType.Name + "." + field.Name))
+                    (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
                 if (blank is Component made && s_fieldComponents.TryGetValue(field.DeclaringType.Name + "." + field.Name, out Type[] components))
                 {
                     foreach (Type component in components)

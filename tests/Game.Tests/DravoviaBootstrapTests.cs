@@ -2,6 +2,11 @@ using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using GameAnalyticsSDK;
+using Core.Utils;
+using Evrario.Market;
+using UI;
+using UI.Menus;
+using UI.Popups;
 using UnityEngine;
 using Xunit;
 
@@ -15,11 +20,43 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStartLoadsTheGamesContent()
+        public void TheStartRunsEveryStepShowsTheStartScreenAndASecondStartGetsTheSamePlayer()
+        {
+            MainScene.Load(false);
+            Assert.IsType<StartScreen>(ScreenManager.Instance.GetCurrentScreen());
+            RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
+            RunUntil(() => ProductManager.Instance.GetNoAdsProduct() != null && InventoryItemManager.Instance.GetInventoryItems() != null);
+
+            Engine.Quit();
+            MainScene.Load(false);
+            RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+            Assert.Equal("player-1", PlayerHandler.Instance.GetPlayerID());
+            Assert.Null(m_server.Store.FindPlayer("player-2"));
+        }
+
+        [Fact]
+        public void TheFirstStartAsksForConsentUntilTheAnswerIsKept()
         {
             MainScene.Load(false);
             RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
-            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
+            PopUpGDPR popup = Object.FindObjectOfType<PopUpGDPR>();
+            popup.OnAgreePressed(true);
+            RunUntil(() => m_server.Store.GetConsents("player-1") != null);
+
+            Engine.Quit();
+            MainScene.Load(false);
+            Assert.Null(Object.FindObjectOfType<PopUpGDPR>());
+        }
+
+        [Fact]
+        public void TheBackKeyClosesTheTopPopup()
+        {
+            MainScene.Load(false);
+            Assert.Equal(1, PopupBase.NumPopupsActive());
+            Input.PressKey(KeyCode.Escape);
+            Engine.Frame();
+            Assert.Equal(0, PopupBase.NumPopupsActive());
         }
 
         [Fact]
@@ -52,7 +89,7 @@ namespace Game.Tests
                 RunUntil(() => !string.IsNullOrEmpty((string)ServerPlayer()["push_notification_token"]));
 
                 // The country is asked for once the shop knows its products, as on the next start.
-                RunUntil(() => global::Evrario.Market.ProductManager.Instance.GetNoAdsProduct() != null);
+                RunUntil(() => ProductManager.Instance.GetNoAdsProduct() != null);
                 Engine.Quit();
                 MainScene.Load(false);
                 RunUntil(() => (string)ServerPlayer()["country"] == "GB");

@@ -1,0 +1,48 @@
+/*
+ * The main menu: the challenge map, endless mode's cup selection, the rankings and the no-ads offer
+ * (panels of this screen), beside the sound toggle and the daily challenge widget, which work on
+ * their own. The no-ads button hides once the product is owned.
+ */
+using Core.Analytics;
+using Evrario.Market;
+using UnityEngine;
+
+namespace UI.Menus
+{
+    public class StartScreen : Screen
+    {
+        [SerializeField] private RankingWidget m_rankingWidget;
+        [SerializeField] private NoAdsPopup m_noAdsPopup;
+        [SerializeField] private GameObject m_noAdsButton;
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            m_noAdsButton.SetActive(!ProductManager.Instance.HasPurchasedNoAds());
+        }
+
+        public void OnChallengesPressed()
+        {
+            Dispatcher.SendEvent(Events.CHALLENGE_PRESSED);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+        }
+
+        public void OnPlayPressed()
+        {
+            Dispatcher.SendEvent(Events.PLAY_PRESSED);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.ENDLESS_CUP_SELECTION_SCREEN);
+        }
+
+        public void OnRankingPressed()
+        {
+            Dispatcher.SendEvent(Events.RANKING_PRESSED);
+            m_rankingWidget.gameObject.SetActive(true);
+        }
+
+        public void OnNoAdsPressed()
+        {
+            Dispatcher.SendEvent(Events.NO_ADS_PRESSED);
+            m_noAdsPopup.gameObject.SetActive(true);
+        }
+    }
+}
