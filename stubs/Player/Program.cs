@@ -9,6 +9,7 @@
  *   trigger Type OtherType       OnTriggerEnter2D between two active objects
  *   collide Type OtherType       OnCollisionEnter2D between them
  *   key escape                   the back button
+ *   gui N                        click the immediate-mode control numbered N (show lists them)
  *   pause | resume | quit
  * Start it with --debug for the development build's debug objects. Settings: see README.md.
  */
@@ -68,6 +69,10 @@ public static class Program
                 Find(words[1]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[2]), Vector2.zero));
                 Engine.Frame();
                 break;
+            case "gui":
+                GUI.Click(int.Parse(words[1]));
+                Engine.Frame();
+                break;
             case "key":
                 Input.PressKey(KeyCode.Escape);
                 Engine.Frame();
@@ -116,9 +121,11 @@ public static class Program
 
     private static void Show()
     {
+        foreach (string drawn in GUI.Drawn)
+            Console.WriteLine("GUI " + (drawn.Length > 200 ? drawn.Substring(0, 200) + "..." : drawn));
         foreach (GameObject go in Engine.AllGameObjects().Where(go => go.activeInHierarchy))
         {
-            string texts = string.Join(" | ", go.GetComponents<UnityEngine.UI.Text>().Select(t => t.text).Where(t => !string.IsNullOrEmpty(t)));
+            string texts = string.Join(" | ", go.GetComponents<UnityEngine.UI.Text>().Select(t => t.text).Concat(go.GetComponents<TMPro.TMP_Text>().Select(t => t.text)).Where(t => !string.IsNullOrEmpty(t)));
             string components = string.Join(", ", go.GetComponents<MonoBehaviour>().Select(c => c.GetType().Name));
             if (components.Length > 0 || texts.Length > 0)
                 Console.WriteLine(go.name + " [" + components + "]" + (texts.Length > 0 ? " \"" + texts + "\"" : ""));

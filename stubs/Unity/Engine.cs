@@ -291,6 +291,9 @@ namespace UnityEngine
 
             s_stage = Stage.Late;
             Broadcast("LateUpdate");
+            GUI.BeginFrame();
+            Broadcast("OnGUI");
+            GUI.EndFrame();
 
             s_stage = Stage.EndOfFrame;
             Coroutines.Resume(Stage.EndOfFrame);

@@ -60,6 +60,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADebugStartShowsTheLogConsoleAndCountsFrames()
+        {
+            MainScene.Load(true);
+            Engine.Frames(10);
+            Debug.Log("a line for the console");
+            // The console's toggle, then its log.
+            GUI.Click(0);
+            Engine.Frame();
+            GUI.Click(1);
+            Engine.Frame();
+            Assert.Contains(GUI.Drawn, drawn => drawn.Contains("a line for the console"));
+            Assert.Contains("fps", Object.FindObjectOfType<FPSCounter>().GetComponentInChildren<TMPro.TMP_Text>().text);
+        }
+
+        [Fact]
         public void TheGamesEventsReachTheAnalyticsSdkWithTheirParams()
         {
             MainScene.Load(false);
