@@ -4,6 +4,8 @@
  * lines resolve.
  */
 namespace Core.Commands { }
+namespace Core.Data { }
+namespace Core.Environment { }
 namespace Core.IAP { }
 namespace Core.Logging { }
 namespace Core.Extensions { }
@@ -11,11 +13,16 @@ namespace Core.Managers { }
 namespace Core.Manager { }
 namespace Core.Messaging { }
 namespace Core.Personalising { }
+namespace Core.Plugin { }
 namespace Core.SceneFading { }
 namespace Core.Platform.Parsing { }
 namespace Core.Popups { }
 namespace Core.Transitions { }
+namespace Core.Utils.Environment { }
+namespace CupGame.Levels.Unlockable { }
+namespace UI.Timer { }
 namespace Core.VideoPlayer { }
+namespace Core.Visitor { }
 namespace Evrario.Accel { }
 namespace Evrario.Audio { }
 namespace Evrario.Billing { }
