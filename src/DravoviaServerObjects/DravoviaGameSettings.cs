@@ -25,6 +25,8 @@ namespace DravoviaServerObjects
         public int numFailsForChallengeSpout;
         public int challengesBetweenSpouts;
         public int numBallsInChallengeSpout;
+        /// <summary>The challenge spout's extra balls come without a video.</summary>
+        public bool freeChallengeSpout;
 
         [Serializable]
         public class GamePlaySettings

@@ -33,14 +33,14 @@ namespace Game.Tests.UI
             Assert.False(start.gameObject.activeSelf);
             Assert.Same(map, ScreenManager.Instance.GetCurrentScreen());
 
-            Screen gameplay = DravoviaScreenManager.ReplaceScreen(ScreenID.GAMEPLAY_SCREEN);
+            Screen shop = DravoviaScreenManager.ReplaceScreen(ScreenID.SHOP_SCREEN);
             Engine.Frame();
             Assert.True(map == null);
-            Assert.Equal(ScreenID.GAMEPLAY_SCREEN, ScreenManager.Instance.GetCurrentScreen().GetScreenID());
+            Assert.Equal(ScreenID.SHOP_SCREEN, ScreenManager.Instance.GetCurrentScreen().GetScreenID());
 
             ScreenManager.Instance.PopScreen();
             Engine.Frame();
-            Assert.True(gameplay == null);
+            Assert.True(shop == null);
             Assert.True(start.gameObject.activeSelf);
             Assert.Same(start, ScreenManager.Instance.GetCurrentScreen());
 

@@ -1,0 +1,231 @@
+/*
+ * The screen that runs a level LevelManager built. A challenge level waits behind its star targets
+ * until the player starts it; the stars held show while the balls ride in the cup. The level ends
+ * when the cup reaches the finish, when a timed level's time runs out, or when no ball is left:
+ * the stars are kept and uploaded, the difficulty follows the result, XP is given for the balls
+ * saved beyond the level's best, and the result panel shows. Pause holds the level; retry builds it
+ * again; quit goes back to the menu.
+ */
+using Core.Analytics;
+using Core.Utils;
+using Core.XP;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameplayScreen : UI.Screen
+{
+	[SerializeField] private StarRequirementPopup m_starRequirementPopup;
+	[SerializeField] private StarRequirementWidget m_starRequirementWidget;
+	[SerializeField] private ChallengeComplete m_challengeComplete;
+	[SerializeField] private GameObject m_pausePopUp;
+	[SerializeField] private GameObject m_timer;
+	[SerializeField] private Text m_timerText;
+	[SerializeField] private GameObject m_cancelWarning;
+	[SerializeField] private PowerupTimer m_powerupTimer;
+
+	private Arena m_arena;
+	private bool m_isAR;
+	private bool m_isRetry;
+	private bool m_playing;
+	private bool m_timerRunning;
+	private float m_timeLeft;
+
+	public Arena GetArena()
+	{
+		return m_arena;
+	}
+
+	public void Configure(Arena arena, bool isAR = false, bool isEndless = false, bool isRetry = false, bool isTutorial = false)
+	{
+		m_arena = arena;
+		m_isAR = isAR;
+		m_isRetry = isRetry;
+		m_playing = false;
+		m_timerRunning = false;
+		m_challengeComplete.gameObject.SetActive(false);
+		m_pausePopUp.SetActive(false);
+		m_timer.SetActive(false);
+		m_powerupTimer.InitTimer();
+
+		GameplayEvents.LevelFinished -= HandleLevelFinished;
+		GameplayEvents.LevelFinished += HandleLevelFinished;
+
+		if (isEndless || isTutorial || arena.level == null)
+		{
+			StartPlay();
+			return;
+		}
+
+		LevelManager levels = LevelManager.Instance;
+		m_timeLeft = levels.GetChallengeLevelGameType() == LevelManager.ChallengeLevelGameType.TIMED ? levels.GetLevelRequiredTimeInSeconds(isAR, levels.GetCurrentLevelIndex()) : 0f;
+		m_starRequirementWidget.Configure(arena);
+		m_starRequirementPopup.gameObject.SetActive(true);
+		m_starRequirementPopup.Configure(arena.level, m_timeLeft, arena.level.IsBossLevel());
+		m_starRequirementPopup.SetCallBack(StartPlay);
+		GameplayEvents.SendGamePausedEvent(true);
+	}
+
+	/// <summary>The level's extra-balls spout decides whether to offer its balls.</summary>
+	public void TryShowExtraBalls()
+	{
+		ChallengeSpout spout = m_arena.GetCentralSpout() as ChallengeSpout;
+		if (spout != null)
+		{
+			spout.Configure(DravoviaGameSettingsManager.Instance.GetGameSettings(), m_arena.level.GetCupContainer(), m_arena.spawner, m_isRetry);
+		}
+	}
+
+	private void StartPlay()
+	{
+		m_playing = true;
+		GameplayEvents.SendShapeInteractionEvent(true);
+		Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
+		if (m_timeLeft > 0f)
+		{
+			m_timer.SetActive(true);
+			StartTimer();
+		}
+	}
+
+	/// <summary>The timer's animation has shown it: the time starts running.</summary>
+	public void StartTimer()
+	{
+		m_timerRunning = true;
+	}
+
+	public void SetCanCancelWarning(bool canCancel)
+	{
+		m_cancelWarning.SetActive(canCancel);
+	}
+
+	public void RevealPowerupTimer()
+	{
+		m_powerupTimer.ShowPowerUpPanel(true);
+	}
+
+	public void FlashPowerupTimer()
+	{
+		m_powerupTimer.ShowPowerUpPanel(true);
+	}
+
+	public void HidePowerupTimer()
+	{
+		m_powerupTimer.ShowPowerUpPanel(false);
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+		if (!m_playing || m_arena == null)
+			return;
+
+		if (m_timerRunning)
+		{
+			m_timeLeft = Mathf.Max(0f, m_timeLeft - Time.deltaTime);
+			m_timerText.text = ((int)System.Math.Ceiling(m_timeLeft)).ToString();
+			if (m_timeLeft <= 0f)
+				EndGame();
+		}
+
+		// Every ball has fallen out of the level: nothing can reach the finish any more.
+		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && m_arena.GetComponentsInChildren<Ball>().Length == 0 && m_arena.cup.GetNumBallsInCup() == 0)
+			EndLevel(0);
+	}
+
+	private void HandleLevelFinished()
+	{
+		if (m_playing)
+			EndLevel(m_arena.level != null ? m_arena.level.GetStarReward(m_arena.cup.GetNumBallsInCup()) : 0);
+	}
+
+	/// <summary>The time is up: the level ends without stars.</summary>
+	public void EndGame()
+	{
+		if (m_playing)
+			EndLevel(0);
+	}
+
+	private void EndLevel(int stars)
+	{
+		m_playing = false;
+		m_timerRunning = false;
+		GameplayEvents.SendShapeInteractionEvent(false);
+		GameplayEvents.SendPlayableGameplayFinishedEvent();
+
+		LevelManager levels = LevelManager.Instance;
+		if (m_arena.level != null && !levels.IsCurrentLevelEndless() && !levels.CurrentLevelIsFTUE())
+		{
+			string cup = levels.GetCurrentCup().Identifier;
+			int level = levels.GetCurrentLevelIndex();
+			int balls = m_arena.cup.GetNumBallsInCup();
+			ChallengesDataManager.Instance.SetLevelStars(cup, level, balls, stars);
+			if (stars > 0)
+			{
+				levels.RecordWonLevel();
+				XPManager.Instance.GiveXP(DravoviaXPData.Instance.XPToGive(cup, level, balls));
+				int completed = SaveDataManager.GetInt(MenuObserver.Triggers.COMPLETED_CHALLENGE.ToString(), 0) + 1;
+				SaveDataManager.SetInt(MenuObserver.Triggers.COMPLETED_CHALLENGE.ToString(), completed);
+				MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, completed);
+			}
+			else
+			{
+				levels.RecordFailedLevel();
+				Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_FAILED, "level", level);
+			}
+			levels.SetJustPlayedLevel(level);
+		}
+
+		m_challengeComplete.gameObject.SetActive(true);
+		m_challengeComplete.Initialise(stars, m_isAR, stars == m_arena.level?.GetStarReward(int.MaxValue));
+	}
+
+	public void OnPausePressed()
+	{
+		m_pausePopUp.SetActive(true);
+		GameplayEvents.SendGamePausedEvent(true);
+	}
+
+	public void OnResumePressed()
+	{
+		m_pausePopUp.SetActive(false);
+		Time.timeScale = 1f;
+		GameplayEvents.SendGamePausedEvent(false);
+	}
+
+	public void OnRetryPressed()
+	{
+		Dispatcher.SendEvent(Events.ADVENTURE_RETRY);
+		Time.timeScale = 1f;
+		ClearLevel();
+		Arena arena = LevelManager.Instance.ReloadLevel();
+		Configure(arena, m_isAR, false, true);
+		TryShowExtraBalls();
+	}
+
+	/// <summary>Back to the level list, from the pause menu or the result panel.</summary>
+	public void OnQuitPressed()
+	{
+		Dispatcher.SendEvent(Events.ADVENTURE_HOME);
+		Time.timeScale = 1f;
+		ClearLevel();
+		LevelManager.Instance.RemoveBackground();
+		DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+	}
+
+	private void ClearLevel()
+	{
+		GameplayEvents.LevelFinished -= HandleLevelFinished;
+		if (m_playing)
+			GameplayEvents.SendPlayableGameplayFinishedEvent();
+		m_playing = false;
+		if (m_arena != null)
+			Destroy(m_arena.gameObject);
+		m_arena = null;
+	}
+
+	protected override void OnDestroy()
+	{
+		GameplayEvents.LevelFinished -= HandleLevelFinished;
+		base.OnDestroy();
+	}
+}
