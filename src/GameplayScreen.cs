@@ -163,9 +163,7 @@ public class GameplayScreen : UI.Screen
 			{
 				levels.RecordWonLevel();
 				XPManager.Instance.GiveXP(DravoviaXPData.Instance.XPToGive(cup, level, balls));
-				int completed = SaveDataManager.GetInt(MenuObserver.Triggers.COMPLETED_CHALLENGE.ToString(), 0) + 1;
-				SaveDataManager.SetInt(MenuObserver.Triggers.COMPLETED_CHALLENGE.ToString(), completed);
-				MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, completed);
+				MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, ChallengesDataManager.Instance.GetCompletedLevelCount(cup));
 			}
 			else
 			{

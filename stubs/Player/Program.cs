@@ -6,7 +6,7 @@
  *   show                         print the active objects with their texts
  *   tap Type.Method [arg]        call the method on the active component of that type, as a button does
  *   touch Type                   OnMouseDown on it
- *   trigger Type OtherType       OnTriggerEnter2D between two active objects
+ *   trigger Type OtherType       OnTriggerEnter2D between two active objects, to each of them
  *   collide Type OtherType       OnCollisionEnter2D between them
  *   key escape                   the back button
  *   gui N                        click the immediate-mode control numbered N (show lists them)
@@ -43,7 +43,8 @@ public static class Program
         Engine.Quit();
     }
 
-    private static bool Run(string[] words)
+    /// <summary>One command, as typed on stdin; false once the game has quit.</summary>
+    public static bool Run(params string[] words)
     {
         switch (words[0])
         {
@@ -62,11 +63,13 @@ public static class Program
                 Engine.Frame();
                 break;
             case "trigger":
-                Find(words[1]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[2]));
+                Find(words[1]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[2]), SendMessageOptions.DontRequireReceiver);
+                Find(words[2]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[1]), SendMessageOptions.DontRequireReceiver);
                 Engine.Frame();
                 break;
             case "collide":
-                Find(words[1]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[2]), Vector2.zero));
+                Find(words[1]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[2]), Vector2.zero), SendMessageOptions.DontRequireReceiver);
+                Find(words[2]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[1]), Vector2.zero), SendMessageOptions.DontRequireReceiver);
                 Engine.Frame();
                 break;
             case "gui":

@@ -13,6 +13,12 @@ public static class Wiring
     {
         // The consent popup's link texts are buttons.
         Placeholder.s_fieldComponents["PopUpGDPR.m_link"] = new Type[] { typeof(Button) };
+        // A level prefab is a level with its finish line.
+        Placeholder.s_prefabs["Levels/"] = new Type[] { typeof(Level), typeof(Finish), typeof(Collider2D) };
+        // The gameplay screen's panels show when the level asks.
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_starRequirementPopup");
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_challengeComplete");
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_pausePopUp");
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
         Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");

@@ -22,8 +22,9 @@ namespace UnityEngine
         /// <summary>How many levels of child objects the filler makes below an object.</summary>
         public const int DEPTH = 3;
 
-        /// <summary>The inspector's wiring where names do not tell it, set by the host: a prefab path's component.</summary>
-        public static readonly Dictionary<string, Type> s_prefabs = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>The inspector's wiring where names do not tell it, set by the host: the components a prefab
+        /// carries, by its path or its folder ("Levels/"), the one asked for first.</summary>
+        public static readonly Dictionary<string, Type[]> s_prefabs = new Dictionary<string, Type[]>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The same for fields: "Class.m_field" -> the components the object it points at carries.</summary>
         public static readonly Dictionary<string, Type[]> s_fieldComponents = new Dictionary<string, Type[]>();
@@ -54,11 +55,20 @@ namespace UnityEngine
             string name = path.Split('/').Last();
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                Type named = s_prefabs.TryGetValue(path, out Type wired) ? wired : ComponentType(name);
+                Type[] wired = s_prefabs.TryGetValue(path, out Type[] byPath) ? byPath
+                    : path.Contains('/') && s_prefabs.TryGetValue(path.Substring(0, path.LastIndexOf('/') + 1), out Type[] byFolder) ? byFolder : null;
+                Type named = wired != null ? wired[0] : ComponentType(name);
                 Type component = !typeof(Component).IsAssignableFrom(type) ? named : named != null && type.IsAssignableFrom(named) ? named : type;
                 if (component != null && component.IsAbstract)
                     return null;
                 GameObject prefab = Prefab(name, component);
+                foreach (Type extra in wired ?? new Type[0])
+                {
+                    if (prefab.GetComponent(extra) == null)
+                        prefab.AddComponent(extra);
+                }
+                if (wired != null)
+                    Fill(prefab, DEPTH);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(component);
             }
             if (type.IsAbstract)

@@ -29,9 +29,11 @@ namespace UnityEngine
                     int baseFirst = 0;
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(CompilerGeneratedAttribute)))
+                        // The engine's own components keep their settings in properties, which Unity serializes.
+                        bool engineProperty = t.Assembly == typeof(Object).Assembly && f.IsDefined(typeof(CompilerGeneratedAttribute));
+                        if (f.IsInitOnly || f.IsNotSerialized || (f.IsDefined(typeof(CompilerGeneratedAttribute)) && !engineProperty))
                             continue;
-                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && IsSerializable(f.FieldType, 0))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField)) || engineProperty) && IsSerializable(f.FieldType, 0))
                             fields.Insert(baseFirst++, f);
                     }
                 }
