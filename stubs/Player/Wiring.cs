@@ -1,7 +1,7 @@
 /*
  * Stand-in for the inspector's wiring that names alone do not tell (shared/DESIGN.md, "The host"):
  * which of the game's components a prefab carries, which components the object a field points at
- * carries, and which of those objects start inactive. Only the entries a job needs.
+ * carries, which of those objects start inactive, and the slots an object holds. Only the entries a job needs.
  */
 using System;
 using UnityEngine;
@@ -19,6 +19,9 @@ public static class Wiring
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_starRequirementPopup");
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_challengeComplete");
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_pausePopUp");
+        // A map chunk holds a slot for each of its level tiles; a tile animates its states.
+        Placeholder.s_fieldChildren["MapChunk.m_levelContainer"] = 3;
+        Placeholder.s_fieldComponents["MapChunk.m_levelTileModel"] = new Type[] { typeof(UI.UIAnimator) };
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
         Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");

@@ -7,7 +7,8 @@
  * a ScrollRect's content), an object field a blank asset,
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
  * Where the names do not tell which component a prefab or a field's object carries, the host's
- * wiring table says it (s_prefabs, s_fieldComponents), and which objects start inactive.
+ * wiring table says it (s_prefabs, s_fieldComponents), which objects start inactive and how many
+ * blank slots an object holds.
  */
 using System;
 using System.Collections;
@@ -31,6 +32,9 @@ namespace UnityEngine
 
         /// <summary>And "Class.m_field" whose object the prefab holds inactive (a panel shown later).</summary>
         public static readonly HashSet<string> s_inactiveFields = new HashSet<string>();
+
+        /// <summary>And "Class.m_field" -> how many blank children its object holds (slots a script fills).</summary>
+        public static readonly Dictionary<string, int> s_fieldChildren = new Dictionary<string, int>();
 
         private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
@@ -115,6 +119,11 @@ namespace UnityEngine
                 object blank = Blank(type, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
+                if (blank is Component holder && s_fieldChildren.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int slots))
+                {
+                    for (int i = 0; i < slots; i++)
+                        new GameObject("slot" + i, holder.gameObject.m_isAsset, typeof(RectTransform)).transform.SetParent(holder.transform, false);
+                }
                 if (s_inactiveFields.Contains(field.DeclaringType.Name + "." + field.Name))
                     (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
                 if (blank is Component made && s_fieldComponents.TryGetValue(field.DeclaringType.Name + "." + field.Name, out Type[] components))

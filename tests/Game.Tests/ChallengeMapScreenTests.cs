@@ -1,0 +1,40 @@
+using System.Diagnostics;
+using Evrario.Market;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ChallengeMapScreenTests : ServerTest
+    {
+        private static bool Unlocked(LevelTile tile)
+        {
+            return tile.transform.Find("button").GetComponent<Button>().interactable;
+        }
+
+        [Fact]
+        public void AStarGateOpensOnlyWhenEnoughStarsAreHeld()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetWorldSettings() != null && InventoryItemManager.Instance.GetInventoryItems() != null);
+            Stopwatch settle = Stopwatch.StartNew();
+            RunUntil(() => settle.ElapsedMilliseconds > 300);
+            string cup = LevelManager.Instance.GetCurrentCup().Identifier;
+            ChallengesDataManager.Instance.SetLevelStars(cup, 0, 10, 2);
+            ChallengesDataManager.Instance.SetLevelStars(cup, 1, 10, 2);
+            ChallengesDataManager.Instance.SetLevelStars(cup, 2, 10, 1);
+
+            // The first zone holds five stars of the six its gate asks.
+            ChallengeMapScreen map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Assert.True(Unlocked(map.GetChunk(0).GetTile(2)));
+            Assert.False(Unlocked(map.GetChunk(1).GetTile(0)));
+
+            ChallengesDataManager.Instance.SetLevelStars(cup, 2, 10, 2);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Assert.True(Unlocked(map.GetChunk(1).GetTile(0)));
+            Assert.False(Unlocked(map.GetChunk(1).GetTile(1)));
+        }
+    }
+}
