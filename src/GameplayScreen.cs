@@ -17,7 +17,7 @@ public class GameplayScreen : UI.Screen
 	[SerializeField] private StarRequirementPopup m_starRequirementPopup;
 	[SerializeField] private StarRequirementWidget m_starRequirementWidget;
 	[SerializeField] private ChallengeComplete m_challengeComplete;
-	[SerializeField] private GameObject m_pausePopUp;
+	[SerializeField] private PausePopUp m_pausePopUp;
 	[SerializeField] private GameObject m_timer;
 	[SerializeField] private Text m_timerText;
 	[SerializeField] private GameObject m_cancelWarning;
@@ -43,7 +43,7 @@ public class GameplayScreen : UI.Screen
 		m_playing = false;
 		m_timerRunning = false;
 		m_challengeComplete.gameObject.SetActive(false);
-		m_pausePopUp.SetActive(false);
+		m_pausePopUp.gameObject.SetActive(false);
 		m_timer.SetActive(false);
 		m_powerupTimer.InitTimer();
 
@@ -179,13 +179,13 @@ public class GameplayScreen : UI.Screen
 
 	public void OnPausePressed()
 	{
-		m_pausePopUp.SetActive(true);
+		m_pausePopUp.gameObject.SetActive(true);
 		GameplayEvents.SendGamePausedEvent(true);
 	}
 
 	public void OnResumePressed()
 	{
-		m_pausePopUp.SetActive(false);
+		m_pausePopUp.gameObject.SetActive(false);
 		Time.timeScale = 1f;
 		GameplayEvents.SendGamePausedEvent(false);
 	}

@@ -1,7 +1,8 @@
 /*
  * Stand-in for the inspector's wiring that names alone do not tell (shared/DESIGN.md, "The host"):
  * which of the game's components a prefab carries, which components the object a field points at
- * carries, which of those objects start inactive, and the slots an object holds. Only the entries a job needs.
+ * carries, which of those objects start inactive, the slots an object holds and
+ * what a button's click calls. Only the entries a job needs.
  */
 using System;
 using UnityEngine;
@@ -22,6 +23,7 @@ public static class Wiring
         // A map chunk holds a slot for each of its level tiles; a tile animates its states.
         Placeholder.s_fieldChildren["MapChunk.m_levelContainer"] = 3;
         Placeholder.s_fieldComponents["MapChunk.m_levelTileModel"] = new Type[] { typeof(UI.UIAnimator) };
+        Placeholder.s_buttonClicks["LevelTile.m_button"] = "OnPressedCell";
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
         Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");

@@ -7,8 +7,8 @@
  * a ScrollRect's content), an object field a blank asset,
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
  * Where the names do not tell which component a prefab or a field's object carries, the host's
- * wiring table says it (s_prefabs, s_fieldComponents), which objects start inactive and how many
- * blank slots an object holds.
+ * wiring table says it (s_prefabs, s_fieldComponents), which objects start inactive, how many
+ * blank slots an object holds and what a button's click calls.
  */
 using System;
 using System.Collections;
@@ -32,6 +32,9 @@ namespace UnityEngine
 
         /// <summary>And "Class.m_field" whose object the prefab holds inactive (a panel shown later).</summary>
         public static readonly HashSet<string> s_inactiveFields = new HashSet<string>();
+
+        /// <summary>And "Class.m_field" of a button -> the method of that class its click calls.</summary>
+        public static readonly Dictionary<string, string> s_buttonClicks = new Dictionary<string, string>();
 
         /// <summary>And "Class.m_field" -> how many blank children its object holds (slots a script fills).</summary>
         public static readonly Dictionary<string, int> s_fieldChildren = new Dictionary<string, int>();
@@ -119,6 +122,8 @@ namespace UnityEngine
                 object blank = Blank(type, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
+                if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(field.DeclaringType.Name + "." + field.Name, out string method))
+                    button.onClick.AddPersistentCall(clicked, method);
                 if (blank is Component holder && s_fieldChildren.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int slots))
                 {
                     for (int i = 0; i < slots; i++)

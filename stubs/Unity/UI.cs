@@ -18,7 +18,22 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent
     {
+        /// <summary>A call set in the inspector: a method of a component, kept (and cloned) with the event.</summary>
+        [Serializable]
+        internal class PersistentCall
+        {
+            public Object m_target;
+            public string m_method;
+        }
+
         private readonly List<UnityAction> m_listeners = new List<UnityAction>();
+
+        [SerializeField] private List<PersistentCall> m_persistentCalls = new List<PersistentCall>();
+
+        internal void AddPersistentCall(Object target, string method)
+        {
+            m_persistentCalls.Add(new PersistentCall { m_target = target, m_method = method });
+        }
 
         public void AddListener(UnityAction call)
         {
@@ -37,6 +52,11 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            foreach (PersistentCall call in m_persistentCalls.ToArray())
+            {
+                if (call.m_target)
+                    call.m_target.GetType().GetMethod(call.m_method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(call.m_target, null);
+            }
             foreach (UnityAction listener in m_listeners.ToArray())
                 listener();
         }

@@ -13,6 +13,30 @@ namespace Game.Tests
             return tile.transform.Find("button").GetComponent<Button>().interactable;
         }
 
+        private static void Press(LevelTile tile)
+        {
+            tile.transform.Find("button").GetComponent<Button>().Press();
+        }
+
+        [Fact]
+        public void AnUnlockedLevelStartsBehindItsStarTargetsAndALockedOneDoesNot()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetWorldSettings() != null && LevelManager.Instance.GetLevelSettings(false) != null);
+            ChallengeMapScreen map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+
+            Press(map.GetChunk(0).GetTile(1));
+            Assert.Same(map, global::UI.ScreenManager.Instance.GetCurrentScreen());
+
+            Press(map.GetChunk(0).GetTile(0));
+            Assert.IsType<GameplayScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
+            Assert.Equal(0, LevelManager.Instance.GetCurrentLevelIndex());
+            StarRequirementPopup targets = Object.FindObjectOfType<StarRequirementPopup>();
+            Assert.Equal("10", targets.transform.Find("text2StarRequirement").GetComponent<Text>().text);
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Assert.False(targets.gameObject.activeSelf);
+        }
+
         [Fact]
         public void AStarGateOpensOnlyWhenEnoughStarsAreHeld()
         {

@@ -15,6 +15,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALevelPausesResumesRetriesAndQuitsToTheMap()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+
+            Program.Run("tap", "GameplayScreen.OnPausePressed");
+            Program.Run("tap", "PausePopUp.OnAnimationFinished");
+            Assert.Equal(0f, Time.timeScale);
+            Program.Run("tap", "GameplayScreen.OnResumePressed");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(Object.FindObjectOfType<PausePopUp>());
+
+            Arena played = screen.GetArena();
+            Program.Run("tap", "GameplayScreen.OnRetryPressed");
+            Assert.True(played == null);
+            Assert.NotNull(screen.GetArena());
+            Assert.True(Object.FindObjectOfType<StarRequirementPopup>().gameObject.activeSelf);
+
+            Program.Run("tap", "GameplayScreen.OnQuitPressed");
+            Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
+            Assert.Empty(Object.FindObjectsOfType<Arena>());
+        }
+
+        [Fact]
         public void ALevelPlaysToItsEndWithItsStarsKeptUploadedAndXPGiven()
         {
             MainScene.Load(false);
