@@ -41,6 +41,13 @@ public class DravoviaBootstrap : Bootstrap
 		DravoviaScreenManager.ReplaceAllScreens(ScreenID.START_SCREEN);
 	}
 
+	/// <summary>The rate-us prompt waits for the game's challenge list, the map.</summary>
+	protected override void InitRateAppManager()
+	{
+		base.InitRateAppManager();
+		RateAppManager.Instance.SetPopupScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+	}
+
 	protected override void InitAdsManager()
 	{
 		slowDevice = SlowDeviceCheck.IsSlowDevice();

@@ -97,9 +97,13 @@ namespace UnityEngine
             return operation;
         }
 
+        /// <summary>As in Unity, the array is made of the type asked for, so it can be cast to it.</summary>
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            return Engine.AllObjects(type).ToArray();
+            Object[] found = Engine.AllObjects(type).ToArray();
+            Array typed = Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return (Object[])typed;
         }
     }
 }
