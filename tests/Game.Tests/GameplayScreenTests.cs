@@ -15,6 +15,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATimedLevelEndsWhenItsTimeRunsOut()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            screen.Configure(LevelManager.Instance.LoadChallengeLevel(2, 0, false));
+            Assert.Equal("30", Object.FindObjectOfType<StarRequirementPopup>().transform.Find("timerText").GetComponent<UnityEngine.UI.Text>().text);
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+
+            Engine.Frames(29 * 60);
+            Assert.Null(Object.FindObjectOfType<ChallengeComplete>());
+            Engine.Frames(2 * 60);
+            Assert.NotNull(Object.FindObjectOfType<ChallengeComplete>());
+            Assert.Equal(0, ChallengesDataManager.Instance.GetLevelStars(LevelManager.Instance.GetCurrentCup().Identifier, 2));
+        }
+
+        [Fact]
         public void ALevelPausesResumesRetriesAndQuitsToTheMap()
         {
             MainScene.Load(false);
