@@ -6,11 +6,15 @@ namespace Game.Tests
 {
     public class RateAppManagerTests : ServerTest
     {
+        /// <summary>The game starts and the remote config arrives (the rate-us rules register then).</summary>
         private void StartGame()
         {
+            bool arrived = false;
+            System.Action settingsArrived = () => arrived = true;
+            global::Evrario.Utils.EvrarioEvents.GameSettingsUpdated += settingsArrived;
             MainScene.Load(false);
-            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null
-                && DravoviaGameSettingsManager.Instance.GetGameSettings().ratingsSettings.ratingChallenges == 1);
+            RunUntil(() => arrived && LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
+            global::Evrario.Utils.EvrarioEvents.GameSettingsUpdated -= settingsArrived;
         }
 
         /// <summary>From the map: the first level won with every ball in the cup, then back to the map.</summary>
