@@ -4,7 +4,7 @@
  * when the cup reaches the finish, when a timed level's time runs out, or when no ball is left:
  * the stars are kept and uploaded, the difficulty follows the result, XP is given for the balls
  * saved beyond the level's best, and the result panel shows. Pause holds the level; retry builds it
- * again; quit goes back to the menu.
+ * again; quit goes back to the menu. An action that finds no connection shows the no-connection popup.
  */
 using Core.Analytics;
 using Core.Utils;
@@ -49,6 +49,8 @@ public class GameplayScreen : UI.Screen
 
 		GameplayEvents.LevelFinished -= HandleLevelFinished;
 		GameplayEvents.LevelFinished += HandleLevelFinished;
+		GameplayEvents.ShowNoConnection -= HandleShowNoConnection;
+		GameplayEvents.ShowNoConnection += HandleShowNoConnection;
 
 		if (isEndless || isTutorial || arena.level == null)
 		{
@@ -130,6 +132,12 @@ public class GameplayScreen : UI.Screen
 		// Every ball has fallen out of the level: nothing can reach the finish any more.
 		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && m_arena.GetComponentsInChildren<Ball>().Length == 0 && m_arena.cup.GetNumBallsInCup() == 0)
 			EndLevel(0);
+	}
+
+	private void HandleShowNoConnection(bool show)
+	{
+		if (show)
+			PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
 	}
 
 	private void HandleLevelFinished()
@@ -224,6 +232,7 @@ public class GameplayScreen : UI.Screen
 	protected override void OnDestroy()
 	{
 		GameplayEvents.LevelFinished -= HandleLevelFinished;
+		GameplayEvents.ShowNoConnection -= HandleShowNoConnection;
 		base.OnDestroy();
 	}
 }

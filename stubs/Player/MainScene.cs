@@ -91,6 +91,7 @@ public static class MainScene
     /// <summary>The scene objects that hold the content: the theme manager with these cups, and the level manager.</summary>
     public static void LoadContent(params string[] cups)
     {
+        Wiring.Apply();
         GameObject scene = new GameObject("Scene");
         scene.SetActive(false);
         List<InventoryItemAccessor> items = cups.Select((id, i) => Item("cup_" + id, "cup", i == 0, CupPrefab(id))).ToList();
@@ -115,6 +116,7 @@ public static class MainScene
         Set(levels, "m_ftueLevel", Asset<FtueLevel>("FtueLevel"));
         Set(levels, "m_ftueBall", Asset<Ball>("FtueBall").gameObject);
         GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
         camera.transform.SetParent(scene.transform, false);
         Set(levels, "m_camera", camera.AddComponent<CameraTracker>());
@@ -135,7 +137,6 @@ public static class MainScene
     /// <summary>The whole scene, as the game starts: the content, then the bootstrap.</summary>
     public static void Load(bool debug, params string[] cups)
     {
-        Wiring.Apply();
         LoadContent(cups.Length > 0 ? cups : s_cups);
         GameObject root = new GameObject("Bootstrap");
         root.SetActive(false);

@@ -14,6 +14,8 @@ public static class Wiring
     {
         // The consent popup's link texts are buttons.
         Placeholder.s_fieldComponents["PopUpGDPR.m_link"] = new Type[] { typeof(Button) };
+        // A challenge arena's spout offers extra balls.
+        Placeholder.s_fieldComponents["Arena.m_centralSpout"] = new Type[] { typeof(ChallengeSpout) };
         // A level prefab is a level with its finish line.
         Placeholder.s_prefabs["Levels/"] = new Type[] { typeof(Level), typeof(Finish), typeof(Collider2D) };
         // The gameplay screen's panels show when the level asks.

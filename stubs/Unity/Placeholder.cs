@@ -119,7 +119,10 @@ namespace UnityEngine
                         FillObject(value, owner, depth - 1);
                     continue;
                 }
-                object blank = Blank(type, field.Name, owner, depth);
+                // The wiring may name a subclass of the field's type that the prefab holds.
+                string wiredKey = field.DeclaringType.Name + "." + field.Name;
+                Type wiredType = s_fieldComponents.TryGetValue(wiredKey, out Type[] wiredTypes) && type.IsAssignableFrom(wiredTypes[0]) ? wiredTypes[0] : type;
+                object blank = Blank(wiredType, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
                 if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(field.DeclaringType.Name + "." + field.Name, out string method))

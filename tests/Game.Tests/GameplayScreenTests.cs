@@ -55,6 +55,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheExtraBallsSpoutGivesBallsForAVideoAndOfflineShowsNoConnection()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
+            // Two challenges were played since the last offer; the third gets one.
+            global::Core.Utils.SaveDataManager.SetInt("session_challenges_played", 2);
+            ChallengeMapScreen map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            map.GetChunk(0).GetTile(0).transform.Find("button").GetComponent<UnityEngine.UI.Button>().Press();
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Engine.Frames(60);
+            Arena arena = ((GameplayScreen)global::UI.ScreenManager.Instance.GetCurrentScreen()).GetArena();
+            Assert.Equal(MainScene.BALLS, arena.GetComponentsInChildren<Ball>().Length);
+            Assert.True(Object.FindObjectOfType<ChallengeSpout>().transform.Find("videoButton").gameObject.activeSelf);
+
+            System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
+            try
+            {
+                Program.Run("tap", "ChallengeSpout.OnSpoutPressed", "0");
+                Assert.NotNull(Object.FindObjectOfType<PopupNoConnection>());
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+            }
+
+            Program.Run("tap", "ChallengeSpout.OnSpoutPressed", "0");
+            Engine.Frames(60);
+            Assert.Equal(2 * MainScene.BALLS, arena.GetComponentsInChildren<Ball>().Length);
+        }
+
+        [Fact]
         public void ALevelPausesResumesRetriesAndQuitsToTheMap()
         {
             MainScene.Load(false);
