@@ -14,6 +14,11 @@ public static class Wiring
     {
         // The consent popup's link texts are buttons.
         Placeholder.s_fieldComponents["PopUpGDPR.m_link"] = new Type[] { typeof(Button) };
+        // The level list and the gameplay screen it opens.
+        Placeholder.s_prefabs["Prefabs/Screens/ChallengeLevelSelectScreen"] = new Type[] { typeof(ChallengeScreen) };
+        Placeholder.s_fieldPrefabs["ChallengeScreen.m_gameplayScreen"] = "Prefabs/Screens/GameplayScreen";
+        Placeholder.s_fieldPrefabs["ChallengeScreen.m_buttonLevelPrefab"] = "Prefabs/UI/LevelCell";
+        Placeholder.s_prefabs["Prefabs/UI/LevelCell"] = new Type[] { typeof(LevelCell), typeof(UI.UIAnimator) };
         // A challenge arena's spout offers extra balls.
         Placeholder.s_fieldComponents["Arena.m_centralSpout"] = new Type[] { typeof(ChallengeSpout) };
         // A level prefab is a level with its finish line.

@@ -33,6 +33,9 @@ namespace UnityEngine
         /// <summary>And "Class.m_field" whose object the prefab holds inactive (a panel shown later).</summary>
         public static readonly HashSet<string> s_inactiveFields = new HashSet<string>();
 
+        /// <summary>And "Class.m_field" -> the path of the prefab it points at.</summary>
+        public static readonly Dictionary<string, string> s_fieldPrefabs = new Dictionary<string, string>();
+
         /// <summary>And "Class.m_field" of a button -> the method of that class its click calls.</summary>
         public static readonly Dictionary<string, string> s_buttonClicks = new Dictionary<string, string>();
 
@@ -122,7 +125,7 @@ namespace UnityEngine
                 // The wiring may name a subclass of the field's type that the prefab holds.
                 string wiredKey = field.DeclaringType.Name + "." + field.Name;
                 Type wiredType = s_fieldComponents.TryGetValue(wiredKey, out Type[] wiredTypes) && type.IsAssignableFrom(wiredTypes[0]) ? wiredTypes[0] : type;
-                object blank = Blank(wiredType, field.Name, owner, depth);
+                object blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
                 if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(field.DeclaringType.Name + "." + field.Name, out string method))

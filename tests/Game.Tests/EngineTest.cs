@@ -23,6 +23,8 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_dataPath);
             Engine.Reset();
+            // The prefabs as the host wires them, whatever ran before.
+            Wiring.Apply();
             // A new run of the app: no popup counted, none listening to the back key.
             typeof(PopupBase).GetField("s_popupsActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             typeof(PopupBase).GetField("s_popupPending", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);

@@ -69,13 +69,13 @@ namespace Game.Tests.UI
             MenuObserver.Instance.RegisterInterests(new MenuObserver.Observer
             {
                 observerInterface = this,
-                interests = new[] { MenuObserver.GenerateInterest(ScreenID.CHALLENGES_SCREEN, MenuObserver.Triggers.SESSIONS_SINCE_RATING_NOT_NOW, data: "rate") }
+                interests = new[] { MenuObserver.GenerateInterest(ScreenID.SHOP_SCREEN, MenuObserver.Triggers.SESSIONS_SINCE_RATING_NOT_NOW, data: "rate") }
             });
             MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.SESSIONS_SINCE_RATING_NOT_NOW, 3);
             DravoviaScreenManager.PushScreen(ScreenID.START_SCREEN);
             Assert.Empty(m_notified);
 
-            DravoviaScreenManager.PushScreen(ScreenID.CHALLENGES_SCREEN);
+            DravoviaScreenManager.PushScreen(ScreenID.SHOP_SCREEN);
             Assert.Equal(new object[] { "rate" }, m_notified);
         }
     }
