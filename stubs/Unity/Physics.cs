@@ -1,6 +1,7 @@
 /*
  * Stand-in for Unity's physics types. Bodies, colliders and materials keep the values set on them
- * and simulate nothing; queries answer as an empty world does (a raycast hits nothing). Collisions
+ * and simulate nothing (a force only changes a body's velocity); queries answer as an empty world
+ * does (a raycast hits nothing). Collisions
  * and triggers reach the game only when the host delivers them (OnCollisionEnter2D and friends),
  * building the Collision2D or Collision it passes.
  */
@@ -50,16 +51,24 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
+        /// <summary>Nothing moves the body, but a push changes its velocity: a force over one physics step,
+        /// an impulse at once.</summary>
         public void AddForce(Vector2 force)
         {
+            AddForce(force, ForceMode2D.Force);
         }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
+            if (isKinematic)
+                return;
+            velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
         }
 
+        /// <summary>As AddForce; the body does not turn.</summary>
         public void AddForceAtPosition(Vector2 force, Vector2 position)
         {
+            AddForce(force);
         }
     }
 
