@@ -50,6 +50,7 @@ public class BossHand : Core.Utils.BaseBehaviour
     private Cup m_cup;
 
     private bool m_paused;
+    private Coroutine m_destroyTargets;
 
     public void Configure(DravoviaLevel.BossSettings settings, Shape[] levelBlocks, float targetHeight, Cup cup)
     {
@@ -147,7 +148,7 @@ public class BossHand : Core.Utils.BaseBehaviour
         if (m_targets.Count > 0)
         {
             m_target = m_targets[0];
-            StartCoroutine(DestroyTargets());
+            m_destroyTargets = StartCoroutine(DestroyTargets());
         }
         else
         {
@@ -253,8 +254,8 @@ public class BossHand : Core.Utils.BaseBehaviour
                 OnReachedTarget();
 
                 timer = 0;
-                // After the last target of a batch m_target stays null, so the coroutine waits
-                // here until a later batch sets it.
+                // After the last target of a batch the coroutine has been stopped and ends at
+                // this wait; the next batch starts its own.
                 while (m_target == null)
                 {
                     yield return null;
@@ -291,7 +292,7 @@ public class BossHand : Core.Utils.BaseBehaviour
         if (index == m_targets.Count - 1)
         {
             // Set up the next set of targets to destroy.
-            StopCoroutine(DestroyTargets());
+            StopCoroutine(m_destroyTargets);
             // After the last block in the batch, the next round is scheduled after a random
             // cooldown.
             Invoke(SetNewTargets, GetCooldown());

@@ -86,6 +86,37 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBossTapsBlocksBelowTheCupAndWaitsWhileAnAdShows()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
+            // The level's blocks, below the cup.
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject block = new GameObject("Block");
+                block.AddComponent<Collider2D>();
+                block.AddComponent<Rigidbody2D>();
+                block.AddComponent<Shape>();
+                block.transform.position = new Vector3(i, -2, 0);
+            }
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            Arena arena = LevelManager.Instance.LoadChallengeLevel(4, 0, false);
+            screen.Configure(arena);
+            Assert.NotNull(arena.GetComponentInChildren<BossHand>());
+
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            // An ad covers the game: the boss waits.
+            global::Core.Events.AdEvents.SendAdStartedShowEvent();
+            Engine.Frames(10 * 60);
+            Assert.Equal(3, Object.FindObjectsOfType<Shape>().Length);
+
+            global::Core.Events.AdEvents.SendAdShownEvent();
+            Engine.Frames(30 * 60);
+            Assert.True(Object.FindObjectsOfType<Shape>().Length < 3);
+        }
+
+        [Fact]
         public void ALevelPausesResumesRetriesAndQuitsToTheMap()
         {
             MainScene.Load(false);

@@ -18,6 +18,9 @@ namespace Game.Tests.Evrario.Market
             RunUntil(() => ProductManager.Instance.GetProduct("cup_star") != null
                 && InventoryItemManager.Instance.GetInventoryItems() != null
                 && BankManager.Instance.GetBalance("coins") == 100);
+            // The player's inventory comes in its own answer, which nothing shows until it holds an item.
+            System.Diagnostics.Stopwatch settle = System.Diagnostics.Stopwatch.StartNew();
+            RunUntil(() => settle.ElapsedMilliseconds > 300);
         }
 
         private void Finished(Product product, ProductManager.PurchaseResult result)
