@@ -2,7 +2,7 @@
  * Stand-in for the Unity player (shared/DESIGN.md, "The host"): it loads the main scene, runs the
  * player loop (the engine stand-in prints the game's log), and reads one command a line on stdin,
  * standing in for the touch screen and the physics engine:
- *   frames N                     run N frames
+ *   frames N                     run N frames, 60 a second
  *   show                         print the active objects with their texts
  *   tap Type.Method [arg]        call the method on the active component of that type, as a button does
  *   touch Type                   OnMouseDown on it
@@ -49,7 +49,12 @@ public static class Program
         switch (words[0])
         {
             case "frames":
-                Engine.Frames(int.Parse(words[1]));
+                // At the player's frame rate, so the network has its time as on a device.
+                for (int i = int.Parse(words[1]); i > 0; i--)
+                {
+                    Engine.Frame();
+                    System.Threading.Thread.Sleep(1000 / 60);
+                }
                 break;
             case "show":
                 Show();

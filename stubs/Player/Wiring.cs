@@ -29,7 +29,8 @@ public static class Wiring
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_pausePopUp");
         // A map chunk holds a slot for each of its level tiles; a tile animates its states.
         Placeholder.s_fieldChildren["MapChunk.m_levelContainer"] = 3;
-        Placeholder.s_fieldComponents["MapChunk.m_levelTileModel"] = new Type[] { typeof(UI.UIAnimator) };
+        Placeholder.s_fieldPrefabs["MapChunk.m_levelTileModel"] = "Prefabs/UI/LevelTile";
+        Placeholder.s_prefabs["Prefabs/UI/LevelTile"] = new Type[] { typeof(LevelTile), typeof(UI.UIAnimator) };
         Placeholder.s_buttonClicks["LevelTile.m_button"] = "OnPressedCell";
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
