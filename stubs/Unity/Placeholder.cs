@@ -72,13 +72,8 @@ namespace UnityEngine
                 if (component != null && component.IsAbstract)
                     return null;
                 GameObject prefab = Prefab(name, component);
-                foreach (Type extra in wired ?? new Type[0])
-                {
-                    if (prefab.GetComponent(extra) == null)
-                        prefab.AddComponent(extra);
-                }
                 if (wired != null)
-                    Fill(prefab, DEPTH);
+                    AddComponents(prefab, wired, DEPTH);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(component);
             }
             if (type.IsAbstract)
@@ -128,25 +123,29 @@ namespace UnityEngine
                 object blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
-                if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(field.DeclaringType.Name + "." + field.Name, out string method))
+                if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(wiredKey, out string method))
                     button.onClick.AddPersistentCall(clicked, method);
-                if (blank is Component holder && s_fieldChildren.TryGetValue(field.DeclaringType.Name + "." + field.Name, out int slots))
+                if (blank is Component holder && s_fieldChildren.TryGetValue(wiredKey, out int slots))
                 {
                     for (int i = 0; i < slots; i++)
                         new GameObject("slot" + i, holder.gameObject.m_isAsset, typeof(RectTransform)).transform.SetParent(holder.transform, false);
                 }
-                if (s_inactiveFields.Contains(field.DeclaringType.Name + "." + field.Name))
+                if (s_inactiveFields.Contains(wiredKey))
                     (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
-                if (blank is Component made && s_fieldComponents.TryGetValue(field.DeclaringType.Name + "." + field.Name, out Type[] components))
-                {
-                    foreach (Type component in components)
-                    {
-                        if (made.gameObject.GetComponent(component) == null)
-                            made.gameObject.AddComponent(component);
-                    }
-                    Fill(made.gameObject, depth - 1);
-                }
+                if (blank is Component made && wiredTypes != null)
+                    AddComponents(made.gameObject, wiredTypes, depth - 1);
             }
+        }
+
+        /// <summary>Adds the wired components an object lacks, then fills their fields.</summary>
+        private static void AddComponents(GameObject go, Type[] components, int depth)
+        {
+            foreach (Type component in components)
+            {
+                if (go.GetComponent(component) == null)
+                    go.AddComponent(component);
+            }
+            Fill(go, depth);
         }
 
         private static object Blank(Type type, string name, GameObject owner, int depth)
