@@ -77,7 +77,6 @@ public class LegacySaveSystem : MonoSingleton<LegacySaveSystem>
 
     private void MigrateData()
     {
-        Cup[] player_cups = LevelManager.Instance.GetCups(false);
         for (int i = 0; i < s_migration.Length; ++i)
         {
             string cupId = s_migration[i];
