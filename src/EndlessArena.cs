@@ -1,7 +1,8 @@
 /*
  * The endless mode's arena: blocks picked at random are stacked downward below the cup, always a
  * screen ahead of the camera as it descends, and leave the list once cleared. A power-up can pop
- * every shape down to a depth, or send the endless spout with more balls.
+ * every shape down to a depth, or send the endless spout with more balls. The score is the depth
+ * the cup has reached.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -44,6 +45,11 @@ public class EndlessArena : Arena
 			m_stackDepth += Mathf.Max(block.GetHeight(), 1);
 			m_blocksInPlay.Add(block);
 		}
+	}
+
+	public int GetScore()
+	{
+		return Mathf.Max(0, (int)-m_cup.transform.localPosition.y);
 	}
 
 	public void RemoveBlock(EndlessBlock block)

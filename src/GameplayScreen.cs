@@ -5,15 +5,24 @@
  * the stars are kept and uploaded, the difficulty follows the result, XP is given for the balls
  * saved beyond the level's best, and the result panel shows. Pause holds the level; retry builds it
  * again; quit goes back to the menu. An action that finds no connection shows the no-connection popup.
+ * An endless game starts with the bonus spinner when online, scores the depth the cup has reached,
+ * shows the next leaderboard score to beat, and at its end keeps a beaten high score and posts the
+ * score to the leaderboard.
  */
+using System.Collections;
+using System.Collections.Generic;
 using Core.Analytics;
 using Core.Utils;
 using Core.XP;
+using EvrarioObjects;
+using FenvaDex;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class GameplayScreen : UI.Screen
+public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 {
+	private const string TIMES_HIGHSCORE_BEATEN = "times_highscore_beaten";
+
 	[SerializeField] private StarRequirementPopup m_starRequirementPopup;
 	[SerializeField] private StarRequirementWidget m_starRequirementWidget;
 	[SerializeField] private ChallengeComplete m_challengeComplete;
@@ -22,13 +31,20 @@ public class GameplayScreen : UI.Screen
 	[SerializeField] private Text m_timerText;
 	[SerializeField] private GameObject m_cancelWarning;
 	[SerializeField] private PowerupTimer m_powerupTimer;
+	[SerializeField] private BonusSpinner m_bonusSpinner;
+	[SerializeField] private Text m_scoreText;
+	[SerializeField] private MilestoneWidget m_milestoneWidget;
 
 	private Arena m_arena;
 	private bool m_isAR;
+	private bool m_isEndless;
 	private bool m_isRetry;
 	private bool m_playing;
 	private bool m_timerRunning;
 	private float m_timeLeft;
+	private LeaderboardServer m_leaderboardServer;
+	/// <summary>The leaderboard's scores, high to low: the milestones of an endless game.</summary>
+	private List<HighScoreObject> m_milestones = new List<HighScoreObject>();
 
 	public Arena GetArena()
 	{
@@ -39,6 +55,7 @@ public class GameplayScreen : UI.Screen
 	{
 		m_arena = arena;
 		m_isAR = isAR;
+		m_isEndless = isEndless;
 		m_isRetry = isRetry;
 		m_playing = false;
 		m_timerRunning = false;
@@ -46,13 +63,26 @@ public class GameplayScreen : UI.Screen
 		m_pausePopUp.gameObject.SetActive(false);
 		m_timer.SetActive(false);
 		m_powerupTimer.InitTimer();
+		PowerUps.Instance.Configure(arena, this, m_powerupTimer);
+		m_scoreText.gameObject.SetActive(isEndless);
+		m_milestoneWidget.gameObject.SetActive(false);
 
 		GameplayEvents.LevelFinished -= HandleLevelFinished;
 		GameplayEvents.LevelFinished += HandleLevelFinished;
 		GameplayEvents.ShowNoConnection -= HandleShowNoConnection;
 		GameplayEvents.ShowNoConnection += HandleShowNoConnection;
 
-		if (isEndless || isTutorial || arena.level == null)
+		if (isEndless)
+		{
+			m_leaderboardServer = new LeaderboardServer(this);
+			m_leaderboardServer.GetLeaderboard();
+			if (UnityEngine.Application.internetReachability != NetworkReachability.NotReachable)
+				m_bonusSpinner.gameObject.SetActive(true);
+		}
+
+		bool hasStars = !isEndless && !isTutorial && arena.level != null;
+		m_starRequirementWidget.gameObject.SetActive(hasStars);
+		if (!hasStars)
 		{
 			StartPlay();
 			return;
@@ -81,7 +111,8 @@ public class GameplayScreen : UI.Screen
 	{
 		m_playing = true;
 		GameplayEvents.SendShapeInteractionEvent(true);
-		Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
+		if (!m_isEndless)
+			Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
 		if (m_timeLeft > 0f)
 		{
 			m_timer.SetActive(true);
@@ -121,6 +152,9 @@ public class GameplayScreen : UI.Screen
 		if (!m_playing || m_arena == null)
 			return;
 
+		if (m_isEndless)
+			UpdateScore();
+
 		if (m_timerRunning)
 		{
 			m_timeLeft = Mathf.Max(0f, m_timeLeft - Time.deltaTime);
@@ -132,6 +166,34 @@ public class GameplayScreen : UI.Screen
 		// Every ball has fallen out of the level: nothing can reach the finish any more.
 		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && m_arena.GetComponentsInChildren<Ball>().Length == 0 && m_arena.cup.GetNumBallsInCup() == 0)
 			EndLevel(0);
+	}
+
+	/// <summary>The depth the endless cup has reached; past the milestone shown, the next one to beat shows.</summary>
+	private void UpdateScore()
+	{
+		int score = ((EndlessArena)m_arena).GetScore();
+		m_scoreText.text = score.ToString();
+		if (!m_milestoneWidget.gameObject.activeSelf || score >= m_milestoneWidget.GetDistance())
+			ShowNextMilestone(score);
+	}
+
+	private void ShowNextMilestone(int score)
+	{
+		int next = m_milestones.FindLastIndex(s => s.score > score);
+		m_milestoneWidget.gameObject.SetActive(next >= 0);
+		if (next >= 0)
+			m_milestoneWidget.Configure(m_milestones[next], next == 0);
+	}
+
+	public void LeaderboardSuccess(List<HighScoreObject> scores)
+	{
+		m_milestones = scores;
+		if (m_playing && m_isEndless)
+			ShowNextMilestone(((EndlessArena)m_arena).GetScore());
+	}
+
+	public void LeaderboardFail(Hashtable error)
+	{
 	}
 
 	private void HandleShowNoConnection(bool show)
@@ -180,9 +242,29 @@ public class GameplayScreen : UI.Screen
 			}
 			levels.SetJustPlayedLevel(level);
 		}
+		else if (m_isEndless)
+		{
+			EndEndless();
+		}
 
 		m_challengeComplete.gameObject.SetActive(true);
 		m_challengeComplete.Initialise(stars, m_isAR, stars == m_arena.level?.GetStarReward(int.MaxValue));
+	}
+
+	/// <summary>A beaten high score is kept for the cup and counted; the score goes to the leaderboard.</summary>
+	private void EndEndless()
+	{
+		string cup = LevelManager.Instance.GetCurrentCup().Identifier;
+		int score = ((EndlessArena)m_arena).GetScore();
+		Dispatcher.SendEvent(Events.DRAVOVIA_ENDLESS_STATS, "score", score);
+		if (score > DravoviaSaveManager.Instance.GetEndlessScore(cup))
+		{
+			DravoviaSaveManager.Instance.SetEndlessScore(score, cup);
+			int beaten = SaveDataManager.GetInt(TIMES_HIGHSCORE_BEATEN, 0) + 1;
+			SaveDataManager.SetInt(TIMES_HIGHSCORE_BEATEN, beaten);
+			MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.TIMES_HIGHSCORE_BEATEN, beaten);
+		}
+		m_leaderboardServer.PostLeaderboardData(score);
 	}
 
 	public void OnPausePressed()
@@ -203,6 +285,11 @@ public class GameplayScreen : UI.Screen
 		Dispatcher.SendEvent(Events.ADVENTURE_RETRY);
 		Time.timeScale = 1f;
 		ClearLevel();
+		if (m_isEndless)
+		{
+			Configure(LevelManager.Instance.LoadEndlessLevel(), false, true, true);
+			return;
+		}
 		Arena arena = LevelManager.Instance.ReloadLevel();
 		Configure(arena, m_isAR, false, true);
 		TryShowExtraBalls();
@@ -215,7 +302,7 @@ public class GameplayScreen : UI.Screen
 		Time.timeScale = 1f;
 		ClearLevel();
 		LevelManager.Instance.RemoveBackground();
-		DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+		DravoviaScreenManager.ReplaceScreen(m_isEndless ? ScreenID.ENDLESS_CUP_SELECTION_SCREEN : ScreenID.CHALLENGES_MAP_SCREEN);
 	}
 
 	private void ClearLevel()

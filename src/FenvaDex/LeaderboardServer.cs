@@ -66,13 +66,14 @@ namespace FenvaDex
 
         public void GetLeaderboardSuccessCallback(ResponseObjectHandler objHandler)
         {
-            // The hit at index 0 is appended to the end of the helper list, and the sort then
-            // moves it to its place by score.
+            // The hit at index 0, the player's own score when there is one, is appended to the end
+            // of the helper list, and the sort then moves it to its place by score.
             HighScoreObject highScore = objHandler.GetHitFromIndex<HighScoreObject>(0);
             List<HighScoreObject> helperObjects = objHandler.GetHelperObjects<HighScoreObject>();
             // Add changes the list that GetHelperObjects returned, and leaderboards refers to that
             // same list rather than a copy.
-            helperObjects.Add(highScore);
+            if (highScore != null)
+                helperObjects.Add(highScore);
             List<HighScoreObject> leaderboards = helperObjects;
 
             leaderboards.Sort(SortByScore);
@@ -126,7 +127,8 @@ namespace FenvaDex
         {
             HighScoreObject highScore = objHandler.GetHitFromIndex<HighScoreObject>(0);
             List<HighScoreObject> helperObjects = objHandler.GetHelperObjects<HighScoreObject>();
-            helperObjects.Add(highScore);
+            if (highScore != null)
+                helperObjects.Add(highScore);
             List<HighScoreObject> leaderboards = helperObjects;
             leaderboards.Sort(SortByScore);
             m_delegate.LeaderboardSuccess(leaderboards);

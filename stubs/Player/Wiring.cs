@@ -35,5 +35,14 @@ public static class Wiring
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
         Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");
+        // Endless mode: the cup selection's gameplay screen; at an endless start the gameplay screen
+        // shows its bonus spinner, whose carousel has slots and an item for each power-up.
+        Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_gameplayScreen"] = "Prefabs/Screens/GameplayScreen";
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_bonusSpinner");
+        Placeholder.s_fieldChildren["BonusSpinner.m_carouselContainers"] = 3;
+        Placeholder.s_fieldChildren["BonusSpinner.m_powerupSprites"] = 8;
+        Placeholder.s_fieldChildren["BonusSpinner.m_powerupPrefabs"] = 8;
+        // A cup's lid, shown by its power-up, animates away.
+        Placeholder.s_fieldComponents["Cup.m_lid"] = new Type[] { typeof(Animator) };
     }
 }

@@ -39,7 +39,8 @@ namespace UnityEngine
         /// <summary>And "Class.m_field" of a button -> the method of that class its click calls.</summary>
         public static readonly Dictionary<string, string> s_buttonClicks = new Dictionary<string, string>();
 
-        /// <summary>And "Class.m_field" -> how many blank children its object holds (slots a script fills).</summary>
+        /// <summary>And "Class.m_field" -> how many blank children its object holds (slots a script fills), or
+        /// for an array, how many blank elements it holds.</summary>
         public static readonly Dictionary<string, int> s_fieldChildren = new Dictionary<string, int>();
 
         private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
@@ -121,6 +122,13 @@ namespace UnityEngine
                 string wiredKey = field.DeclaringType.Name + "." + field.Name;
                 Type wiredType = s_fieldComponents.TryGetValue(wiredKey, out Type[] wiredTypes) && type.IsAssignableFrom(wiredTypes[0]) ? wiredTypes[0] : type;
                 object blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
+                if (type.IsArray && s_fieldChildren.TryGetValue(wiredKey, out int elements))
+                {
+                    Array array = Array.CreateInstance(type.GetElementType(), elements);
+                    for (int i = 0; i < elements; i++)
+                        array.SetValue(Blank(type.GetElementType(), field.Name + i, owner, depth), i);
+                    blank = array;
+                }
                 if (blank != null)
                     field.SetValue(target, blank);
                 if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(wiredKey, out string method))
@@ -132,8 +140,9 @@ namespace UnityEngine
                 }
                 if (s_inactiveFields.Contains(wiredKey))
                     (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
-                if (blank is Component made && wiredTypes != null)
-                    AddComponents(made.gameObject, wiredTypes, depth - 1);
+                GameObject madeObject = blank as GameObject ?? (blank as Component)?.gameObject;
+                if (madeObject != null && wiredTypes != null)
+                    AddComponents(madeObject, wiredTypes, depth - 1);
             }
         }
 

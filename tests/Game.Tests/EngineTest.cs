@@ -29,6 +29,12 @@ namespace Game.Tests
             typeof(PopupBase).GetField("s_popupsActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0);
             typeof(PopupBase).GetField("s_popupPending", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
             typeof(GeneralEvents).GetField("SystemBackPressed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            // Nothing of an earlier run listens to the gameplay's or the framework's events.
+            foreach (Type events in new[] { typeof(GameplayEvents), typeof(global::Evrario.Utils.EvrarioEvents) })
+            {
+                foreach (EventInfo staticEvent in events.GetEvents())
+                    events.GetField(staticEvent.Name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
             Application.logMessageReceived += OnLog;
             // As the bootstrap does first.
             Debugger.Init(typeof(SharedSystems.Systems));

@@ -1,6 +1,6 @@
 /*
  * What the game learns about the device: the country it is set to, told once it is asked for
- * (RequestProductLocale, when the player's record has no country yet).
+ * (RequestProductLocale, when the player's record has no country yet), and its language.
  */
 using System;
 using System.Globalization;
@@ -17,6 +17,12 @@ namespace Core.Utils
             string country = CultureInfo.CurrentCulture.Name.Length == 0 ? null : new RegionInfo(CultureInfo.CurrentCulture.Name).TwoLetterISORegionName;
             if (!string.IsNullOrEmpty(country))
                 RecievedCountryCode?.Invoke(country);
+        }
+
+        /// <summary>The device's language, as a language tag ("en-GB").</summary>
+        public string GetLanguageCode()
+        {
+            return CultureInfo.CurrentUICulture.Name;
         }
     }
 }

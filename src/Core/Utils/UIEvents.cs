@@ -21,5 +21,13 @@ namespace Core.Utils
 
         /// <summary>The XP reward screen was closed; the XP bar goes on filling.</summary>
         public static event Action XPRewardClosed;
+
+        public static void SendXPRewardClosed()
+        {
+            if (UIEvents.XPRewardClosed != null)
+            {
+                UIEvents.XPRewardClosed();
+            }
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Game.Tests.Evrario
             leaderboard.GetLeaderboard("daily");
             leaderboard.GetLeaderboard("weekly");
             RunUntil(() => m_answers.Count == 3);
-            Assert.Equal(new[] { "scores 1", "scores 1", "failed network" }, m_answers);
+            Assert.Equal(new[] { "scores 0", "scores 0", "failed network" }, m_answers);
         }
 
         [Fact]

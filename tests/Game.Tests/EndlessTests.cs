@@ -1,0 +1,116 @@
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class EndlessTests : ServerTest, MenuObserver.IDelegate
+    {
+        private object m_notified;
+
+        public EndlessTests()
+        {
+            // The server's config offers the spinner's lid alone, for three seconds.
+            JsonObject content = (JsonObject)typeof(Store).GetField("m_content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_server.Store);
+            content["remote_config"]["powerUpInfos"] = JsonNode.Parse("[{\"name\": \"CupLid\", \"probability\": 1, \"quantity\": 3, \"description\": \"BonusSpinner.CupLid\"}]");
+        }
+
+        void MenuObserver.IDelegate.Notify(object data)
+        {
+            m_notified = data;
+        }
+
+        /// <summary>Once the server's config is in, from the start screen: the endless cup selection, then play, past the bonus spinner.</summary>
+        private GameplayScreen PlayEndless()
+        {
+            RunUntil(() => DravoviaGameSettingsManager.Instance.GetGameSettings().powerUpInfos.Length == 1);
+            Program.Run("tap", "StartScreen.OnPlayPressed");
+            Program.Run("tap", "EndlessCupSelectionScreen.OnPlayPressed");
+            Program.Run("frames", "150");
+            Program.Run("tap", "BonusSpinner.StartButtonPressed");
+            Program.Run("frames", "360");
+            return (GameplayScreen)global::UI.ScreenManager.Instance.GetCurrentScreen();
+        }
+
+        /// <summary>The cup reaches the depth, then every ball is lost.</summary>
+        private static void Descend(GameplayScreen screen, int depth)
+        {
+            Arena arena = screen.GetArena();
+            arena.cup.transform.localPosition = new Vector3(0, -depth, 0);
+            Engine.Frame();
+            foreach (Ball ball in arena.GetComponentsInChildren<Ball>())
+                Object.Destroy(ball.gameObject);
+        }
+
+        [Fact]
+        public void AnEndlessGameEndsWithItsScoreKeptPerCupAndABeatenHighScoreCounted()
+        {
+            MainScene.Load(false);
+            RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+            MenuObserver.Observer observer = new MenuObserver.Observer { name = "test", observerInterface = this };
+            observer.interests = new[] { MenuObserver.GenerateInterest(ScreenID.NONE, MenuObserver.Triggers.TIMES_HIGHSCORE_BEATEN, Operator.GREATER, 0, "beaten") };
+            MenuObserver.Instance.RegisterInterests(observer);
+
+            GameplayScreen screen = PlayEndless();
+            Assert.IsType<EndlessArena>(screen.GetArena());
+            Assert.False(Object.FindObjectOfType<BonusSpinner>() != null);
+            Descend(screen, 42);
+            Engine.Frames(2);
+            string cup = LevelManager.Instance.GetCurrentCup().Identifier;
+            Assert.Equal(42, DravoviaSaveManager.Instance.GetEndlessScore(cup));
+            Assert.Equal("beaten", m_notified);
+            Assert.Equal(0, DravoviaSaveManager.Instance.GetEndlessScore("beginner"));
+        }
+
+        [Fact]
+        public void TheScoreIsPostedAndTheMilestonesAndRankingsShowTheLeaderboard()
+        {
+            m_server.Store.PostScore(string.Empty, "rival-a", 70);
+            m_server.Store.PostScore(string.Empty, "rival-b", 20);
+            MainScene.Load(false);
+            RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
+
+            GameplayScreen screen = PlayEndless();
+            RunUntil(() => Object.FindObjectOfType<MilestoneWidget>() != null);
+            Assert.Equal(20, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
+            screen.GetArena().cup.transform.localPosition = new Vector3(0, -30, 0);
+            Engine.Frame();
+            Assert.Equal(70, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
+
+            Descend(screen, 45);
+            RunUntil(() => m_server.Store.Scores(string.Empty).Count() == 3);
+            Program.Run("tap", "GameplayScreen.OnQuitPressed");
+            Program.Run("tap", "EndlessCupSelectionScreen.OnEndlessModeBackPressed");
+            Program.Run("tap", "StartScreen.OnRankingPressed");
+            // The widget's rows, beside the row it copies.
+            System.Func<RankingCell[]> rows = () => Object.FindObjectsOfType<RankingCell>().Where(c => c.transform.parent.name == "scrollTransform").ToArray();
+            RunUntil(() => rows().Length == 3);
+            Assert.Equal(new[] { "70", "45", "20" }, rows().Select(c => c.transform.Find("score").GetComponent<UnityEngine.UI.Text>().text));
+        }
+    
+        [Fact]
+        public void TheBonusSpinnersLidHoldsTheBallsForThePowerupTimersTime()
+        {
+            MainScene.Load(false);
+            GameplayScreen screen = PlayEndless();
+            GameObject lid = screen.GetArena().cup.transform.Find("lid").gameObject;
+            Assert.True(lid.activeSelf);
+            // Its time runs from the first block popped.
+            GameObject shape = new GameObject("Shape");
+            shape.AddComponent<Collider2D>();
+            shape.AddComponent<Rigidbody2D>();
+            shape.AddComponent<Shape>();
+            shape.transform.SetParent(screen.GetArena().transform, false);
+            Program.Run("touch", "Shape");
+            PowerupTimer timer = Object.FindObjectOfType<PowerupTimer>();
+            Assert.NotNull(timer);
+            Engine.Frames(2 * 60);
+            Assert.True(lid.activeSelf);
+            Engine.Frames(2 * 60);
+            Assert.False(lid.activeSelf);
+            Assert.False(timer.gameObject.activeSelf);
+        }
+    }
+}
