@@ -7,7 +7,9 @@
  * again; quit goes back to the menu. An action that finds no connection shows the no-connection popup.
  * An endless game starts with the bonus spinner when online, scores the depth the cup has reached,
  * shows the next leaderboard score to beat, and at its end keeps a beaten high score and posts the
- * score to the leaderboard.
+ * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept, losing
+ * its balls starts it again at its second attempt. The tilt hint shows at the start of the first
+ * few levels of each mode.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +24,8 @@ using UnityEngine.UI;
 public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 {
 	private const string TIMES_HIGHSCORE_BEATEN = "times_highscore_beaten";
+	/// <summary>The levels of each mode that start with the tilt hint.</summary>
+	private const int TILT_HINT_LEVELS = 3;
 
 	[SerializeField] private StarRequirementPopup m_starRequirementPopup;
 	[SerializeField] private StarRequirementWidget m_starRequirementWidget;
@@ -34,6 +38,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	[SerializeField] private BonusSpinner m_bonusSpinner;
 	[SerializeField] private Text m_scoreText;
 	[SerializeField] private MilestoneWidget m_milestoneWidget;
+	[SerializeField] private Transform m_messageBoxContainer;
+	[SerializeField] private FTUEPhoneTilt m_tiltHint;
 
 	private Arena m_arena;
 	private bool m_isAR;
@@ -97,6 +103,12 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		GameplayEvents.SendGamePausedEvent(true);
 	}
 
+	/// <summary>The tutorial level, its messages shown in this screen.</summary>
+	public void ConfigureTutorial()
+	{
+		Configure(LevelManager.Instance.LoadTutorialLevel(m_messageBoxContainer), false, false, false, true);
+	}
+
 	/// <summary>The level's extra-balls spout decides whether to offer its balls.</summary>
 	public void TryShowExtraBalls()
 	{
@@ -113,11 +125,25 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		GameplayEvents.SendShapeInteractionEvent(true);
 		if (!m_isEndless)
 			Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
+		ShowTiltHint();
 		if (m_timeLeft > 0f)
 		{
 			m_timer.SetActive(true);
 			StartTimer();
 		}
+	}
+
+	private void ShowTiltHint()
+	{
+		DravoviaSaveManager save = DravoviaSaveManager.Instance;
+		if (LevelManager.Instance.CurrentLevelIsFTUE() || !(m_isEndless ? save.HasViewedFtueTiltForEndless(TILT_HINT_LEVELS) : save.HasViewedFtueTiltForChallenge(TILT_HINT_LEVELS)))
+			return;
+		if (m_isEndless)
+			save.FTUETiltViewedForEndless();
+		else
+			save.FTUETiltViewedForChallenge();
+		m_tiltHint.gameObject.SetActive(true);
+		m_tiltHint.OnShow();
 	}
 
 	/// <summary>The timer's animation has shown it: the time starts running.</summary>
@@ -165,7 +191,12 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 
 		// Every ball has fallen out of the level: nothing can reach the finish any more.
 		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && m_arena.GetComponentsInChildren<Ball>().Length == 0 && m_arena.cup.GetNumBallsInCup() == 0)
-			EndLevel(0);
+		{
+			if (LevelManager.Instance.CurrentLevelIsFTUE())
+				RetryTutorial();
+			else
+				EndLevel(0);
+		}
 	}
 
 	/// <summary>The depth the endless cup has reached; past the milestone shown, the next one to beat shows.</summary>
@@ -204,8 +235,21 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 
 	private void HandleLevelFinished()
 	{
-		if (m_playing)
+		if (m_playing && LevelManager.Instance.CurrentLevelIsFTUE())
+		{
+			// The tutorial is done: the next play is the level itself.
+			FtueSystem.Instance.SetFtueFirstPlayComplete();
+			OnQuitPressed();
+		}
+		else if (m_playing)
 			EndLevel(m_arena.level != null ? m_arena.level.GetStarReward(m_arena.cup.GetNumBallsInCup()) : 0);
+	}
+
+	private void RetryTutorial()
+	{
+		FtueLevel.SetFailedFirstAttempt(true);
+		ClearLevel();
+		ConfigureTutorial();
 	}
 
 	/// <summary>The time is up: the level ends without stars.</summary>

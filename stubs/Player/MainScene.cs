@@ -113,7 +113,11 @@ public static class MainScene
         EndlessArena endlessArena = Asset<EndlessArena>("EndlessArena");
         Set(endlessArena, "m_blocks", new[] { BlockPrefab() });
         Set(levels, "m_endlessArena", endlessArena);
-        Set(levels, "m_ftueLevel", Asset<FtueLevel>("FtueLevel"));
+        FtueLevel ftueLevel = Asset<FtueLevel>("FtueLevel");
+        ftueLevel.gameObject.AddComponent<UI.UIAnimator>();
+        ftueLevel.gameObject.AddComponent<Finish>();
+        ftueLevel.gameObject.AddComponent<Collider2D>();
+        Set(levels, "m_ftueLevel", ftueLevel);
         Set(levels, "m_ftueBall", Asset<Ball>("FtueBall").gameObject);
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

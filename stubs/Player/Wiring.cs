@@ -44,5 +44,12 @@ public static class Wiring
         Placeholder.s_fieldChildren["BonusSpinner.m_powerupPrefabs"] = 8;
         // A cup's lid, shown by its power-up, animates away.
         Placeholder.s_fieldComponents["Cup.m_lid"] = new Type[] { typeof(Animator) };
+        // The tutorial's hand and message box; its messages show in a holder of the gameplay screen,
+        // whose tilt hint shows when a level starts.
+        Placeholder.s_fieldPrefabs["Level.m_prefabFtueHand"] = "Prefabs/UI/FtueHand";
+        Placeholder.s_prefabs["Prefabs/UI/FtueHand"] = new Type[] { typeof(FtueHand), typeof(UI.UIAnimator) };
+        Placeholder.s_fieldPrefabs["FtueLevel.m_prefabFtueMessageBox"] = "Prefabs/UI/FtueMessageBox";
+        Placeholder.s_fieldChildren["GameplayScreen.m_messageBoxContainer"] = 1;
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_tiltHint");
     }
 }

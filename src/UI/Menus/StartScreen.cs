@@ -1,7 +1,8 @@
 /*
- * The main menu: the challenge map, endless mode's cup selection, the rankings and the no-ads offer
- * (panels of this screen), beside the sound toggle and the daily challenge widget, which work on
- * their own. The no-ads button hides once the product is owned.
+ * The main menu: the challenge map (the tutorial level, the first time), endless mode's cup
+ * selection, the rankings and the no-ads offer (panels of this screen), beside the sound toggle and
+ * the daily challenge widget, which work on their own. The no-ads button hides once the product is
+ * owned.
  */
 using Core.Analytics;
 using Evrario.Market;
@@ -24,6 +25,11 @@ namespace UI.Menus
         public void OnChallengesPressed()
         {
             Dispatcher.SendEvent(Events.CHALLENGE_PRESSED);
+            if (!FtueSystem.Instance.GetFtueFirstPlayComplete())
+            {
+                ((GameplayScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.GAMEPLAY_SCREEN)).ConfigureTutorial();
+                return;
+            }
             DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
         }
 

@@ -1,0 +1,58 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FtueTests : ServerTest
+    {
+        private static string Message()
+        {
+            return Object.FindObjectOfType<FtueMessageBox>()?.transform.Find("textBody").GetComponent<Text>().text;
+        }
+
+        [Fact]
+        public void TheFirstPlayIsTheTutorialStepByStepAndOnceFinishedPlayGoesToTheLevels()
+        {
+            MainScene.Load(false);
+            Program.Run("tap", "StartScreen.OnChallengesPressed");
+            Assert.NotNull(Object.FindObjectOfType<FtueLevel>());
+            // The intro animation's event: the hand points at the first block, which alone may be tapped.
+            Program.Run("tap", "FtueLevel.AnimEventStartIntro");
+            Assert.NotNull(Object.FindObjectOfType<FtueHand>());
+            Assert.Equal("Tap the blocks to clear a path for the balls!", Message());
+            Program.Run("touch", "Shape");
+            Assert.Null(Message());
+            Program.Run("tap", "FtueLevel.AnimEventStartSmashRestFreeForAll");
+            Assert.Equal("Now smash the rest!", Message());
+
+            Program.Run("trigger", "Cup", "Finish");
+            Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
+            Engine.Quit();
+            MainScene.Load(false);
+            Program.Run("tap", "StartScreen.OnChallengesPressed");
+            Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
+        }
+
+        [Fact]
+        public void TheTiltHintShowsAsALevelStartsAndHidesAtTheFirstTap()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            FTUEPhoneTilt hint = Object.FindObjectOfType<FTUEPhoneTilt>();
+            Assert.NotNull(hint);
+
+            GameObject shape = new GameObject("Shape");
+            shape.AddComponent<Collider2D>();
+            shape.AddComponent<Rigidbody2D>();
+            shape.AddComponent<Shape>();
+            shape.transform.SetParent(screen.GetArena().level.transform, false);
+            Program.Run("touch", "Shape");
+            Assert.False(hint.gameObject.activeSelf);
+        }
+    }
+}
