@@ -1,9 +1,9 @@
 /*
  * The game's start: the framework's steps, then what the game itself needs started. The game's
  * products are registered with the shop, and once the inventory is asked for, the levels, worlds
- * and the challenge progress load; the start screen shows before the consent popup can open over
- * it. Interstitials show only at the locations the game settings allow; each start counts towards
- * the cross-promotion's boot rules.
+ * and the challenge progress load and the daily challenge starts; the start screen shows before the
+ * consent popup can open over it. Interstitials show only at the locations the game settings allow;
+ * each start counts towards the cross-promotion's boot rules.
  */
 using System.Linq;
 using Core;
@@ -34,6 +34,7 @@ public class DravoviaBootstrap : Bootstrap
 	{
 		LevelManager.Instance.RequestAllLevels();
 		ChallengesDataManager.Instance.Touch();
+		DailyChallenges.Instance.Touch();
 	}
 
 	private void ShowStartScreen()

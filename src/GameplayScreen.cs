@@ -9,7 +9,8 @@
  * shows the next leaderboard score to beat, and at its end keeps a beaten high score and posts the
  * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept, losing
  * its balls starts it again at its second attempt. The tilt hint shows at the start of the first
- * few levels of each mode.
+ * few levels of each mode. A daily challenge ends on its own panel with the time it took and the balls
+ * saved.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +41,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	[SerializeField] private MilestoneWidget m_milestoneWidget;
 	[SerializeField] private Transform m_messageBoxContainer;
 	[SerializeField] private FTUEPhoneTilt m_tiltHint;
+	[SerializeField] private DailyChallengeEnd m_dailyChallengeEnd;
 
 	private Arena m_arena;
 	private bool m_isAR;
@@ -48,6 +50,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	private bool m_playing;
 	private bool m_timerRunning;
 	private float m_timeLeft;
+	private float m_playTime;
 	private LeaderboardServer m_leaderboardServer;
 	/// <summary>The leaderboard's scores, high to low: the milestones of an endless game.</summary>
 	private List<HighScoreObject> m_milestones = new List<HighScoreObject>();
@@ -66,6 +69,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		m_playing = false;
 		m_timerRunning = false;
 		m_challengeComplete.gameObject.SetActive(false);
+		m_dailyChallengeEnd.gameObject.SetActive(false);
 		m_pausePopUp.gameObject.SetActive(false);
 		m_timer.SetActive(false);
 		m_powerupTimer.InitTimer();
@@ -122,6 +126,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	private void StartPlay()
 	{
 		m_playing = true;
+		m_playTime = 0f;
 		GameplayEvents.SendShapeInteractionEvent(true);
 		if (!m_isEndless)
 			Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
@@ -178,6 +183,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		if (!m_playing || m_arena == null)
 			return;
 
+		m_playTime += Time.deltaTime;
 		if (m_isEndless)
 			UpdateScore();
 
@@ -267,6 +273,12 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		GameplayEvents.SendPlayableGameplayFinishedEvent();
 
 		LevelManager levels = LevelManager.Instance;
+		if (levels.IsDailyChallenge())
+		{
+			m_dailyChallengeEnd.gameObject.SetActive(true);
+			m_dailyChallengeEnd.Configure(m_playTime, m_arena.cup.GetNumBallsInCup(), this);
+			return;
+		}
 		if (m_arena.level != null && !levels.IsCurrentLevelEndless() && !levels.CurrentLevelIsFTUE())
 		{
 			string cup = levels.GetCurrentCup().Identifier;
@@ -334,7 +346,10 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			Configure(LevelManager.Instance.LoadEndlessLevel(), false, true, true);
 			return;
 		}
+		bool daily = LevelManager.Instance.IsDailyChallenge();
 		Arena arena = LevelManager.Instance.ReloadLevel();
+		if (daily)
+			LevelManager.Instance.SetGameMode(LevelManager.GameMode.DAILY_CHALLENGE);
 		Configure(arena, m_isAR, false, true);
 		TryShowExtraBalls();
 	}

@@ -51,5 +51,8 @@ public static class Wiring
         Placeholder.s_fieldPrefabs["FtueLevel.m_prefabFtueMessageBox"] = "Prefabs/UI/FtueMessageBox";
         Placeholder.s_fieldChildren["GameplayScreen.m_messageBoxContainer"] = 1;
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_tiltHint");
+        // The start screen holds the daily challenge's widget; a daily challenge ends on its own panel.
+        Placeholder.s_prefabs["Prefabs/Screens/StartScreen"] = new Type[] { typeof(UI.Menus.StartScreen), typeof(DailyChallengeWidget) };
+        Placeholder.s_inactiveFields.Add("GameplayScreen.m_dailyChallengeEnd");
     }
 }

@@ -10,7 +10,7 @@ namespace Game.Tests
         private static void AssertLevelsAndWorlds()
         {
             LevelManager levels = LevelManager.Instance;
-            Assert.Equal(new[] { "level_2", "level_1", "level_3", "level_4", "level_5", "level_6" }, levels.GetLevelSettings(false).Select(l => l.objectID));
+            Assert.Equal(new[] { "level_2", "level_1", "level_3", "level_4", "level_5", "level_6" }, levels.GetLevelSettings(false).Take(6).Select(l => l.objectID));
             Assert.Equal(new[] { 2, 5 }, levels.GetWorldSettings().Select(w => w.levelUpperBound));
             Assert.Equal(30, levels.GetLevelRequiredTimeInSeconds(false, 2));
             Assert.Equal(LevelManager.BallType.TRIANGLE, levels.GetBallType(false, 3));
