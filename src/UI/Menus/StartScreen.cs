@@ -2,7 +2,7 @@
  * The main menu: the challenge map (the tutorial level, the first time), endless mode's cup
  * selection, the rankings and the no-ads offer (panels of this screen), beside the sound toggle and
  * the daily challenge widget, which work on their own. The no-ads button hides once the product is
- * owned.
+ * owned. A special offer may show as the screen does.
  */
 using Core.Analytics;
 using Evrario.Market;
@@ -12,6 +12,8 @@ namespace UI.Menus
 {
     public class StartScreen : Screen
     {
+        private const string SPECIAL_OFFER_LOCATION = "start_screen";
+
         [SerializeField] private RankingWidget m_rankingWidget;
         [SerializeField] private NoAdsPopup m_noAdsPopup;
         [SerializeField] private GameObject m_noAdsButton;
@@ -20,6 +22,7 @@ namespace UI.Menus
         {
             base.OnEnable();
             m_noAdsButton.SetActive(!ProductManager.Instance.HasPurchasedNoAds());
+            SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation(SPECIAL_OFFER_LOCATION);
         }
 
         public void OnChallengesPressed()
