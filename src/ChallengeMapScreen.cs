@@ -1,13 +1,13 @@
 /*
  * The challenge map: a chunk of level tiles for each world, each behind a star gate that stays shut
  * until the zone before it holds enough stars. A tile of an unlocked level starts that level on the
- * gameplay screen, as the level list does.
+ * gameplay screen, as the level list does. The XP bar shows above the map.
  */
 using System.Collections.Generic;
 using DravoviaServerObjects;
 using UnityEngine;
 
-public class ChallengeMapScreen : UI.Screen
+public class ChallengeMapScreen : UI.XPBarScreen
 {
 	[SerializeField]
 	private MapChunk m_chunkPrefab;

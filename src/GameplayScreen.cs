@@ -3,14 +3,15 @@
  * until the player starts it; the stars held show while the balls ride in the cup. The level ends
  * when the cup reaches the finish, when a timed level's time runs out, or when no ball is left:
  * the stars are kept and uploaded, the difficulty follows the result, XP is given for the balls
- * saved beyond the level's best, and the result panel shows. Pause holds the level; retry builds it
- * again; quit goes back to the menu. An action that finds no connection shows the no-connection popup.
+ * saved beyond the level's best (doubled for a rewarded video), and the result panel shows. Pause
+ * holds the level; retry builds it again; quit goes back to the menu. An action that finds no
+ * connection shows the no-connection popup.
  * An endless game starts with the bonus spinner when online, scores the depth the cup has reached,
  * shows the next leaderboard score to beat, and at its end keeps a beaten high score and posts the
- * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept, losing
- * its balls starts it again at its second attempt. The tilt hint shows at the start of the first
- * few levels of each mode. A daily challenge ends on its own panel with the time it took and the balls
- * saved.
+ * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept,
+ * losing its balls starts it again at its second attempt. The tilt hint shows at the start of the
+ * first few levels of each mode. A daily challenge ends on its own panel with the time it took and
+ * the balls saved.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +43,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	[SerializeField] private Transform m_messageBoxContainer;
 	[SerializeField] private FTUEPhoneTilt m_tiltHint;
 	[SerializeField] private DailyChallengeEnd m_dailyChallengeEnd;
+	[SerializeField] private UI.DoubleXPButton m_doubleXPButton;
 
 	private Arena m_arena;
 	private bool m_isAR;
@@ -288,7 +290,9 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			if (stars > 0)
 			{
 				levels.RecordWonLevel();
-				XPManager.Instance.GiveXP(DravoviaXPData.Instance.XPToGive(cup, level, balls));
+				int xp = DravoviaXPData.Instance.XPToGive(cup, level, balls);
+				XPManager.Instance.GiveXP(xp);
+				m_doubleXPButton.Config(xp);
 				MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.COMPLETED_CHALLENGE, ChallengesDataManager.Instance.GetCompletedLevelCount(cup));
 			}
 			else

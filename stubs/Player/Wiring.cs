@@ -35,6 +35,10 @@ public static class Wiring
         // The start screen's panels open from its buttons.
         Placeholder.s_inactiveFields.Add("StartScreen.m_rankingWidget");
         Placeholder.s_inactiveFields.Add("StartScreen.m_noAdsPopup");
+        // The XP bar's reward screen; the customise screen, a row per category.
+        Placeholder.s_fieldPrefabs["XPBar.m_rewardScreen"] = "Prefabs/Screens/XPRewardScreen";
+        Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_customiseScreen"] = "Prefabs/Screens/CustomiseScreen";
+        Placeholder.s_fieldPrefabs["CustomiseScreen.m_catagoryGO"] = "Prefabs/UI/Category";
         // Endless mode: the cup selection's gameplay screen; at an endless start the gameplay screen
         // shows its bonus spinner, whose carousel has slots and an item for each power-up.
         Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_gameplayScreen"] = "Prefabs/Screens/GameplayScreen";

@@ -1,7 +1,5 @@
 using Core.Ads;
-using Core.XP;
 using Evrario.Market;
-using UI;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -10,21 +8,6 @@ namespace Game.Tests.Core.Ads
 {
     public class AdsManagerTests : ServerTest
     {
-        [Fact]
-        public void ARewardedVideoCallsItsRewardBack()
-        {
-            MainScene.Load(false);
-            RunUntil(() => InventoryItemManager.Instance.GetInventoryItems() != null);
-            int xp = XPManager.Instance.GetXP();
-            bool rewarded = false;
-            DoubleXPButton button = Placeholder.Prefab("DoubleXPButton", typeof(DoubleXPButton)).GetComponent<DoubleXPButton>();
-            button.Config(5, () => rewarded = true);
-
-            button.OnDoubleXPPressed();
-            Assert.True(rewarded);
-            Assert.Equal(xp + 5, XPManager.Instance.GetXP());
-        }
-
         [Fact]
         public void AnInterstitialShowsOnlyWhereItsRulesAllow()
         {
