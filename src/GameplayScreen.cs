@@ -11,7 +11,8 @@
  * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept,
  * losing its balls starts it again at its second attempt. The tilt hint shows at the start of the
  * first few levels of each mode. A daily challenge ends on its own panel with the time it took and
- * the balls saved.
+ * the balls saved. When the share check sees many balls lost at once, the screen is captured, and
+ * the result panel offers to share the moment.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -53,6 +54,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	private bool m_timerRunning;
 	private float m_timeLeft;
 	private float m_playTime;
+	private ShareMomentCheck m_shareMomentCheck = new ShareMomentCheck();
+	private bool m_shareMoment;
 	private LeaderboardServer m_leaderboardServer;
 	/// <summary>The leaderboard's scores, high to low: the milestones of an endless game.</summary>
 	private List<HighScoreObject> m_milestones = new List<HighScoreObject>();
@@ -129,6 +132,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	{
 		m_playing = true;
 		m_playTime = 0f;
+		m_shareMomentCheck.Init();
+		m_shareMoment = false;
 		GameplayEvents.SendShapeInteractionEvent(true);
 		if (!m_isEndless)
 			Dispatcher.SendEvent(Events.DRAVOVIA_CHALLENGE_STARTED, "level", LevelManager.Instance.GetCurrentLevelIndex());
@@ -186,6 +191,12 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			return;
 
 		m_playTime += Time.deltaTime;
+		m_shareMomentCheck.Update(m_arena.GetComponentsInChildren<Ball>().Length);
+		if (!m_shareMoment && m_shareMomentCheck.ShouldCaptureScreen())
+		{
+			m_shareMoment = true;
+			UI.SnapShot.TakeCanvasSnapshot((RectTransform)transform, PopupShareMoment.SetScreenShot);
+		}
 		if (m_isEndless)
 			UpdateScore();
 
@@ -308,6 +319,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		}
 
 		m_challengeComplete.gameObject.SetActive(true);
+		if (m_shareMoment)
+			m_challengeComplete.SetShareMomentCallback(() => PopupShareMoment.ShowPopup(m_arena.cup.GetNumBallsInCup(), DravoviaGameSettingsManager.Instance.GetGameSettings().links.shareLink));
 		m_challengeComplete.Initialise(stars, m_isAR, stars == m_arena.level?.GetStarReward(int.MaxValue));
 	}
 

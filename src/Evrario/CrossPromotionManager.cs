@@ -1,10 +1,13 @@
 /*
- * The cross-promotion of the studio's other games: at start the locations come from the server (or
- * its cache), and each promotion in the game asks for its location's settings.
+ * The cross-promotion of the studio's other games: at start, and again once a new player is made,
+ * the locations come from the server (or its cache), and each promotion in the game asks for its
+ * location's settings.
  */
 using System.Collections.Generic;
 using Core.Utils;
+using EvrarioObjects;
 using EvrarioRequests;
+using Evrario.Utils;
 
 namespace Evrario
 {
@@ -16,6 +19,23 @@ namespace Evrario
         private readonly Dictionary<string, CrossPromotionLocation> m_locations = new Dictionary<string, CrossPromotionLocation>();
 
         protected override void Init()
+        {
+            EvrarioEvents.NewPlayer += HandleNewPlayer;
+            RequestLocations();
+        }
+
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            EvrarioEvents.NewPlayer -= HandleNewPlayer;
+        }
+
+        private void HandleNewPlayer(Player player)
+        {
+            RequestLocations();
+        }
+
+        private void RequestLocations()
         {
             CacheSearchCriteria cacheSearch = new CacheSearchCriteria();
             cacheSearch.type = typeof(CrossPromotionLocation);

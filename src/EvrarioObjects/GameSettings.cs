@@ -87,7 +87,8 @@ namespace EvrarioObjects
         [Serializable]
         public class CrossPromotionSettings
         {
-            public float ambientImageBackupDisplayTime;
+            /// <summary>Milliseconds a promotion's image shows when its ad names no time.</summary>
+            public long ambientImageBackupDisplayTime;
         }
     }
 }

@@ -46,6 +46,10 @@ public static class Wiring
         Placeholder.s_fieldChildren["BonusSpinner.m_carouselContainers"] = 3;
         Placeholder.s_fieldChildren["BonusSpinner.m_powerupSprites"] = 8;
         Placeholder.s_fieldChildren["BonusSpinner.m_powerupPrefabs"] = 8;
+        // The start screen promotes the studio's games; the share popup has two cards.
+        Placeholder.s_fieldComponents["StartScreen.m_crossPromotion"] = new Type[] { typeof(CrossPromotionAmbient), typeof(CrossPromotion) };
+        Placeholder.s_fieldChildren["PopupShareMoment.m_shareCellPrefabs"] = 2;
+        Placeholder.s_fieldComponents["PopupShareMoment.m_shareCellPrefabs"] = new Type[] { typeof(ShareCell) };
         // A cup's lid, shown by its power-up, animates away.
         Placeholder.s_fieldComponents["Cup.m_lid"] = new Type[] { typeof(Animator) };
         // The tutorial's hand and message box; its messages show in a holder of the gameplay screen,

@@ -126,7 +126,13 @@ namespace UnityEngine
                 {
                     Array array = Array.CreateInstance(type.GetElementType(), elements);
                     for (int i = 0; i < elements; i++)
-                        array.SetValue(Blank(type.GetElementType(), field.Name + i, owner, depth), i);
+                    {
+                        // A GameObject in an array is a prefab the script instantiates.
+                        object element = type.GetElementType() == typeof(GameObject) ? Prefab(field.Name + i, null) : Blank(type.GetElementType(), field.Name + i, owner, depth);
+                        if (element is GameObject elementObject && wiredTypes != null)
+                            AddComponents(elementObject, wiredTypes, depth - 1);
+                        array.SetValue(element, i);
+                    }
                     blank = array;
                 }
                 if (blank != null)

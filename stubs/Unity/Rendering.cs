@@ -23,6 +23,15 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
         }
+
+        /// <summary>Copies pixels from the screen; there is no renderer, so none are read.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+        }
+
+        public void Apply()
+        {
+        }
     }
 
     public class Sprite : Object

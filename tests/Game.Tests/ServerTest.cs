@@ -19,7 +19,7 @@ namespace Game.Tests
         protected ServerTest()
         {
             string server = new Uri(m_server.Url).Authority;
-            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=" + server + ",storage.example=" + server);
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "api.example=" + server + ",storage.example=" + server + ",img.example=" + server);
         }
 
         /// <summary>Runs frames until the condition holds; fails after ten seconds.</summary>

@@ -81,6 +81,13 @@ namespace Core.Ads
 		}
 
 		/// <summary>Shows an interstitial at the location when its rule, the no-ads purchase and the lock allow.</summary>
+		/// <summary>Whether the studio's own promotion is on screen as an interstitial; this game shows
+		/// the ad network's interstitials only.</summary>
+		public bool IsCrossPromotionInterstitialActive()
+		{
+			return false;
+		}
+
 		public bool ShowInterstitial(string location)
 		{
 			if (HasNoAds() || !m_canShowInterstitial(location))

@@ -2,7 +2,8 @@
  * The main menu: the challenge map (the tutorial level, the first time), endless mode's cup
  * selection, the rankings and the no-ads offer (panels of this screen), beside the sound toggle and
  * the daily challenge widget, which work on their own. The no-ads button hides once the product is
- * owned. A special offer may show as the screen does.
+ * owned. A special offer may show as the screen does, and the studio's other games are promoted
+ * on it.
  */
 using Core.Analytics;
 using Evrario.Market;
@@ -13,10 +14,18 @@ namespace UI.Menus
     public class StartScreen : Screen
     {
         private const string SPECIAL_OFFER_LOCATION = "start_screen";
+        private const string CROSS_PROMOTION_LOCATION = "Ambient";
 
         [SerializeField] private RankingWidget m_rankingWidget;
         [SerializeField] private NoAdsPopup m_noAdsPopup;
         [SerializeField] private GameObject m_noAdsButton;
+        [SerializeField] private CrossPromotionAmbient m_crossPromotion;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            m_crossPromotion.Init(CROSS_PROMOTION_LOCATION, SPECIAL_OFFER_LOCATION);
+        }
 
         protected override void OnEnable()
         {

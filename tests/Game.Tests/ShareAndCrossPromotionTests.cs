@@ -1,0 +1,55 @@
+using System.Linq;
+using Evrario;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ShareAndCrossPromotionTests : ServerTest
+    {
+        [Fact]
+        public void ABigSpillIsCapturedAndTheResultPanelSharesItsCardWithTheLink()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && DravoviaGameSettingsManager.Instance.GetGameSettings().shareMomentSettings.lostBalls == 5);
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Program.Run("frames", "180");
+            // Six balls fall out at once.
+            Ball[] balls = screen.GetArena().GetComponentsInChildren<Ball>();
+            for (int i = 0; i < 6; i++)
+                Object.Destroy(balls[i].gameObject);
+            Program.Run("frames", "60");
+            for (int i = 6; i < balls.Length; i++)
+                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", balls[i].GetComponent<Collider2D>());
+            Program.Run("trigger", "Cup", "Finish");
+
+            // The result panel's animation reaches its share moment.
+            Program.Run("tap", "ChallengeComplete.AnimEventShareMoment");
+            ShareCell[] cards = Object.FindObjectOfType<PopupShareMoment>().GetComponentsInChildren<ShareCell>();
+            Assert.Equal(2, cards.Length);
+            int posts = NativeShare.s_posts.Count;
+            Program.Run("tap", "ShareCell.OnPressed");
+            Program.Run("frames", "90");
+            Assert.Equal("https://dravovia.example/share", NativeShare.s_posts.Skip(posts).Single().Key);
+        }
+
+        [Fact]
+        public void TheAmbientPromotionShowsOnTheStartScreenOncePerBootAndATapOpensItsPage()
+        {
+            MainScene.Load(false);
+            RunUntil(() => CrossPromotionManager.Instance.GetLocationSettings("Ambient") != null);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            RunUntil(() => Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
+            Program.Run("tap", "CrossPromotionAmbient.PressedButton");
+            Assert.Contains("OpenURL: https://apps.example/tower-stack", m_log);
+
+            // Shown in this boot: not again until the next.
+            DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            Program.Run("frames", "30");
+            Assert.False(Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
+        }
+    }
+}
