@@ -45,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnEndlessGameEndsWithItsScoreKeptPerCupAndABeatenHighScoreCounted()
+        public void AnEndlessGameEndsWithItsScoreKeptPerCupAndABeatenHighScoreCountedAndShownAsTheNextMilestone()
         {
             MainScene.Load(false);
             RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
@@ -62,6 +62,13 @@ namespace Game.Tests
             Assert.Equal(42, DravoviaSaveManager.Instance.GetEndlessScore(cup));
             Assert.Equal("beaten", m_notified);
             Assert.Equal(0, DravoviaSaveManager.Instance.GetEndlessScore("beginner"));
+
+            // The next game's milestone is the player's own best, the score to beat.
+            RunUntil(() => m_server.Store.Scores(string.Empty).Any());
+            Program.Run("tap", "GameplayScreen.OnRetryPressed");
+            RunUntil(() => Object.FindObjectOfType<MilestoneWidget>() != null);
+            Assert.Equal(42, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
+            Assert.Equal("New High Score!", Object.FindObjectOfType<MilestoneWidget>().transform.Find("name").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]
