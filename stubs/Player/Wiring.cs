@@ -1,8 +1,8 @@
 /*
  * Stand-in for the inspector's wiring that names alone do not tell (shared/DESIGN.md, "The host"):
  * which of the game's components a prefab carries, which components the object a field points at
- * carries, which of those objects start inactive, the slots an object holds and
- * what a button's click calls. Only the entries a job needs.
+ * carries, which of those objects start inactive, the slots an object holds,
+ * what a button's click calls and the values the inspector sets. Only the entries a job needs.
  */
 using System;
 using UnityEngine;
@@ -39,6 +39,8 @@ public static class Wiring
         Placeholder.s_fieldPrefabs["XPBar.m_rewardScreen"] = "Prefabs/Screens/XPRewardScreen";
         Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_customiseScreen"] = "Prefabs/Screens/CustomiseScreen";
         Placeholder.s_fieldPrefabs["CustomiseScreen.m_catagoryGO"] = "Prefabs/UI/Category";
+        // A row's items are equipped after a rewarded video.
+        Placeholder.s_fieldValues["Category.m_watchVideoToEquip"] = true;
         // Endless mode: the cup selection's gameplay screen; at an endless start the gameplay screen
         // shows its bonus spinner, whose carousel has slots and an item for each power-up.
         Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_gameplayScreen"] = "Prefabs/Screens/GameplayScreen";

@@ -8,7 +8,7 @@
  * a serializable class a new instance, strings "" and arrays and lists empty, as Unity leaves them.
  * Where the names do not tell which component a prefab or a field's object carries, the host's
  * wiring table says it (s_prefabs, s_fieldComponents), which objects start inactive, how many
- * blank slots an object holds and what a button's click calls.
+ * blank slots an object holds, what a button's click calls and the values the inspector sets.
  */
 using System;
 using System.Collections;
@@ -42,6 +42,9 @@ namespace UnityEngine
         /// <summary>And "Class.m_field" -> how many blank children its object holds (slots a script fills), or
         /// for an array, how many blank elements it holds.</summary>
         public static readonly Dictionary<string, int> s_fieldChildren = new Dictionary<string, int>();
+
+        /// <summary>And "Class.m_field" -> the value the inspector gives it (a flag, a number).</summary>
+        public static readonly Dictionary<string, object> s_fieldValues = new Dictionary<string, object>();
 
         private static readonly Dictionary<string, Type> s_componentTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
 
@@ -110,6 +113,12 @@ namespace UnityEngine
                 Type type = field.FieldType;
                 if (field.DeclaringType.Assembly == typeof(Object).Assembly && type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type))
                     continue;
+                string wiredKey = field.DeclaringType.Name + "." + field.Name;
+                if (s_fieldValues.TryGetValue(wiredKey, out object inspectorValue))
+                {
+                    field.SetValue(target, inspectorValue);
+                    continue;
+                }
                 object value = field.GetValue(target);
                 bool isSet = value is Object existing ? (bool)existing : value != null;
                 if (isSet)
@@ -119,7 +128,6 @@ namespace UnityEngine
                     continue;
                 }
                 // The wiring may name a subclass of the field's type that the prefab holds.
-                string wiredKey = field.DeclaringType.Name + "." + field.Name;
                 Type wiredType = s_fieldComponents.TryGetValue(wiredKey, out Type[] wiredTypes) && type.IsAssignableFrom(wiredTypes[0]) ? wiredTypes[0] : type;
                 object blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
                 if (type.IsArray && s_fieldChildren.TryGetValue(wiredKey, out int elements))

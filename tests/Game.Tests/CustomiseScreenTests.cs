@@ -7,7 +7,7 @@ namespace Game.Tests
     public class CustomiseScreenTests : ServerTest
     {
         [Fact]
-        public void AnOwnedCupEquippedInTheCustomiseScreenIsKeptAndPlayedNext()
+        public void AnOwnedCupEquippedAfterAVideoInTheCustomiseScreenIsKeptAndPlayedNext()
         {
             int fetched = 0;
             global::Core.Events.InventoryEvents.InventoryFetched += () => fetched++;
@@ -22,7 +22,10 @@ namespace Game.Tests
             // The cup row's cells: the regular cup, equipped, then the beginner cup.
             Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[0].GetState());
             Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cells[1].GetState());
+            // Equipped once its rewarded video is watched.
+            int shown = AdNetwork.AdProvider.s_shown.Count;
             cells[1].OnCellPressed();
+            Assert.Equal("rewarded video customise_screen_equip_reward_ad", AdNetwork.AdProvider.s_shown[shown]);
             Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[1].GetState());
             Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cells[0].GetState());
 
