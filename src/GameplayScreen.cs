@@ -12,7 +12,7 @@
  * losing its balls starts it again at its second attempt. The tilt hint shows at the start of the
  * first few levels of each mode. A daily challenge ends on its own panel with the time it took and
  * the balls saved. When the share check sees many balls lost at once, the screen is captured, and
- * the result panel offers to share the moment.
+ * the result panel (at an endless game's end, its own popup) offers to share the moment.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -45,6 +45,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	[SerializeField] private FTUEPhoneTilt m_tiltHint;
 	[SerializeField] private DailyChallengeEnd m_dailyChallengeEnd;
 	[SerializeField] private UI.DoubleXPButton m_doubleXPButton;
+	[SerializeField] private GameObject m_shareMomentPopup;
 
 	private Arena m_arena;
 	private bool m_isAR;
@@ -56,6 +57,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 	private float m_playTime;
 	private ShareMomentCheck m_shareMomentCheck = new ShareMomentCheck();
 	private bool m_shareMoment;
+	private Texture2D m_shareTexture;
 	private LeaderboardServer m_leaderboardServer;
 	/// <summary>The leaderboard's scores, high to low: the milestones of an endless game.</summary>
 	private List<HighScoreObject> m_milestones = new List<HighScoreObject>();
@@ -195,7 +197,11 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		if (!m_shareMoment && m_shareMomentCheck.ShouldCaptureScreen())
 		{
 			m_shareMoment = true;
-			UI.SnapShot.TakeCanvasSnapshot((RectTransform)transform, PopupShareMoment.SetScreenShot);
+			UI.SnapShot.TakeCanvasSnapshot((RectTransform)transform, texture =>
+			{
+				m_shareTexture = texture;
+				PopupShareMoment.SetScreenShot(texture);
+			});
 		}
 		if (m_isEndless)
 			UpdateScore();
@@ -319,7 +325,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		}
 
 		m_challengeComplete.gameObject.SetActive(true);
-		if (m_shareMoment)
+		if (m_shareMoment && !m_isEndless)
 			m_challengeComplete.SetShareMomentCallback(() => PopupShareMoment.ShowPopup(m_arena.cup.GetNumBallsInCup(), DravoviaGameSettingsManager.Instance.GetGameSettings().links.shareLink));
 		m_challengeComplete.Initialise(stars, m_isAR, stars == m_arena.level?.GetStarReward(int.MaxValue));
 	}
@@ -338,6 +344,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			MenuObserver.Instance.FireTrigger(MenuObserver.Triggers.TIMES_HIGHSCORE_BEATEN, beaten);
 		}
 		m_leaderboardServer.PostLeaderboardData(score);
+		if (m_shareMoment)
+			PopupShareMomentDravovia.ShowPopup(m_shareTexture, score, transform, m_shareMomentPopup);
 	}
 
 	public void OnPausePressed()

@@ -52,6 +52,7 @@ public static class Wiring
         Placeholder.s_fieldComponents["StartScreen.m_crossPromotion"] = new Type[] { typeof(CrossPromotionAmbient), typeof(CrossPromotion) };
         Placeholder.s_fieldChildren["PopupShareMoment.m_shareCellPrefabs"] = 2;
         Placeholder.s_fieldComponents["PopupShareMoment.m_shareCellPrefabs"] = new Type[] { typeof(ShareCell) };
+        Placeholder.s_fieldPrefabs["GameplayScreen.m_shareMomentPopup"] = "Prefabs/PopUps/PopUpShareMomentDravovia";
         // A cup's lid, shown by its power-up, animates away.
         Placeholder.s_fieldComponents["Cup.m_lid"] = new Type[] { typeof(Animator) };
         // The tutorial's hand and message box; its messages show in a holder of the gameplay screen,

@@ -119,5 +119,24 @@ namespace Game.Tests
             Assert.False(lid.activeSelf);
             Assert.False(timer.gameObject.activeSelf);
         }
+    
+        [Fact]
+        public void ABigSpillInAnEndlessGameIsOfferedForSharingAtItsEnd()
+        {
+            MainScene.Load(false);
+            RunUntil(() => DravoviaGameSettingsManager.Instance.GetGameSettings().shareMomentSettings.lostBalls == 5);
+            GameplayScreen screen = PlayEndless();
+            Ball[] balls = screen.GetArena().GetComponentsInChildren<Ball>();
+            for (int i = 0; i < 6; i++)
+                Object.Destroy(balls[i].gameObject);
+            Program.Run("frames", "60");
+            Descend(screen, 12);
+            Engine.Frames(2);
+
+            Assert.Equal("12", Object.FindObjectOfType<PopupShareMomentDravovia>().transform.Find("scoreText").GetComponent<UnityEngine.UI.Text>().text);
+            int posts = NativeShare.s_posts.Count;
+            Program.Run("tap", "PopupShareMomentDravovia.PressedShare");
+            Assert.Equal("https://dravovia.example/share", NativeShare.s_posts.Skip(posts).Single().Key);
+        }
     }
 }
