@@ -3,9 +3,9 @@
  * until the player starts it; the stars held show while the balls ride in the cup. The level ends
  * when the cup reaches the finish, when a timed level's time runs out, or when no ball is left:
  * the stars are kept and uploaded, the difficulty follows the result, XP is given for the balls
- * saved beyond the level's best (doubled for a rewarded video), and the result panel shows. Pause
- * holds the level; retry builds it again; quit goes back to the menu. An action that finds no
- * connection shows the no-connection popup.
+ * saved beyond the level's best (doubled for a rewarded video), and an interstitial and the result
+ * panel show. Pause holds the level; retry builds it again; quit goes back to the menu. An action
+ * that finds no connection shows the no-connection popup.
  * An endless game starts with the bonus spinner when online, scores the depth the cup has reached,
  * shows the next leaderboard score to beat, and at its end keeps a beaten high score and posts the
  * score to the leaderboard. The first play is the tutorial level: reaching its finish is kept,
@@ -16,6 +16,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
+using Core.Ads;
 using Core.Analytics;
 using Core.Utils;
 using Core.XP;
@@ -27,6 +28,7 @@ using UnityEngine.UI;
 public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 {
 	private const string TIMES_HIGHSCORE_BEATEN = "times_highscore_beaten";
+	private const string INTERSTITIAL_LOCATION = "level_end";
 	/// <summary>The levels of each mode that start with the tilt hint.</summary>
 	private const int TILT_HINT_LEVELS = 3;
 
@@ -324,6 +326,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			EndEndless();
 		}
 
+		AdsManager.Instance.ShowInterstitial(INTERSTITIAL_LOCATION);
 		m_challengeComplete.gameObject.SetActive(true);
 		if (m_shareMoment && !m_isEndless)
 			m_challengeComplete.SetShareMomentCallback(() => PopupShareMoment.ShowPopup(m_arena.cup.GetNumBallsInCup(), DravoviaGameSettingsManager.Instance.GetGameSettings().links.shareLink));

@@ -17,21 +17,20 @@ public class XPRewardScreen : UI.Screen
 	[SerializeField] private GameObject m_levelUpTitle;
 
 	private Action m_returnCallback;
-	private InventoryItem m_reward;
 
 	public void Config(Action returnCallback, InventoryItem reward, bool isFreePrize, bool grantReward)
 	{
 		m_returnCallback = returnCallback;
-		m_reward = reward ?? XPManager.Instance.CalculateItemToUnlock();
+		InventoryItem item = reward ?? XPManager.Instance.CalculateItemToUnlock();
 		m_freePrizeTitle.SetActive(isFreePrize);
 		m_levelUpTitle.SetActive(!isFreePrize);
-		if (m_reward != null)
+		if (item != null)
 		{
 			if (grantReward)
 			{
-				MutationHistoryManager.Instance.DoInventoryTransaction(m_reward.code, 1);
+				MutationHistoryManager.Instance.DoInventoryTransaction(item.code, 1);
 			}
-			m_rewardCell.Config(m_reward);
+			m_rewardCell.Config(item);
 		}
 	}
 

@@ -48,7 +48,8 @@ public static class Wiring
         Placeholder.s_fieldChildren["BonusSpinner.m_carouselContainers"] = 3;
         Placeholder.s_fieldChildren["BonusSpinner.m_powerupSprites"] = 8;
         Placeholder.s_fieldChildren["BonusSpinner.m_powerupPrefabs"] = 8;
-        // The start screen promotes the studio's games; the share popup has two cards.
+        // The start screen and an interstitial promote the studio's games; the share popup has two cards.
+        Placeholder.s_prefabs["Prefabs/PopUps/CrossPromotionInterstitial"] = new Type[] { typeof(CrossPromotion) };
         Placeholder.s_fieldComponents["StartScreen.m_crossPromotion"] = new Type[] { typeof(CrossPromotionAmbient), typeof(CrossPromotion) };
         Placeholder.s_fieldChildren["PopupShareMoment.m_shareCellPrefabs"] = 2;
         Placeholder.s_fieldComponents["PopupShareMoment.m_shareCellPrefabs"] = new Type[] { typeof(ShareCell) };

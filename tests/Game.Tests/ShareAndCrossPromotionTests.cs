@@ -51,5 +51,30 @@ namespace Game.Tests
             Program.Run("frames", "30");
             Assert.False(Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
         }
+    
+        [Fact]
+        public void OnceASessionTheStudiosPromotionTakesALevelEndInterstitialsPlace()
+        {
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && CrossPromotionManager.Instance.GetLocationSettings("Interstitial") != null
+                && global::Evrario.Market.InventoryItemManager.Instance.GetInventoryItems() != null);
+            GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
+            LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
+            screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            int shown = AdNetwork.AdProvider.s_shown.Count;
+            Program.Run("trigger", "Cup", "Finish");
+            Assert.True(global::Core.Ads.AdsManager.Instance.IsCrossPromotionInterstitialActive());
+            Assert.Equal(shown, AdNetwork.AdProvider.s_shown.Count);
+            // It closes after its time.
+            Program.Run("frames", "240");
+            Assert.False(global::Core.Ads.AdsManager.Instance.IsCrossPromotionInterstitialActive());
+
+            Program.Run("tap", "GameplayScreen.OnRetryPressed");
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Program.Run("trigger", "Cup", "Finish");
+            Assert.False(global::Core.Ads.AdsManager.Instance.IsCrossPromotionInterstitialActive());
+            Assert.StartsWith("interstitial", AdNetwork.AdProvider.s_shown.Last());
+        }
     }
 }

@@ -3,7 +3,8 @@
  * them show, and rewarded videos the player asks for, which answer how the video ended. An
  * interstitial right after the game comes back from the background is skipped (LockScreen). The
  * no-ads product, once bought, ends banners and interstitials; rewarded videos stay. AdEvents tell the game
- * when a full-screen ad covers it and when it has gone.
+ * when a full-screen ad covers it and when it has gone. Once a session, when its location's rules
+ * allow, the studio's own promotion takes an interstitial's place.
  */
 using System;
 using AdNetwork;
@@ -37,6 +38,10 @@ namespace Core.Ads
 		private bool m_screenLocked;
 		private Func<string, bool> m_canShowInterstitial = location => false;
 		private Action<VideoResult> m_videoCallback;
+		private bool m_crossPromotionInterstitialActive;
+
+		private const string CROSS_PROMOTION_INTERSTITIAL = "Interstitial";
+		private const string CROSS_PROMOTION_INTERSTITIAL_PREFAB = "Prefabs/PopUps/CrossPromotionInterstitial";
 
 		protected override void Init()
 		{
@@ -81,11 +86,31 @@ namespace Core.Ads
 		}
 
 		/// <summary>Shows an interstitial at the location when its rule, the no-ads purchase and the lock allow.</summary>
-		/// <summary>Whether the studio's own promotion is on screen as an interstitial; this game shows
-		/// the ad network's interstitials only.</summary>
+		/// <summary>Whether the studio's own promotion is on screen as an interstitial.</summary>
 		public bool IsCrossPromotionInterstitialActive()
 		{
-			return false;
+			return m_crossPromotionInterstitialActive;
+		}
+
+		private bool ShowCrossPromotionInterstitial()
+		{
+			Evrario.CrossPromotionLocation page = Evrario.CrossPromotionManager.Instance.GetLocationSettings(CROSS_PROMOTION_INTERSTITIAL);
+			if (page == null || !page.CanShow() || !page.CanShow_BootsBetween() || !page.CanShow_TimeBefore() || SaveDataManager.GetBool(BucketCrossPromotion.INTERSTITITAL_SHOWN_THIS_SESSION, false))
+				return false;
+			SaveDataManager.SetBool(BucketCrossPromotion.INTERSTITITAL_SHOWN_THIS_SESSION, true);
+			SaveDataManager.SetLong(BucketCrossPromotion.INTERSTITITAL_SHOWN_TIMESTAMP, Date.GetEpochTimeMills());
+
+			GameObject popup = Instantiate(Resources.Load<GameObject>(CROSS_PROMOTION_INTERSTITIAL_PREFAB), UI.ScreenManager.Instance.GetCanvas().transform);
+			CrossPromotion promotion = popup.GetComponent<CrossPromotion>();
+			m_crossPromotionInterstitialActive = true;
+			Action closed = () =>
+			{
+				m_crossPromotionInterstitialActive = false;
+				Destroy(popup);
+			};
+			promotion.Initialize(CROSS_PROMOTION_INTERSTITIAL);
+			promotion.PlayAd(closed, closed, false);
+			return true;
 		}
 
 		public bool ShowInterstitial(string location)
@@ -103,6 +128,8 @@ namespace Core.Ads
 				LoadInterstitial();
 				return false;
 			}
+			if (ShowCrossPromotionInterstitial())
+				return true;
 			Dispatcher.SendEvent(Core.Analytics.Events.AD_INTERSTITIAL_DISPLAYED, "location", location);
 			m_provider.showInterstitial(location);
 			return true;
