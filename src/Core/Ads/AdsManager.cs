@@ -85,7 +85,6 @@ namespace Core.Ads
 			m_canShowInterstitial = canShow;
 		}
 
-		/// <summary>Shows an interstitial at the location when its rule, the no-ads purchase and the lock allow.</summary>
 		/// <summary>Whether the studio's own promotion is on screen as an interstitial.</summary>
 		public bool IsCrossPromotionInterstitialActive()
 		{
@@ -113,6 +112,7 @@ namespace Core.Ads
 			return true;
 		}
 
+		/// <summary>Shows an interstitial at the location when its rule, the no-ads purchase and the lock allow.</summary>
 		public bool ShowInterstitial(string location)
 		{
 			if (HasNoAds() || !m_canShowInterstitial(location))
