@@ -38,6 +38,7 @@ public static class Wiring
         // The XP bar's reward screen; the customise screen, a row per category.
         Placeholder.s_fieldPrefabs["XPBar.m_rewardScreen"] = "Prefabs/Screens/XPRewardScreen";
         Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_customiseScreen"] = "Prefabs/Screens/CustomiseScreen";
+        Placeholder.s_prefabs["Prefabs/Screens/CustomiseScreen"] = new Type[] { typeof(CustomiseScreen), typeof(UI.UIAnimator) };
         Placeholder.s_fieldPrefabs["CustomiseScreen.m_catagoryGO"] = "Prefabs/UI/Category";
         // A row's items are equipped after a rewarded video.
         Placeholder.s_fieldValues["Category.m_watchVideoToEquip"] = true;
