@@ -195,7 +195,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 			return;
 
 		m_playTime += Time.deltaTime;
-		m_shareMomentCheck.Update(m_arena.GetComponentsInChildren<Ball>().Length);
+		int ballsInPlay = m_arena.GetComponentsInChildren<Ball>().Length;
+		m_shareMomentCheck.Update(ballsInPlay);
 		if (!m_shareMoment && m_shareMomentCheck.ShouldCaptureScreen())
 		{
 			m_shareMoment = true;
@@ -217,7 +218,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		}
 
 		// Every ball has fallen out of the level: nothing can reach the finish any more.
-		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && m_arena.GetComponentsInChildren<Ball>().Length == 0 && m_arena.cup.GetNumBallsInCup() == 0)
+		if (m_playing && m_arena.spawner != null && m_arena.spawner.HasSpawnedBalls() && ballsInPlay == 0 && m_arena.cup.GetNumBallsInCup() == 0)
 		{
 			if (LevelManager.Instance.CurrentLevelIsFTUE())
 				RetryTutorial();

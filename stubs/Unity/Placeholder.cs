@@ -129,7 +129,7 @@ namespace UnityEngine
                 }
                 // The wiring may name a subclass of the field's type that the prefab holds.
                 Type wiredType = s_fieldComponents.TryGetValue(wiredKey, out Type[] wiredTypes) && type.IsAssignableFrom(wiredTypes[0]) ? wiredTypes[0] : type;
-                object blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
+                object blank;
                 if (type.IsArray && s_fieldChildren.TryGetValue(wiredKey, out int elements))
                 {
                     Array array = Array.CreateInstance(type.GetElementType(), elements);
@@ -143,6 +143,8 @@ namespace UnityEngine
                     }
                     blank = array;
                 }
+                else
+                    blank = s_fieldPrefabs.TryGetValue(wiredKey, out string prefabPath) ? Asset(prefabPath, type) : Blank(wiredType, field.Name, owner, depth);
                 if (blank != null)
                     field.SetValue(target, blank);
                 if (blank is UI.Button button && target is Object clicked && s_buttonClicks.TryGetValue(wiredKey, out string method))
@@ -152,9 +154,9 @@ namespace UnityEngine
                     for (int i = 0; i < slots; i++)
                         new GameObject("slot" + i, holder.gameObject.m_isAsset, typeof(RectTransform)).transform.SetParent(holder.transform, false);
                 }
-                if (s_inactiveFields.Contains(wiredKey))
-                    (blank as GameObject ?? (blank as Component)?.gameObject)?.SetActive(false);
                 GameObject madeObject = blank as GameObject ?? (blank as Component)?.gameObject;
+                if (s_inactiveFields.Contains(wiredKey))
+                    madeObject?.SetActive(false);
                 if (madeObject != null && wiredTypes != null)
                     AddComponents(madeObject, wiredTypes, depth - 1);
             }
