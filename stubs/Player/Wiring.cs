@@ -55,6 +55,8 @@ public static class Wiring
         Placeholder.s_fieldChildren["PopupShareMoment.m_shareCellPrefabs"] = 2;
         Placeholder.s_fieldComponents["PopupShareMoment.m_shareCellPrefabs"] = new Type[] { typeof(ShareCell) };
         Placeholder.s_fieldPrefabs["GameplayScreen.m_shareMomentPopup"] = "Prefabs/PopUps/PopUpShareMomentDravovia";
+        // A ball takes one of its colours.
+        Placeholder.s_fieldValues["Ball.m_ballColors"] = new Color[] { Color.white };
         // A cup's lid, shown by its power-up, animates away.
         Placeholder.s_fieldComponents["Cup.m_lid"] = new Type[] { typeof(Animator) };
         // The tutorial's hand and message box; its messages show in a holder of the gameplay screen,
