@@ -47,7 +47,6 @@ public static class MainScene
         ball.gameObject.tag = "Ball";
         ball.gameObject.AddComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D();
         ball.gameObject.AddComponent<Rigidbody2D>().sharedMaterial = new PhysicsMaterial2D();
-        Set(ball, "m_ballColors", new[] { Color.white });
         GameObject prefab = Placeholder.Prefab(id, null);
         prefab.tag = "Cup";
         prefab.AddComponent<Rigidbody2D>();
