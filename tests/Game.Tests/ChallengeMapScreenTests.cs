@@ -13,7 +13,7 @@ namespace Game.Tests
             return tile.transform.Find("button").GetComponent<Button>().interactable;
         }
 
-        private static void Press(LevelTile tile)
+        internal static void Press(LevelTile tile)
         {
             tile.transform.Find("button").GetComponent<Button>().Press();
         }
@@ -59,6 +59,14 @@ namespace Game.Tests
             map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
             Assert.True(Unlocked(map.GetChunk(1).GetTile(0)));
             Assert.False(Unlocked(map.GetChunk(1).GetTile(1)));
+
+            // Past the worlds: the second zone's full stars open the third, and level 7 starts from its tile.
+            for (int level = 3; level < 6; level++)
+                ChallengesDataManager.Instance.SetLevelStars(cup, level, 10, 3);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Press(map.GetChunk(2).GetTile(0));
+            Assert.Equal(6, LevelManager.Instance.GetCurrentLevelIndex());
         }
     }
 }
