@@ -95,6 +95,8 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		{
 			m_leaderboardServer = new LeaderboardServer(this);
 			m_leaderboardServer.GetLeaderboard();
+			// The endless spout waits, hidden, for the spinner's "more balls" prize.
+			arena.GetCentralSpout().Configure(DravoviaGameSettingsManager.Instance.GetGameSettings(), arena.spawner);
 			if (UnityEngine.Application.internetReachability != NetworkReachability.NotReachable)
 				m_bonusSpinner.gameObject.SetActive(true);
 		}

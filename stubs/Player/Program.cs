@@ -5,9 +5,12 @@
  *   frames N                     run N frames, 60 a second
  *   show                         print the active objects with their texts
  *   tap Type.Method [arg]        call the method on the active component of that type, as a button does
+ *                                (through its button where one calls it: a button not interactable refuses)
  *   touch Type                   OnMouseDown on it
  *   trigger Type OtherType       OnTriggerEnter2D between two active objects, to each of them
+ *   leave Type OtherType         OnTriggerExit2D between them, as a body leaves a trigger
  *   collide Type OtherType       OnCollisionEnter2D between them
+ * A Type names the first active one of that type, or Type#N the N-th in show's order (LevelTile#3).
  *   key escape                   the back button
  *   gui N                        click the immediate-mode control numbered N (show lists them)
  *   pause | resume | quit
@@ -68,8 +71,10 @@ public static class Program
                 Engine.Frame();
                 break;
             case "trigger":
-                Find(words[1]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[2]), SendMessageOptions.DontRequireReceiver);
-                Find(words[2]).gameObject.SendMessage("OnTriggerEnter2D", Collider(words[1]), SendMessageOptions.DontRequireReceiver);
+            case "leave":
+                string message = words[0] == "trigger" ? "OnTriggerEnter2D" : "OnTriggerExit2D";
+                Find(words[1]).gameObject.SendMessage(message, Collider(words[2]), SendMessageOptions.DontRequireReceiver);
+                Find(words[2]).gameObject.SendMessage(message, Collider(words[1]), SendMessageOptions.DontRequireReceiver);
                 Engine.Frame();
                 break;
             case "collide":
@@ -101,8 +106,10 @@ public static class Program
 
     private static Component Find(string typeName)
     {
-        Type type = Placeholder.ComponentType(typeName) ?? throw new ArgumentException("no component type " + typeName);
-        return Engine.AllGameObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null)
+        string[] parts = typeName.Split('#');
+        Type type = Placeholder.ComponentType(parts[0]) ?? throw new ArgumentException("no component type " + parts[0]);
+        int index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
+        return Engine.AllGameObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent(type)).Where(c => c != null).ElementAtOrDefault(index)
             ?? throw new ArgumentException("no active " + typeName);
     }
 
@@ -116,6 +123,15 @@ public static class Program
     {
         string[] parts = target.Split('.');
         Component component = Find(parts[0]);
+        // A method that a button's click calls is reached through that button, which a locked one refuses.
+        UnityEngine.UI.Button button = component.GetComponentsInChildren<UnityEngine.UI.Button>(true).FirstOrDefault(b => b.onClick.Calls(component, parts[1]));
+        if (button != null && arg == null)
+        {
+            if (!button.interactable)
+                Console.WriteLine("? " + parts[0] + " is not interactable");
+            button.Press();
+            return;
+        }
         MethodInfo method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(m => m.Name == parts[1] && m.GetParameters().Length == (arg == null ? 0 : 1));
         object[] values = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };

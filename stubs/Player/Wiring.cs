@@ -27,6 +27,8 @@ public static class Wiring
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_starRequirementPopup");
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_challengeComplete");
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_pausePopUp");
+        // The pause popup carries the sound toggle.
+        Placeholder.s_fieldComponents["GameplayScreen.m_pausePopUp"] = new Type[] { typeof(PausePopUp), typeof(Animator), typeof(UI.UIAnimator), typeof(AudioToggle) };
         // A map chunk holds a slot for each of its level tiles; a tile animates its states.
         Placeholder.s_fieldChildren["MapChunk.m_levelContainer"] = 3;
         Placeholder.s_fieldPrefabs["MapChunk.m_levelTileModel"] = "Prefabs/UI/LevelTile";
@@ -40,6 +42,7 @@ public static class Wiring
         Placeholder.s_fieldPrefabs["EndlessCupSelectionScreen.m_customiseScreen"] = "Prefabs/Screens/CustomiseScreen";
         Placeholder.s_prefabs["Prefabs/Screens/CustomiseScreen"] = new Type[] { typeof(CustomiseScreen), typeof(UI.UIAnimator) };
         Placeholder.s_fieldPrefabs["CustomiseScreen.m_catagoryGO"] = "Prefabs/UI/Category";
+        Placeholder.s_fieldPrefabs["Category.m_cellPrefab"] = "Prefabs/UI/InventoryItemCell";
         // A row's items are equipped after a rewarded video.
         Placeholder.s_fieldValues["Category.m_watchVideoToEquip"] = true;
         // Endless mode: the cup selection's gameplay screen; at an endless start the gameplay screen

@@ -143,6 +143,9 @@ namespace UnityEngine
             {
                 b.m_awoken = true;
                 CallMessage(b, "Awake");
+                // As Unity does for each object as it starts, just after Awake.
+                if (b is MonoBehaviour)
+                    CallMessage(b, "OnApplicationPause", false);
             }
             if (b.m_enabled && !b.m_enableCalled && !b.m_destroyed && b.gameObject.activeInHierarchy)
             {

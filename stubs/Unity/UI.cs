@@ -35,6 +35,12 @@ namespace UnityEngine.Events
             m_persistentCalls.Add(new PersistentCall { m_target = target, m_method = method });
         }
 
+        /// <summary>Whether the inspector set this event to call the method of the target (for the host).</summary>
+        public bool Calls(Object target, string method)
+        {
+            return m_persistentCalls.Exists(call => call.m_target == target && call.m_method == method);
+        }
+
         public void AddListener(UnityAction call)
         {
             m_listeners.Add(call);

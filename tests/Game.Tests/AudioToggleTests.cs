@@ -1,37 +1,39 @@
 using Core.Audio;
-using UI;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    public class AudioToggleTests : EngineTest
+    public class AudioToggleTests : ServerTest
     {
-        private static AudioToggle MakeToggle(out Animator animator)
+        /// <summary>A level from the map, paused by its button: the pause popup's sound toggle.</summary>
+        private AudioToggle PauseALevel(out Animator animator)
         {
-            GameObject go = new GameObject("AudioToggle");
-            go.SetActive(false);
-            animator = go.AddComponent<Animator>();
-            go.AddComponent<UIAnimator>();
-            AudioToggle toggle = go.AddComponent<AudioToggle>();
-            go.SetActive(true);
+            MainScene.Load(false);
+            RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
+            DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Program.Run("tap", "LevelTile.OnPressedCell");
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Program.Run("tap", "GameplayScreen.OnPausePressed");
+            AudioToggle toggle = Object.FindObjectOfType<AudioToggle>();
+            animator = toggle.GetComponent<Animator>();
             return toggle;
         }
 
         [Fact]
         public void SoundToggleFlipsAndIsKeptForTheNextRun()
         {
-            AudioToggle toggle = MakeToggle(out Animator animator);
+            PauseALevel(out Animator animator);
             Assert.True(AudioManager.Instance.AudioEnabled);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn"));
 
-            toggle.OnToggleSFX();
+            Program.Run("tap", "AudioToggle.OnToggleSFX");
             Assert.False(AudioManager.Instance.AudioEnabled);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOn2Off"));
             Assert.Contains("Analytics: pause_menu_sound {enabled=False}", m_log);
 
             Engine.Quit();
-            MakeToggle(out animator);
+            PauseALevel(out animator);
             Assert.False(AudioManager.Instance.AudioEnabled);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("AudioOff"));
         }
@@ -39,8 +41,8 @@ namespace Game.Tests
         [Fact]
         public void TurningSoundOffLetsTheSwitchBeHeardThenMutes()
         {
-            AudioToggle toggle = MakeToggle(out _);
-            toggle.OnToggleSFX();
+            PauseALevel(out _);
+            Program.Run("tap", "AudioToggle.OnToggleSFX");
             Assert.True(AudioManager.Instance.SFXEnabled);
 
             Engine.Frames(31);

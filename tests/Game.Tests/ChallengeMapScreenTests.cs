@@ -13,11 +13,6 @@ namespace Game.Tests
             return tile.transform.Find("button").GetComponent<Button>().interactable;
         }
 
-        internal static void Press(LevelTile tile)
-        {
-            tile.transform.Find("button").GetComponent<Button>().Press();
-        }
-
         [Fact]
         public void AnUnlockedLevelStartsBehindItsStarTargetsAndALockedOneDoesNot()
         {
@@ -25,10 +20,11 @@ namespace Game.Tests
             RunUntil(() => LevelManager.Instance.GetWorldSettings() != null && LevelManager.Instance.GetLevelSettings(false) != null);
             ChallengeMapScreen map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
 
-            Press(map.GetChunk(0).GetTile(1));
+            // A new player's third tile is locked: pressed by its number, it does not start.
+            Program.Run("tap", "LevelTile#3.OnPressedCell");
             Assert.Same(map, global::UI.ScreenManager.Instance.GetCurrentScreen());
 
-            Press(map.GetChunk(0).GetTile(0));
+            Program.Run("tap", "LevelTile#1.OnPressedCell");
             Assert.IsType<GameplayScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
             Assert.Equal(0, LevelManager.Instance.GetCurrentLevelIndex());
             StarRequirementPopup targets = Object.FindObjectOfType<StarRequirementPopup>();
@@ -64,8 +60,9 @@ namespace Game.Tests
             for (int level = 3; level < 6; level++)
                 ChallengesDataManager.Instance.SetLevelStars(cup, level, 10, 3);
             DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
-            map = (ChallengeMapScreen)DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
-            Press(map.GetChunk(2).GetTile(0));
+            DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Engine.Frame();
+            Program.Run("tap", "LevelTile#7.OnPressedCell");
             Assert.Equal(6, LevelManager.Instance.GetCurrentLevelIndex());
         }
     }

@@ -13,18 +13,23 @@ namespace Game.Tests
             global::Core.Events.InventoryEvents.InventoryFetched += () => fetched++;
             MainScene.Load(false);
             RunUntil(() => fetched == 1 && InventoryItemManager.Instance.GetInventoryItems() != null && LevelManager.Instance.GetLevelSettings(false) != null);
-            // The player owns a second cup, as a level-up reward gives it.
-            MutationHistoryManager.Instance.DoInventoryTransaction("cup_beginner", 1);
-            RunUntil(() => fetched == 2);
             Program.Run("tap", "StartScreen.OnPlayPressed");
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
-            InventoryItemCell[] cells = Object.FindObjectOfType<Category>().GetComponentsInChildren<InventoryItemCell>();
-            // The cup row's cells: the regular cup, equipped, then the beginner cup.
-            Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[0].GetState());
-            Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cells[1].GetState());
-            // Equipped once its rewarded video is watched.
+            // The cup row's cells: the regular cup, equipped, then the beginner cup, not owned: it does not equip.
             int shown = AdNetwork.AdProvider.s_shown.Count;
-            cells[1].OnCellPressed();
+            Program.Run("tap", "InventoryItemCell#2.OnCellPressed");
+            Assert.Equal(shown, AdNetwork.AdProvider.s_shown.Count);
+            Assert.Equal(InventoryItemCellBase.CellState.LOCKED, Object.FindObjectOfType<Category>().GetComponentsInChildren<InventoryItemCell>()[1].GetState());
+
+            // Once owned, as a level-up reward gives it, it is equipped after its rewarded video.
+            Program.Run("tap", "CustomiseScreen.OnBackButtonPressed");
+            MutationHistoryManager.Instance.DoInventoryTransaction("cup_beginner", 1);
+            RunUntil(() => fetched == 2);
+            Program.Run("frames", "60");
+            Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
+            InventoryItemCell[] cells = Object.FindObjectOfType<Category>().GetComponentsInChildren<InventoryItemCell>();
+            Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[0].GetState());
+            Program.Run("tap", "InventoryItemCell#2.OnCellPressed");
             Assert.Equal("rewarded video customise_screen_equip_reward_ad", AdNetwork.AdProvider.s_shown[shown]);
             Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[1].GetState());
             Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cells[0].GetState());

@@ -13,8 +13,14 @@ namespace Game.Tests
         public EndlessTests()
         {
             // The server's config offers the spinner's lid alone, for three seconds.
+            OfferPowerup("CupLid", 3);
+        }
+
+        /// <summary>The server's config offers the spinner's one power-up.</summary>
+        private void OfferPowerup(string name, int quantity)
+        {
             JsonObject content = (JsonObject)typeof(Store).GetField("m_content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_server.Store);
-            content["remote_config"]["powerUpInfos"] = JsonNode.Parse("[{\"name\": \"CupLid\", \"probability\": 1, \"quantity\": 3, \"description\": \"BonusSpinner.CupLid\"}]");
+            content["remote_config"]["powerUpInfos"] = JsonNode.Parse("[{\"name\": \"" + name + "\", \"probability\": 1, \"quantity\": " + quantity + ", \"description\": \"BonusSpinner." + name + "\"}]");
         }
 
         void MenuObserver.IDelegate.Notify(object data)
@@ -34,14 +40,14 @@ namespace Game.Tests
             return (GameplayScreen)global::UI.ScreenManager.Instance.GetCurrentScreen();
         }
 
-        /// <summary>The cup reaches the depth, then every ball is lost.</summary>
+        /// <summary>The cup reaches the depth, then every ball leaves the screen.</summary>
         private static void Descend(GameplayScreen screen, int depth)
         {
             Arena arena = screen.GetArena();
             arena.cup.transform.localPosition = new Vector3(0, -depth, 0);
             Engine.Frame();
-            foreach (Ball ball in arena.GetComponentsInChildren<Ball>())
-                Object.Destroy(ball.gameObject);
+            for (int balls = arena.GetComponentsInChildren<Ball>().Length; balls > 0; balls--)
+                Program.Run("leave", "Ball", "KillZone");
         }
 
         [Fact]
@@ -121,14 +127,22 @@ namespace Game.Tests
         }
     
         [Fact]
+        public void TheSpinnersMoreBallsPrizeAddsItsBallsFromTheEndlessSpout()
+        {
+            OfferPowerup("MoreBalls1", 5);
+            MainScene.Load(false);
+            GameplayScreen screen = PlayEndless();
+            Assert.Equal(MainScene.BALLS + 5, screen.GetArena().GetComponentsInChildren<Ball>().Length);
+        }
+
+        [Fact]
         public void ABigSpillInAnEndlessGameIsOfferedForSharingAtItsEnd()
         {
             MainScene.Load(false);
             RunUntil(() => DravoviaGameSettingsManager.Instance.GetGameSettings().shareMomentSettings.lostBalls == 5);
             GameplayScreen screen = PlayEndless();
-            Ball[] balls = screen.GetArena().GetComponentsInChildren<Ball>();
             for (int i = 0; i < 6; i++)
-                Object.Destroy(balls[i].gameObject);
+                Program.Run("leave", "Ball", "KillZone");
             Program.Run("frames", "60");
             Descend(screen, 12);
             Engine.Frames(2);

@@ -18,12 +18,11 @@ namespace Game.Tests
             Program.Run("tap", "StarRequirementPopup.OnStartPressed");
             Program.Run("frames", "180");
             // Six balls fall out at once.
-            Ball[] balls = screen.GetArena().GetComponentsInChildren<Ball>();
             for (int i = 0; i < 6; i++)
-                Object.Destroy(balls[i].gameObject);
+                Program.Run("leave", "Ball", "KillZone");
             Program.Run("frames", "60");
-            for (int i = 6; i < balls.Length; i++)
-                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", balls[i].GetComponent<Collider2D>());
+            foreach (Ball ball in screen.GetArena().GetComponentsInChildren<Ball>())
+                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
             Program.Run("trigger", "Cup", "Finish");
 
             // The result panel's animation reaches its share moment.
@@ -62,6 +61,8 @@ namespace Game.Tests
             LevelManager.Instance.SetGameMode(LevelManager.GameMode.CHALLENGE);
             screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
             Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            // The start's lock skips the session's first chance.
+            global::Core.Ads.AdsManager.Instance.ShowInterstitial("level_end");
             int shown = AdNetwork.AdProvider.s_shown.Count;
             Program.Run("trigger", "Cup", "Finish");
             Assert.True(global::Core.Ads.AdsManager.Instance.IsCrossPromotionInterstitialActive());

@@ -39,6 +39,8 @@ namespace Game.Tests.UI
             Engine.Frames(30);
             Assert.False(ProductManager.Instance.HasPurchasedNoAds());
             Assert.Null(Object.FindObjectOfType<NoAdsPopup>());
+            // The first chance after the start is skipped, the next shows.
+            Assert.False(AdsManager.Instance.ShowInterstitial("level_end"));
             Assert.True(AdsManager.Instance.ShowInterstitial("level_end"));
         }
     }

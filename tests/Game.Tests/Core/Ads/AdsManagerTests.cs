@@ -13,10 +13,11 @@ namespace Game.Tests.Core.Ads
         {
             MainScene.Load(false);
             RunUntil(() => ProductManager.Instance.GetNoAdsProduct() != null && InventoryItemManager.Instance.GetInventoryItems() != null);
+            // As the game becomes active, at its start as back from the background, the first chance is skipped.
+            Assert.False(AdsManager.Instance.ShowInterstitial("level_end"));
             Assert.True(AdsManager.Instance.ShowInterstitial("level_end"));
             Assert.False(AdsManager.Instance.ShowInterstitial("boot"));
 
-            // Back from the background, the first chance is skipped.
             Engine.Pause(true);
             Engine.Pause(false);
             Assert.False(AdsManager.Instance.ShowInterstitial("level_end"));
