@@ -25,9 +25,11 @@ public class DravoviaBootstrap : Bootstrap
 		m_initList.Insert(m_initList.IndexOf(InitGDPR), ShowStartScreen);
 	}
 
+	/// <summary>The game's products, and the bank that pays for them, known before a purchase.</summary>
 	private void RegisterProducts()
 	{
 		ProductManager.Instance.RegisterProducts(new DravoviaProducts());
+		BankManager.Instance.Touch();
 	}
 
 	private void InitLevelData()

@@ -81,8 +81,8 @@ public class Level : DravoviaBaseBehaviour
                     DestroyImmediate(arenaObjects[i].gameObject);
                 }
             }
-            m_shapeList = new List<Shape>(FindObjectsOfType<Shape>());
         }
+        m_shapeList = new List<Shape>(FindObjectsOfType<Shape>());
     }
 
     public Shape[] GetShapes()

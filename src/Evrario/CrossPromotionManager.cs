@@ -1,6 +1,6 @@
 /*
  * The cross-promotion of the studio's other games: at start, and again once a new player is made,
- * the locations come from the server (or its cache), and each promotion in the game asks for its
+ * the locations come from the server (the cached ones at once), and each promotion in the game asks for its
  * location's settings.
  */
 using System.Collections.Generic;
@@ -21,6 +21,10 @@ namespace Evrario
         protected override void Init()
         {
             EvrarioEvents.NewPlayer += HandleNewPlayer;
+            // The cached locations are there at once, for a promotion that shows as the game starts.
+            ResponseObjectHandler cached = Server.Instance.SearchCacheNow(new Request { hitCacheSearch = LocationsSearch() });
+            if (cached != null)
+                GotLocations(cached);
             RequestLocations();
         }
 
@@ -35,11 +39,16 @@ namespace Evrario
             RequestLocations();
         }
 
-        private void RequestLocations()
+        private static CacheSearchCriteria LocationsSearch()
         {
             CacheSearchCriteria cacheSearch = new CacheSearchCriteria();
             cacheSearch.type = typeof(CrossPromotionLocation);
-            CrossPromotions.GetLocations(new BaseOptions(), cacheSearch, null, GotLocations, GotLocations);
+            return cacheSearch;
+        }
+
+        private void RequestLocations()
+        {
+            CrossPromotions.GetLocations(new BaseOptions(), LocationsSearch(), null, GotLocations, GotLocations);
         }
 
         private void GotLocations(ResponseObjectHandler response)

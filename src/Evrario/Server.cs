@@ -5,6 +5,7 @@
  * be cached, the documents uploads change, and the last answer of each request (written to disk
  * when asked and on pause and quit): cached documents,
  * newest first, answer first (cache callback) or alone (onlyUseCache), and a GET asked again within its cacheTimeOut is answered from the cache.
+ * A request that needs the player (all but the one that makes it) waits until the player exists.
  * A request marked retryRequestFromDisk that cannot reach the server is kept on disk and sent again
  * at the next start or FlushQueue. Each answer also brings the server's clock, which
  * GetServerAdjustedEpochTimeMills follows, the oldest game edition it still takes (an older one
@@ -163,6 +164,10 @@ namespace Evrario
                 yield break;
             }
 
+            // Every request but the one that makes the player needs the player: it waits for it, to go signed.
+            while (string.IsNullOrEmpty(AuthDetails.authPlayerId) && !(request.method == "POST" && request.GetPath() == "/players"))
+                yield return null;
+
             // A request someone waits for shows the loading spinner while it is out.
             bool spinner = (successCallback != null || errorCallback != null) && MonoSingleton<ScreenManager>.Instance.GetCanvas() != null;
             if (spinner)
@@ -218,6 +223,13 @@ namespace Evrario
             error["code"] = code;
             error["message"] = message;
             return error;
+        }
+
+        /// <summary>The cache's answer to the request at once, or null when nothing cached answers it.</summary>
+        public ResponseObjectHandler SearchCacheNow(Request request)
+        {
+            Hashtable cached = SearchCache(request);
+            return cached == null ? null : new ResponseObjectHandler(cached);
         }
 
         /// <summary>The cached documents that answer the request, as a reply, or null when none does.</summary>

@@ -12,7 +12,10 @@ namespace Game.Tests
             int fetched = 0;
             global::Core.Events.InventoryEvents.InventoryFetched += () => fetched++;
             MainScene.Load(false);
-            RunUntil(() => fetched == 1 && InventoryItemManager.Instance.GetInventoryItems() != null && LevelManager.Instance.GetLevelSettings(false) != null);
+            RunUntil(() => fetched > 0 && InventoryItemManager.Instance.GetInventoryItems() != null && LevelManager.Instance.GetLevelSettings(false) != null);
+            // The start's requests of the inventory have all been answered.
+            System.Diagnostics.Stopwatch settle = System.Diagnostics.Stopwatch.StartNew();
+            RunUntil(() => settle.ElapsedMilliseconds > 300);
             Program.Run("tap", "StartScreen.OnPlayPressed");
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
             // The cup row's cells: the regular cup, equipped, then the beginner cup, not owned: it does not equip.
@@ -23,8 +26,9 @@ namespace Game.Tests
 
             // Once owned, as a level-up reward gives it, it is equipped after its rewarded video.
             Program.Run("tap", "CustomiseScreen.OnBackButtonPressed");
+            int before = fetched;
             MutationHistoryManager.Instance.DoInventoryTransaction("cup_beginner", 1);
-            RunUntil(() => fetched == 2);
+            RunUntil(() => fetched > before);
             Program.Run("frames", "60");
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
             InventoryItemCell[] cells = Object.FindObjectOfType<Category>().GetComponentsInChildren<InventoryItemCell>();

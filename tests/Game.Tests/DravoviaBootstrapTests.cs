@@ -38,10 +38,9 @@ namespace Game.Tests
         [Fact]
         public void TheFirstStartAsksForConsentUntilTheAnswerIsKept()
         {
+            // Agreed at once, before the player exists: the consent reaches the server once it does.
             MainScene.Load(false);
-            RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
-            PopUpGDPR popup = Object.FindObjectOfType<PopUpGDPR>();
-            popup.OnAgreePressed(true);
+            Program.Run("tap", "PopUpGDPR.OnAgreePressed", "true");
             RunUntil(() => m_server.Store.GetConsents("player-1") != null);
 
             Engine.Quit();

@@ -23,6 +23,11 @@ namespace Game.Tests
             Assert.Equal("Tap the blocks to clear a path for the balls!", Message());
             Program.Run("touch", "Shape");
             Assert.Null(Message());
+            // Waiting after the first block, the reminder hand shows, pointing at a block.
+            int frames = 0;
+            while (Object.FindObjectOfType<FtueHand>() == null && frames++ < 6 * 60)
+                Engine.Frame();
+            Assert.NotNull(Object.FindObjectOfType<FtueHand>());
             Program.Run("tap", "FtueLevel.AnimEventStartSmashRestFreeForAll");
             Assert.Equal("Now smash the rest!", Message());
 

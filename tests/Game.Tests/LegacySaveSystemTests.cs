@@ -30,9 +30,9 @@ namespace Game.Tests
         [Fact]
         public void TheOldSaveMigratesOnce()
         {
-            CreatePlayer();
+            // A first start of this edition: the player is made as the migrated progress goes out.
             PlayerPrefs.SetString("save_data", OldSave());
-            StartScene();
+            MainScene.Load(false);
 
             DravoviaSaveManager save = DravoviaSaveManager.Instance;
             Assert.Equal("decagon", save.GetActiveCup(false, true));

@@ -41,14 +41,19 @@ namespace Game.Tests
             MainScene.Load(false);
             RunUntil(() => CrossPromotionManager.Instance.GetLocationSettings("Ambient") != null);
             DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            Engine.Frame();
             RunUntil(() => Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
             Program.Run("tap", "CrossPromotionAmbient.PressedButton");
             Assert.Contains("OpenURL: https://apps.example/tower-stack", m_log);
 
-            // Shown in this boot: not again until the next.
+            // Shown in this boot: not again until the next, where the cached locations show it as the game starts.
             DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
             Program.Run("frames", "30");
             Assert.False(Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
+            Engine.Quit();
+            MainScene.Load(false);
+            Engine.Frame();
+            RunUntil(() => Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
         }
     
         [Fact]

@@ -2,7 +2,7 @@
  * The game's ads over the ad network: the banner, interstitials at the locations the game lets
  * them show, and rewarded videos the player asks for, which answer how the video ended. An
  * interstitial right after the game comes back from the background is skipped (LockScreen). The
- * no-ads product, once bought, ends banners and interstitials; rewarded videos stay. AdEvents tell the game
+ * no-ads product, once bought or once the inventory shows it owned, ends banners and interstitials; rewarded videos stay. AdEvents tell the game
  * when a full-screen ad covers it and when it has gone. Once a session, when its location's rules
  * allow, the studio's own promotion takes an interstitial's place.
  */
@@ -48,6 +48,22 @@ namespace Core.Ads
 			m_provider = new AdProvider();
 			m_provider.onAdShowing += HandleAdShowing;
 			m_provider.onAdClosed += HandleAdClosed;
+			MarketEvents.ProductsFetched += HandleMarketKnown;
+			InventoryEvents.InventoryFetched += HandleMarketKnown;
+		}
+
+		protected override void OnDestroy()
+		{
+			base.OnDestroy();
+			MarketEvents.ProductsFetched -= HandleMarketKnown;
+			InventoryEvents.InventoryFetched -= HandleMarketKnown;
+		}
+
+		/// <summary>The banner shows before the shop and the inventory are known: once they show no-ads owned, it goes.</summary>
+		private void HandleMarketKnown()
+		{
+			if (HasNoAds())
+				m_provider.destroyBanner();
 		}
 
 		public AdProvider GetAdProvider()

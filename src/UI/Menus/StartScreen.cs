@@ -2,10 +2,12 @@
  * The main menu: the challenge map (the tutorial level, the first time), endless mode's cup
  * selection, the rankings and the no-ads offer (panels of this screen), beside the sound toggle and
  * the daily challenge widget, which work on their own. The no-ads button hides once the product is
- * owned. A special offer may show as the screen does, and the studio's other games are promoted
+ * owned; offline it opens the no-connection popup. A special offer may show as the screen does or as
+ * the shop and the inventory arrive while it shows, and the studio's other games are promoted
  * on it.
  */
 using Core.Analytics;
+using Core.Events;
 using Evrario.Market;
 using UnityEngine;
 
@@ -31,6 +33,21 @@ namespace UI.Menus
         {
             base.OnEnable();
             m_noAdsButton.SetActive(!ProductManager.Instance.HasPurchasedNoAds());
+            SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation(SPECIAL_OFFER_LOCATION);
+            MarketEvents.ProductsFetched += HandleMarketFetched;
+            InventoryEvents.InventoryFetched += HandleMarketFetched;
+        }
+
+        protected override void OnDisable()
+        {
+            base.OnDisable();
+            MarketEvents.ProductsFetched -= HandleMarketFetched;
+            InventoryEvents.InventoryFetched -= HandleMarketFetched;
+        }
+
+        /// <summary>The offers and the inventory may arrive after the screen shows: the offer is asked for again.</summary>
+        private void HandleMarketFetched()
+        {
             SpecialOfferManager.Instance.TryShowSpecialOfferAtLocation(SPECIAL_OFFER_LOCATION);
         }
 
@@ -59,6 +76,11 @@ namespace UI.Menus
 
         public void OnNoAdsPressed()
         {
+            if (UnityEngine.Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                Core.Utils.PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
+                return;
+            }
             Dispatcher.SendEvent(Events.NO_ADS_PRESSED);
             m_noAdsPopup.gameObject.SetActive(true);
         }

@@ -41,9 +41,18 @@ namespace Game.Tests.FenvaDex
         }
 
         [Fact]
-        public void RequestsOfNoPlayerFail()
+        public void ARequestBeforeThePlayerExistsWaitsForItAndOneOfAnUnknownPlayerFails()
         {
             new LeaderboardServer(this).GetLeaderboard();
+            System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
+            RunUntil(() => wait.ElapsedMilliseconds > 300);
+            Assert.Null(m_scores);
+            Assert.Null(m_error);
+            CreatePlayer();
+            RunUntil(() => m_scores != null);
+
+            global::Evrario.Server.Instance.AuthDetails.authPlayerId = "nobody";
+            new LeaderboardServer(this).GetLeaderboard("weekly");
             RunUntil(() => m_error != null);
             Assert.Equal("unknown_player", m_error["code"]);
         }

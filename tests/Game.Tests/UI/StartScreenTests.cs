@@ -14,7 +14,7 @@ namespace Game.Tests.UI
         }
 
         [Fact]
-        public void TheSpecialOfferShowsAtTheStartScreenFromItsSecondBoot()
+        public void TheSpecialOfferShowsAsTheSecondBootStartsAndItsFirstPressBuysItWhenAffordable()
         {
             MainScene.Load(false);
             RunUntilTheShopIsKnown();
@@ -23,11 +23,38 @@ namespace Game.Tests.UI
             DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
             Assert.Null(Object.FindObjectOfType<SpecialOfferPopup>());
 
+            // The second boot: the offer shows as the game starts, and the player's 100 coins buy it.
             Engine.Quit();
             MainScene.Load(false);
             RunUntilTheShopIsKnown();
-            DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            Engine.Frame();
             Assert.NotNull(Object.FindObjectOfType<SpecialOfferPopup>());
+            Program.Run("tap", "SpecialOfferPopup.OnBuyPressed");
+            Assert.Equal(20, BankManager.Instance.GetBalance("coins"));
+            Assert.True(InventoryItemManager.Instance.HasPurchasedProduct(ProductManager.Instance.GetProduct("cup_star")));
+            // With 20 coins left it is refused.
+            ProductManager.PurchaseResult refused = ProductManager.PurchaseResult.SUCCESS;
+            ProductManager.Instance.BuyProduct("cup_star", (product, result) => refused = result);
+            Assert.Equal(ProductManager.PurchaseResult.CANNOT_AFFORD, refused);
+            Assert.Equal(20, BankManager.Instance.GetBalance("coins"));
+        }
+
+        [Fact]
+        public void OfflineTheNoAdsButtonShowsTheNoConnectionPopup()
+        {
+            MainScene.Load(false);
+            RunUntilTheShopIsKnown();
+            System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
+            try
+            {
+                Program.Run("tap", "StartScreen.OnNoAdsPressed");
+                Assert.NotNull(Object.FindObjectOfType<PopupNoConnection>());
+                Assert.Null(Object.FindObjectOfType<NoAdsPopup>());
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+            }
         }
 
         [Fact]

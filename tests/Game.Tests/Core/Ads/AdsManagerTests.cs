@@ -35,11 +35,12 @@ namespace Game.Tests.Core.Ads
                 UnityPurchasing.s_paid = false;
             }
 
-            // From the next start, the no-ads product keeps interstitials away.
+            // From the next start, the no-ads product keeps interstitials and, once the inventory shows it, the banner away.
             Engine.Quit();
             MainScene.Load(false);
             RunUntil(() => ProductManager.Instance.HasPurchasedNoAds());
             Assert.False(AdsManager.Instance.ShowInterstitial("level_end"));
+            Assert.False((bool)typeof(AdNetwork.AdProvider).GetField("m_bannerShown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AdsManager.Instance.GetAdProvider()));
         }
     }
 }
