@@ -1,10 +1,11 @@
 /*
  * The game's start: the framework's steps, then what the game itself needs started. The game's
  * products are registered with the shop, and once the inventory is asked for, the levels, worlds
- * and the challenge progress load and the daily challenge starts; the start screen shows before the
- * consent popup can open over it. Interstitials show only at the locations the game settings allow;
+ * and the challenge progress load and the daily challenge starts; a frame later the start screen shows,
+ * then the consent popup over it. Interstitials show only at the locations the game settings allow;
  * each start counts towards the cross-promotion's boot rules.
  */
+using System.Collections;
 using System.Linq;
 using Core;
 using Core.Ads;
@@ -22,7 +23,6 @@ public class DravoviaBootstrap : Bootstrap
 	{
 		m_initList.Insert(m_initList.IndexOf(InitProductManager) + 1, RegisterProducts);
 		m_initList.Insert(m_initList.IndexOf(InitInventoryItemManager) + 1, InitLevelData);
-		m_initList.Insert(m_initList.IndexOf(InitGDPR), ShowStartScreen);
 	}
 
 	/// <summary>The game's products, and the bank that pays for them, known before a purchase.</summary>
@@ -39,9 +39,18 @@ public class DravoviaBootstrap : Bootstrap
 		DailyChallenges.Instance.Touch();
 	}
 
-	private void ShowStartScreen()
+	/// <summary>The start screen shows once the managers started before it have run a frame (its daily
+	/// challenge widget reads the daily challenges' clock); the consent popup then opens over it.</summary>
+	protected override void InitGDPR()
 	{
+		StartCoroutine(ShowStartScreen());
+	}
+
+	private IEnumerator ShowStartScreen()
+	{
+		yield return null;
 		DravoviaScreenManager.ReplaceAllScreens(ScreenID.START_SCREEN);
+		base.InitGDPR();
 	}
 
 	/// <summary>The rate-us prompt waits for the game's challenge list, the map.</summary>

@@ -406,9 +406,10 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 		m_arena = null;
 	}
 
+	/// <summary>However the screen goes (quit, home from a daily challenge's end), its arena goes with it.</summary>
 	protected override void OnDestroy()
 	{
-		GameplayEvents.LevelFinished -= HandleLevelFinished;
+		ClearLevel();
 		GameplayEvents.ShowNoConnection -= HandleShowNoConnection;
 		base.OnDestroy();
 	}

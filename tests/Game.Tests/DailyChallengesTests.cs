@@ -73,7 +73,23 @@ namespace Game.Tests
             Assert.True(DailyChallenges.Instance.HasPlayedTodaysChallenge());
             string rank = TextOf(end, "yourRank");
 
+            // Home leaves no arena behind; a second play, after its video, ends on its panel.
             Program.Run("tap", "DailyChallengeEnd.OnHomePressed");
+            Engine.Frame();
+            Assert.Null(Object.FindObjectOfType<Arena>());
+            Program.Run("tap", "DailyChallengeWidget.OnPlayPressed");
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            WinTheLevel();
+            Assert.NotNull(Object.FindObjectOfType<DailyChallengeEnd>());
+            Program.Run("tap", "DailyChallengeEnd.OnHomePressed");
+            Program.Run("tap", "DailyChallengeWidget.OnHistroyPressed");
+            Assert.Equal(rank, TextOf(Object.FindObjectOfType<PopupDailyChallengeHistory>(), "bestRank"));
+
+            // The next start the same day: the widget shows the day's rank, the history keeps the best.
+            Engine.Quit();
+            MainScene.Load(false);
+            Engine.Frames(2);
+            Assert.Equal(DailyChallenges.Instance.GetCurrentRank().ToString(), TextOf(Object.FindObjectOfType<DailyChallengeWidget>(), "currentRank"));
             Program.Run("tap", "DailyChallengeWidget.OnHistroyPressed");
             Assert.Equal(rank, TextOf(Object.FindObjectOfType<PopupDailyChallengeHistory>(), "bestRank"));
         }

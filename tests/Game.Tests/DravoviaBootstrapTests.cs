@@ -23,6 +23,7 @@ namespace Game.Tests
         public void TheStartRunsEveryStepShowsTheStartScreenAndASecondStartGetsTheSamePlayer()
         {
             MainScene.Load(false);
+            Engine.Frame();
             Assert.IsType<StartScreen>(ScreenManager.Instance.GetCurrentScreen());
             RunUntil(() => PlayerHandler.Instance.GetPlayer() != null);
             RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null && LevelManager.Instance.GetWorldSettings() != null);
@@ -40,11 +41,13 @@ namespace Game.Tests
         {
             // Agreed at once, before the player exists: the consent reaches the server once it does.
             MainScene.Load(false);
+            Engine.Frame();
             Program.Run("tap", "PopUpGDPR.OnAgreePressed", "true");
             RunUntil(() => m_server.Store.GetConsents("player-1") != null);
 
             Engine.Quit();
             MainScene.Load(false);
+            Engine.Frame();
             Assert.Null(Object.FindObjectOfType<PopUpGDPR>());
         }
 
@@ -52,6 +55,7 @@ namespace Game.Tests
         public void TheBackKeyClosesTheTopPopup()
         {
             MainScene.Load(false);
+            Engine.Frame();
             Assert.Equal(1, PopupBase.NumPopupsActive());
             Input.PressKey(KeyCode.Escape);
             Engine.Frame();

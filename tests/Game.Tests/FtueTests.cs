@@ -15,6 +15,7 @@ namespace Game.Tests
         public void TheFirstPlayIsTheTutorialStepByStepAndOnceFinishedPlayGoesToTheLevels()
         {
             MainScene.Load(false);
+            Engine.Frame();
             Program.Run("tap", "StartScreen.OnChallengesPressed");
             Assert.NotNull(Object.FindObjectOfType<FtueLevel>());
             // The intro animation's event: the hand points at the first block, which alone may be tapped.
@@ -35,6 +36,7 @@ namespace Game.Tests
             Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
             Engine.Quit();
             MainScene.Load(false);
+            Engine.Frame();
             Program.Run("tap", "StartScreen.OnChallengesPressed");
             Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
         }
