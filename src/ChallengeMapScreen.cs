@@ -1,7 +1,8 @@
 /*
- * The challenge map: chunks of level tiles for every level the game has (the server's levels, then the
- * generated ones), each behind a star gate that stays shut until the zone before it holds enough stars. A tile of an unlocked level starts that level on the
- * gameplay screen, as the level list does. The XP bar shows above the map.
+ * The challenge map: chunks of level tiles for every level the game has (the server's levels, then
+ * the generated ones), each behind a star gate that stays shut until the zone before it holds enough
+ * stars. A tile of an unlocked level starts that level on the gameplay screen, as the level list does.
+ * The XP bar shows above the map.
  */
 using System.Collections.Generic;
 using DravoviaServerObjects;
