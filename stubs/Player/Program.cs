@@ -10,10 +10,10 @@
  *   trigger Type OtherType       OnTriggerEnter2D between two active objects, to each of them
  *   leave Type OtherType         OnTriggerExit2D between them, as a body leaves a trigger
  *   collide Type OtherType       OnCollisionEnter2D between them
- * A Type names the first active one of that type, or Type#N the N-th in show's order (LevelTile#3).
  *   key escape                   the back button
  *   gui N                        click the immediate-mode control numbered N (show lists them)
  *   pause | resume | quit
+ * A Type names the first active one of that type, or Type#N the N-th in show's order (LevelTile#3).
  * Start it with --debug for the development build's debug objects. Settings: see README.md.
  */
 using System;
