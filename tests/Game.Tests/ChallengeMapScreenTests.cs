@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Evrario.Market;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,8 +37,7 @@ namespace Game.Tests
         {
             MainScene.Load(false);
             RunUntil(() => LevelManager.Instance.GetWorldSettings() != null && InventoryItemManager.Instance.GetInventoryItems() != null);
-            Stopwatch settle = Stopwatch.StartNew();
-            RunUntil(() => settle.ElapsedMilliseconds > 300);
+            RunFor(300);
             string cup = LevelManager.Instance.GetCurrentCup().Identifier;
             ChallengesDataManager.Instance.SetLevelStars(cup, 0, 10, 2);
             ChallengesDataManager.Instance.SetLevelStars(cup, 1, 10, 2);

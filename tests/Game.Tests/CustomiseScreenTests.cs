@@ -14,8 +14,7 @@ namespace Game.Tests
             MainScene.Load(false);
             RunUntil(() => fetched > 0 && InventoryItemManager.Instance.GetInventoryItems() != null && LevelManager.Instance.GetLevelSettings(false) != null);
             // The start's requests of the inventory have all been answered.
-            System.Diagnostics.Stopwatch settle = System.Diagnostics.Stopwatch.StartNew();
-            RunUntil(() => settle.ElapsedMilliseconds > 300);
+            RunFor(300);
             Program.Run("tap", "StartScreen.OnPlayPressed");
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
             // The cup row's cells: the regular cup, equipped, then the beginner cup, not owned: it does not equip.

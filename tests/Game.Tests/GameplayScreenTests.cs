@@ -45,8 +45,7 @@ namespace Game.Tests
             MainScene.Load(false);
             RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
             RunUntil(() => LevelManager.Instance.GetWorldSettings() != null && InventoryItemManager.Instance.GetInventoryItems() != null);
-            System.Diagnostics.Stopwatch settle = System.Diagnostics.Stopwatch.StartNew();
-            RunUntil(() => settle.ElapsedMilliseconds > 300);
+            RunFor(300);
             int past = LevelManager.Instance.GetLevelSettings(false).Length;
             ChallengesDataManager.Instance.SetLevelStars(LevelManager.Instance.GetCurrentCup().Identifier, past - 1, 0, 3, true);
             DravoviaScreenManager.ReplaceScreen(ScreenID.CHALLENGES_MAP_SCREEN);

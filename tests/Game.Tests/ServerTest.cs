@@ -34,6 +34,13 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>Runs frames for the given real time, while the server's answers arrive.</summary>
+        protected static void RunFor(int milliseconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            RunUntil(() => watch.ElapsedMilliseconds > milliseconds);
+        }
+
         /// <summary>Creates the player the game's later requests are signed as.</summary>
         protected void CreatePlayer()
         {

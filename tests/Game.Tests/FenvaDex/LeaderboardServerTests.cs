@@ -44,8 +44,7 @@ namespace Game.Tests.FenvaDex
         public void ARequestBeforeThePlayerExistsWaitsForItAndOneOfAnUnknownPlayerFails()
         {
             new LeaderboardServer(this).GetLeaderboard();
-            System.Diagnostics.Stopwatch wait = System.Diagnostics.Stopwatch.StartNew();
-            RunUntil(() => wait.ElapsedMilliseconds > 300);
+            RunFor(300);
             Assert.Null(m_scores);
             Assert.Null(m_error);
             CreatePlayer();

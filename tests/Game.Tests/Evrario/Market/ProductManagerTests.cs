@@ -19,8 +19,7 @@ namespace Game.Tests.Evrario.Market
                 && InventoryItemManager.Instance.GetInventoryItems() != null
                 && BankManager.Instance.GetBalance("coins") == 100);
             // The player's inventory comes in its own answer, which nothing shows until it holds an item.
-            System.Diagnostics.Stopwatch settle = System.Diagnostics.Stopwatch.StartNew();
-            RunUntil(() => settle.ElapsedMilliseconds > 300);
+            RunFor(300);
         }
 
         private void Finished(Product product, ProductManager.PurchaseResult result)
