@@ -10,6 +10,7 @@
  *   trigger Type OtherType       OnTriggerEnter2D between two active objects, to each of them
  *   leave Type OtherType         OnTriggerExit2D between them, as a body leaves a trigger
  *   collide Type OtherType       OnCollisionEnter2D between them
+ *   move Type X Y                put it at that local position, where the physics would carry it
  *   key escape                   the back button
  *   gui N                        click the immediate-mode control numbered N (show lists them)
  *   pause | resume | quit
@@ -17,6 +18,7 @@
  * Start it with --debug for the development build's debug objects. Settings: see README.md.
  */
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -80,6 +82,10 @@ public static class Program
             case "collide":
                 Find(words[1]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[2]), Vector2.zero), SendMessageOptions.DontRequireReceiver);
                 Find(words[2]).gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(Collider(words[1]), Vector2.zero), SendMessageOptions.DontRequireReceiver);
+                Engine.Frame();
+                break;
+            case "move":
+                Find(words[1]).transform.localPosition = new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), 0);
                 Engine.Frame();
                 break;
             case "gui":

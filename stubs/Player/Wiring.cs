@@ -29,7 +29,8 @@ public static class Wiring
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_pausePopUp");
         // The pause popup carries the sound toggle.
         Placeholder.s_fieldComponents["GameplayScreen.m_pausePopUp"] = new Type[] { typeof(PausePopUp), typeof(Animator), typeof(UI.UIAnimator), typeof(AudioToggle) };
-        // A map chunk holds a slot for each of its level tiles; a tile animates its states.
+        // The map copies its chunk, which holds a slot for each of its level tiles; a tile animates its states.
+        Placeholder.s_fieldPrefabs["ChallengeMapScreen.m_chunkPrefab"] = "Prefabs/UI/MapChunk";
         Placeholder.s_fieldChildren["MapChunk.m_levelContainer"] = 3;
         Placeholder.s_fieldPrefabs["MapChunk.m_levelTileModel"] = "Prefabs/UI/LevelTile";
         Placeholder.s_prefabs["Prefabs/UI/LevelTile"] = new Type[] { typeof(LevelTile), typeof(UI.UIAnimator) };
@@ -67,7 +68,6 @@ public static class Wiring
         Placeholder.s_fieldPrefabs["Level.m_prefabFtueHand"] = "Prefabs/UI/FtueHand";
         Placeholder.s_prefabs["Prefabs/UI/FtueHand"] = new Type[] { typeof(FtueHand), typeof(UI.UIAnimator) };
         Placeholder.s_fieldPrefabs["FtueLevel.m_prefabFtueMessageBox"] = "Prefabs/UI/FtueMessageBox";
-        Placeholder.s_fieldChildren["GameplayScreen.m_messageBoxContainer"] = 1;
         Placeholder.s_inactiveFields.Add("GameplayScreen.m_tiltHint");
         // The start screen holds the daily challenge's widget; a daily challenge ends on its own panel.
         Placeholder.s_prefabs["Prefabs/Screens/StartScreen"] = new Type[] { typeof(UI.Menus.StartScreen), typeof(DailyChallengeWidget) };

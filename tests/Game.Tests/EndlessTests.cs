@@ -43,10 +43,8 @@ namespace Game.Tests
         /// <summary>The cup reaches the depth, then every ball leaves the screen.</summary>
         private static void Descend(GameplayScreen screen, int depth)
         {
-            Arena arena = screen.GetArena();
-            arena.cup.transform.localPosition = new Vector3(0, -depth, 0);
-            Engine.Frame();
-            for (int balls = arena.GetComponentsInChildren<Ball>().Length; balls > 0; balls--)
+            Program.Run("move", "Cup", "0", (-depth).ToString());
+            for (int balls = screen.GetArena().GetComponentsInChildren<Ball>().Length; balls > 0; balls--)
                 Program.Run("leave", "Ball", "KillZone");
         }
 
@@ -62,19 +60,37 @@ namespace Game.Tests
             GameplayScreen screen = PlayEndless();
             Assert.IsType<EndlessArena>(screen.GetArena());
             Assert.False(Object.FindObjectOfType<BonusSpinner>() != null);
-            Descend(screen, 42);
+            Descend(screen, 12);
             Engine.Frames(2);
             string cup = LevelManager.Instance.GetCurrentCup().Identifier;
-            Assert.Equal(42, DravoviaSaveManager.Instance.GetEndlessScore(cup));
+            Assert.Equal(12, DravoviaSaveManager.Instance.GetEndlessScore(cup));
             Assert.Equal("beaten", m_notified);
             Assert.Equal(0, DravoviaSaveManager.Instance.GetEndlessScore("beginner"));
 
-            // The next game's milestone is the player's own best, the score to beat.
+            // The next game's milestone is the player's own best, the score to beat; a lower score keeps it.
             RunUntil(() => m_server.Store.Scores(string.Empty).Any());
+            Assert.Equal(12, (int)m_server.Store.Scores(string.Empty).Single()["score"]);
             Program.Run("tap", "GameplayScreen.OnRetryPressed");
             RunUntil(() => Object.FindObjectOfType<MilestoneWidget>() != null);
-            Assert.Equal(42, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
+            Assert.Equal(12, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
             Assert.Equal("New High Score!", Object.FindObjectOfType<MilestoneWidget>().transform.Find("name").GetComponent<UnityEngine.UI.Text>().text);
+            Descend(screen, 5);
+            Engine.Frames(2);
+            Assert.Equal(12, DravoviaSaveManager.Instance.GetEndlessScore(cup));
+
+            // The cup selection shows the cup's high score, after a restart too.
+            Program.Run("tap", "GameplayScreen.OnQuitPressed");
+            Assert.Equal("12", HighScoreShown());
+            Engine.Quit();
+            MainScene.Load(false);
+            Engine.Frame();
+            Program.Run("tap", "StartScreen.OnPlayPressed");
+            Assert.Equal("12", HighScoreShown());
+        }
+
+        private static string HighScoreShown()
+        {
+            return Object.FindObjectOfType<EndlessCupSelectionScreen>().transform.Find("highScoreText").GetComponent<TMPro.TextMeshProUGUI>().text;
         }
 
         [Fact]
@@ -88,8 +104,7 @@ namespace Game.Tests
             GameplayScreen screen = PlayEndless();
             RunUntil(() => Object.FindObjectOfType<MilestoneWidget>() != null);
             Assert.Equal(20, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
-            screen.GetArena().cup.transform.localPosition = new Vector3(0, -30, 0);
-            Engine.Frame();
+            Program.Run("move", "Cup", "0", "-30");
             Assert.Equal(70, Object.FindObjectOfType<MilestoneWidget>().GetDistance());
 
             Descend(screen, 45);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -32,6 +33,12 @@ namespace Game.Tests
             Program.Run("tap", "FtueLevel.AnimEventStartSmashRestFreeForAll");
             Assert.Equal("Now smash the rest!", Message());
 
+            // Every ball lost: the second attempt shows its own message alone, then plays on.
+            for (int balls = Object.FindObjectsOfType<Ball>().Length; balls > 0; balls--)
+                Program.Run("leave", "Ball", "KillZone");
+            Program.Run("frames", "2");
+            Program.Run("tap", "FtueLevel.AnimEventStartRetrySecondAttempt");
+            Assert.Equal("So close! Try again.", Object.FindObjectsOfType<FtueMessageBox>().Single().transform.Find("textBody").GetComponent<Text>().text);
             Program.Run("trigger", "Cup", "Finish");
             Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
             Engine.Quit();

@@ -49,6 +49,9 @@ namespace Game.Tests
             RunUntil(() => m_server.Store.FindPlayer("player-1").Items.ContainsKey("cup_beginner"));
             Program.Run("tap", "XPRewardScreen.OnCollectPressed");
             Assert.IsType<ChallengeMapScreen>(global::UI.ScreenManager.Instance.GetCurrentScreen());
+            // The map built again holds every level's tile in order: the fourth, past the open gate, opens level 4.
+            Program.Run("tap", "LevelTile#4.OnPressedCell");
+            Assert.Equal(3, LevelManager.Instance.GetCurrentLevelIndex());
         }
 
         [Fact]
