@@ -47,7 +47,7 @@ public class AudioToggle : DravoviaBaseBehaviour
     IEnumerator TurnOffSFXAfterADelay()
     {
         AudioManager.Instance.SetSFXEnable(true);
-        yield return new WaitForSeconds(DELAY_FOR_TOGGLE_OFF_SFX);
+        yield return new WaitForSecondsRealtime(DELAY_FOR_TOGGLE_OFF_SFX);
         AudioManager.Instance.SetSFXEnable(false);
     }
 

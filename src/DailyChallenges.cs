@@ -113,7 +113,7 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
         float rankByBalls = 100 - numBalls; // for ball scoring we assume you wont get 100 balls
         float timeLeft = percentagePlayers * (1.0f - (time / MAX_TIME)); // players by time left is always under a percentage
 
-        float rank = rankByBalls * percentagePlayers + timeLeft; // calculate the final rank based on ball and time score
+        float rank = rankByBalls * percentagePlayers - timeLeft; // calculate the final rank based on ball and time score
 
         // save data for best rank
         int bestRank = SaveDataManager.GetInt(BucketDailyChallenges.BEST_RANK, (int)totalPlayers);

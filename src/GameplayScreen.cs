@@ -331,8 +331,7 @@ public class GameplayScreen : UI.Screen, LeaderboardServer.IDelegate
 
 		AdsManager.Instance.ShowInterstitial(INTERSTITIAL_LOCATION);
 		m_challengeComplete.gameObject.SetActive(true);
-		if (m_shareMoment && !m_isEndless)
-			m_challengeComplete.SetShareMomentCallback(() => PopupShareMoment.ShowPopup(m_arena.cup.GetNumBallsInCup(), DravoviaGameSettingsManager.Instance.GetGameSettings().links.shareLink));
+		m_challengeComplete.SetShareMomentCallback(m_shareMoment && !m_isEndless ? () => PopupShareMoment.ShowPopup(m_arena.cup.GetNumBallsInCup(), DravoviaGameSettingsManager.Instance.GetGameSettings().links.shareLink) : (System.Action)null);
 		m_challengeComplete.Initialise(stars, m_isAR, stars == m_arena.level?.GetStarReward(int.MaxValue));
 	}
 

@@ -6,10 +6,11 @@
  * when asked and on pause and quit): cached documents,
  * newest first, answer first (cache callback) or alone (onlyUseCache), and a GET asked again within its cacheTimeOut is answered from the cache.
  * A request that needs the player (all but the one that makes it) waits until the player exists.
- * A request marked retryRequestFromDisk that cannot reach the server is kept on disk and sent again
- * at the next start or FlushQueue. Each answer also brings the server's clock, which
- * GetServerAdjustedEpochTimeMills follows, the oldest game edition it still takes (an older one
- * opens the force-upgrade popup) and any message it has for every player (the god message popup).
+ * A request marked retryRequestFromDisk that cannot reach the server, or waits for the player, is
+ * kept on disk (while it waits) and sent again at the next start or FlushQueue. Each answer also
+ * brings the server's clock, which GetServerAdjustedEpochTimeMills follows, the oldest game edition
+ * it still takes (an older one opens the force-upgrade popup) and any message it has for every
+ * player (the god message popup).
  * A request that someone waits for (it has a callback) shows the full-screen loading spinner while
  * it is out. Requests of a destroyed behaviour's group get no answer.
  * The wire format is described at the top of stubs/GameServer/Program.cs.
@@ -42,6 +43,7 @@ namespace Evrario
         private Hashtable m_cachedObjects = new Hashtable();
         private Hashtable m_cachedReplies = new Hashtable();
         private ArrayList m_retries = new ArrayList();
+        private ArrayList m_waitingRetries = new ArrayList();
         private long m_serverTimeOffset;
         private bool m_upgradeShown;
         private string m_lastGodMessage;
@@ -113,7 +115,7 @@ namespace Evrario
         /// <summary>Keeps the requests still to be retried on disk and tries them again.</summary>
         public void FlushQueue()
         {
-            WriteFile(RETRY_FILE, JSON.JsonEncode(m_retries));
+            WriteRetries();
             SendRetries();
         }
 
@@ -165,8 +167,21 @@ namespace Evrario
             }
 
             // Every request but the one that makes the player needs the player: it waits for it, to go signed.
-            while (string.IsNullOrEmpty(AuthDetails.authPlayerId) && !(request.method == "POST" && request.GetPath() == "/players"))
+            // One to be retried from disk is kept there while it waits, for a later start if none is made in this one.
+            bool needsPlayer = !(request.method == "POST" && request.GetPath() == "/players");
+            Hashtable waiting = needsPlayer && request.retryRequestFromDisk && string.IsNullOrEmpty(AuthDetails.authPlayerId) ? Saved(request) : null;
+            if (waiting != null)
+            {
+                m_waitingRetries.Add(waiting);
+                WriteRetries();
+            }
+            while (needsPlayer && string.IsNullOrEmpty(AuthDetails.authPlayerId))
                 yield return null;
+            if (waiting != null)
+            {
+                m_waitingRetries.Remove(waiting);
+                WriteRetries();
+            }
 
             // A request someone waits for shows the loading spinner while it is out.
             bool spinner = (successCallback != null || errorCallback != null) && MonoSingleton<ScreenManager>.Instance.GetCanvas() != null;
@@ -334,14 +349,27 @@ namespace Evrario
 
         private void KeepForRetry(Request request)
         {
+            m_retries.Add(Saved(request));
+            WriteRetries();
+            Debugger.Log("Kept to send again: " + request.method + " " + request.GetPath(), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.HTTP_REQUEST);
+        }
+
+        private static Hashtable Saved(Request request)
+        {
             Hashtable saved = new Hashtable();
             saved["method"] = request.method;
             saved["endpoint"] = request.endpoint;
             saved["action"] = request.action;
             saved["args"] = request.requestData.args;
-            m_retries.Add(saved);
-            WriteFile(RETRY_FILE, JSON.JsonEncode(m_retries));
-            Debugger.Log("Kept to send again: " + request.method + " " + request.GetPath(), Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.HTTP_REQUEST);
+            return saved;
+        }
+
+        /// <summary>The requests to send again, with those waiting for the player, go to disk.</summary>
+        private void WriteRetries()
+        {
+            ArrayList all = new ArrayList(m_retries);
+            all.AddRange(m_waitingRetries);
+            WriteFile(RETRY_FILE, JSON.JsonEncode(all));
         }
 
         private void SendRetries()

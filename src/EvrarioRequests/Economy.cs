@@ -1,7 +1,8 @@
 /*
  * Economy calls: the player's bank and inventory, the game's currencies and inventory catalogue,
  * the shop's products, store purchases, and the bank and inventory changes made on the device.
- * Every answer of a GET is kept in the disk cache, which answers first.
+ * The documents every answer brings are kept in the disk cache, which answers a GET first, so the
+ * bank and inventory a change's answer brings are what the next start shows before the server answers.
  */
 using System;
 using System.Collections;
@@ -21,7 +22,7 @@ namespace EvrarioRequests
 
         private static void Post(string endpoint, BaseOptions options, Hashtable args, Action<Hashtable> errorCallback, Action<ResponseObjectHandler> successCallback)
         {
-            Request request = new Request { method = "POST", endpoint = endpoint, retryRequestFromDisk = true };
+            Request request = new Request { method = "POST", endpoint = endpoint, cacheToDisk = true, retryRequestFromDisk = true };
             request.requestData.args = args;
             options.UpdateArgs(request.requestData.args);
             Server.Instance.QueueRequest(request, options.requestGroupId, errorCallback, successCallback, null, 0L);

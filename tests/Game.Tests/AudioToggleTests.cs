@@ -39,14 +39,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TurningSoundOffLetsTheSwitchBeHeardThenMutes()
+        public void TurningSoundOffLetsTheSwitchBeHeardThenMutesWhileTheGameIsPaused()
         {
             PauseALevel(out _);
+            // The popup's opening animation ends: game time stops.
+            Program.Run("tap", "PausePopUp.OnAnimationFinished");
             Program.Run("tap", "AudioToggle.OnToggleSFX");
             Assert.True(AudioManager.Instance.SFXEnabled);
 
             Engine.Frames(31);
             Assert.False(AudioManager.Instance.SFXEnabled);
+            Program.Run("tap", "AudioToggle.OnToggleSFX");
+            Assert.True(AudioManager.Instance.SFXEnabled);
         }
     }
 }

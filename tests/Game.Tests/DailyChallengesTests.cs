@@ -73,12 +73,13 @@ namespace Game.Tests
             Assert.True(DailyChallenges.Instance.HasPlayedTodaysChallenge());
             string rank = TextOf(end, "yourRank");
 
-            // Home leaves no arena behind; a second play, after its video, ends on its panel.
+            // Home leaves no arena behind; a second play, after its video, ends on its panel: slower, it ranks worse.
             Program.Run("tap", "DailyChallengeEnd.OnHomePressed");
             Engine.Frame();
             Assert.Null(Object.FindObjectOfType<Arena>());
             Program.Run("tap", "DailyChallengeWidget.OnPlayPressed");
             Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Engine.Frames(30 * 60);
             WinTheLevel();
             Assert.NotNull(Object.FindObjectOfType<DailyChallengeEnd>());
             Program.Run("tap", "DailyChallengeEnd.OnHomePressed");

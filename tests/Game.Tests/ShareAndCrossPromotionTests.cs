@@ -33,6 +33,17 @@ namespace Game.Tests
             Program.Run("tap", "ShareCell.OnPressed");
             Program.Run("frames", "90");
             Assert.Equal("https://dravovia.example/share", NativeShare.s_posts.Skip(posts).Single().Key);
+
+            // A retry with no ball lost offers none.
+            int shown = Object.FindObjectsOfType<PopupShareMoment>().Length;
+            Program.Run("tap", "GameplayScreen.OnRetryPressed");
+            Program.Run("tap", "StarRequirementPopup.OnStartPressed");
+            Program.Run("frames", "180");
+            foreach (Ball ball in screen.GetArena().GetComponentsInChildren<Ball>())
+                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+            Program.Run("trigger", "Cup", "Finish");
+            Program.Run("tap", "ChallengeComplete.AnimEventShareMoment");
+            Assert.Equal(shown, Object.FindObjectsOfType<PopupShareMoment>().Length);
         }
 
         [Fact]

@@ -50,6 +50,21 @@ namespace Game.Tests.Evrario
         }
 
         [Fact]
+        public void AConsentAgreedOnAnOfflineFirstStartReachesTheServerOnceAPlayerIsMadeAtALaterStart()
+        {
+            string reachable = System.Environment.GetEnvironmentVariable("UNITY_HOST_MAP");
+            ServerUnreachable();
+            MainScene.Load(false);
+            Engine.Frame();
+            Program.Run("tap", "PopUpGDPR.OnAgreePressed", "true");
+            Engine.Quit();
+
+            System.Environment.SetEnvironmentVariable("UNITY_HOST_MAP", reachable);
+            MainScene.Load(false);
+            RunUntil(() => m_server.Store.GetConsents("player-1") != null);
+        }
+
+        [Fact]
         public void AGetAskedAgainWithinItsCacheTimeIsAnsweredFromTheCache()
         {
             CreatePlayer();

@@ -37,6 +37,13 @@ namespace Game.Tests.UI
             ProductManager.Instance.BuyProduct("cup_star", (product, result) => refused = result);
             Assert.Equal(ProductManager.PurchaseResult.CANNOT_AFFORD, refused);
             Assert.Equal(20, BankManager.Instance.GetBalance("coins"));
+            // Bought and taken by the server, it shows no more, however early the start screen asks.
+            RunUntil(() => MutationHistoryManager.Instance.GetInventoryMutation("cup_star") == 0);
+            Engine.Quit();
+            MainScene.Load(false);
+            RunUntilTheShopIsKnown();
+            Engine.Frame();
+            Assert.Null(Object.FindObjectOfType<SpecialOfferPopup>());
         }
 
         [Fact]
