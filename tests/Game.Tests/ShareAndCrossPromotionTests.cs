@@ -7,6 +7,14 @@ namespace Game.Tests
 {
     public class ShareAndCrossPromotionTests : ServerTest
     {
+        /// <summary>Every ball still in play reaches the cup, and the cup the finish.</summary>
+        private static void SaveTheBallsAndFinish(GameplayScreen screen)
+        {
+            foreach (Ball ball in screen.GetArena().GetComponentsInChildren<Ball>())
+                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+            Program.Run("trigger", "Cup", "Finish");
+        }
+
         [Fact]
         public void ABigSpillIsCapturedAndTheResultPanelSharesItsCardWithTheLink()
         {
@@ -21,9 +29,7 @@ namespace Game.Tests
             for (int i = 0; i < 6; i++)
                 Program.Run("leave", "Ball", "KillZone");
             Program.Run("frames", "60");
-            foreach (Ball ball in screen.GetArena().GetComponentsInChildren<Ball>())
-                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
-            Program.Run("trigger", "Cup", "Finish");
+            SaveTheBallsAndFinish(screen);
 
             // The result panel's animation reaches its share moment.
             Program.Run("tap", "ChallengeComplete.AnimEventShareMoment");
@@ -39,9 +45,7 @@ namespace Game.Tests
             Program.Run("tap", "GameplayScreen.OnRetryPressed");
             Program.Run("tap", "StarRequirementPopup.OnStartPressed");
             Program.Run("frames", "180");
-            foreach (Ball ball in screen.GetArena().GetComponentsInChildren<Ball>())
-                screen.GetArena().GetComponentInChildren<CupTrigger>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
-            Program.Run("trigger", "Cup", "Finish");
+            SaveTheBallsAndFinish(screen);
             Program.Run("tap", "ChallengeComplete.AnimEventShareMoment");
             Assert.Equal(shown, Object.FindObjectsOfType<PopupShareMoment>().Length);
         }
