@@ -87,13 +87,18 @@ public static class MainScene
     /// <summary>The balls each cup's spawner holds.</summary>
     public const int BALLS = 10;
 
-    private static InventoryItemAccessor Item(string clientID, string category, bool isDefault, GameObject themeItem)
+    /// <summary>An item of the theme manager's list, named by its key in the text table; a cup and its item point at each other.</summary>
+    private static InventoryItemAccessor Item(string clientID, string category, bool isDefault, GameObject themeItem, string localisationKey)
     {
         DravoviaInventoryItemAccessor item = ScriptableObject.CreateInstance<DravoviaInventoryItemAccessor>();
         item.clientID = clientID;
         item.category = category;
         item.isDefault = isDefault;
         item.themeItem = themeItem;
+        item.localisationKey = localisationKey;
+        Cup cup = themeItem.GetComponent<Cup>();
+        if (cup != null)
+            Set(cup, "m_itemDetails", item);
         return item;
     }
 
@@ -103,10 +108,10 @@ public static class MainScene
         Wiring.Apply();
         GameObject scene = new GameObject("Scene");
         scene.SetActive(false);
-        List<InventoryItemAccessor> items = cups.Select((id, i) => Item("cup_" + id, "cup", i == 0, CupPrefab(id))).ToList();
+        List<InventoryItemAccessor> items = cups.Select((id, i) => Item("cup_" + id, "cup", i == 0, CupPrefab(id), "CupProduct." + string.Concat(id.Split('_').Select(word => char.ToUpper(word[0]) + word.Substring(1))))).ToList();
         GameObject background = new GameObject("background_default");
         background.SetActive(false);
-        items.Add(Item("background_default", "background", true, background));
+        items.Add(Item("background_default", "background", true, background, "Background.Default"));
         Set(scene.AddComponent<InventoryItemThemeManager>(), "m_itemsList", items);
         LevelManager levels = scene.AddComponent<LevelManager>();
         Set(levels, "m_arCup", CupPrefab("ar_regular"));

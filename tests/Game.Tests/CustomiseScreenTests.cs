@@ -1,3 +1,4 @@
+using System.Linq;
 using Evrario.Market;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,7 @@ namespace Game.Tests
             // The start's requests of the inventory have all been answered.
             RunFor(300);
             Program.Run("tap", "StartScreen.OnPlayPressed");
+            Assert.Equal("Regular", CupNameShown());
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
             // The cup row's cells: the regular cup, equipped, then the beginner cup, not owned: it does not equip.
             int shown = AdNetwork.AdProvider.s_shown.Count;
@@ -32,10 +34,14 @@ namespace Game.Tests
             Program.Run("tap", "EndlessCupSelectionScreen.OnFooterPreseed");
             InventoryItemCell[] cells = Object.FindObjectOfType<Category>().GetComponentsInChildren<InventoryItemCell>();
             Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[0].GetState());
+            // Each cell shows its item's name.
+            Assert.Equal(new[] { "Regular", "Beginner" }, cells.Take(2).Select(cell => cell.transform.Find("title").GetComponent<UnityEngine.UI.Text>().text));
             Program.Run("tap", "InventoryItemCell#2.OnCellPressed");
             Assert.Equal("rewarded video customise_screen_equip_reward_ad", AdNetwork.AdProvider.s_shown[shown]);
             Assert.Equal(InventoryItemCellBase.CellState.EQUIPPED, cells[1].GetState());
             Assert.Equal(InventoryItemCellBase.CellState.UNLOCKED, cells[0].GetState());
+            Program.Run("tap", "CustomiseScreen.OnBackButtonPressed");
+            Assert.Equal("Beginner", CupNameShown());
 
             Engine.Quit();
             MainScene.Load(false);
@@ -43,6 +49,11 @@ namespace Game.Tests
             GameplayScreen screen = (GameplayScreen)DravoviaScreenManager.PushScreen(ScreenID.GAMEPLAY_SCREEN);
             screen.Configure(LevelManager.Instance.LoadChallengeLevel(0, 0, false));
             Assert.Equal("beginner", screen.GetArena().cup.Identifier);
+        }
+
+        private static string CupNameShown()
+        {
+            return Object.FindObjectOfType<EndlessCupSelectionScreen>().transform.Find("currentCupText").GetComponent<TMPro.TextMeshProUGUI>().text;
         }
     }
 }
