@@ -80,7 +80,7 @@ public class Arena : BaseBehaviour
         RemoveCurrentCup();
 
         GameObject helperCup = m_helperCup;
-        var newCup = Instantiate(helperCup, level.GetCupContainer(), false);
+        var newCup = Instantiate(helperCup, m_level != null ? m_level.GetCupContainer() : GetLevelContainer(), false);
         m_cup = newCup.GetComponent<Cup>();
 
         // Configure the new cup

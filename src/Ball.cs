@@ -14,6 +14,7 @@ public class Ball : DravoviaBaseBehaviour {
     Rigidbody m_rigidBody;
     CircleCollider2D m_coll;
     PolygonCollider2D m_pollyColl;
+    PhysicsMaterial2D m_material;
     float m_defaultGravityScale;
     float m_defaultLinearDrag;
     float m_bouncinessModifier = 1;
@@ -37,6 +38,15 @@ public class Ball : DravoviaBaseBehaviour {
             m_defaultLinearDrag = m_rigidBody2D.drag;
         }
 
+        // The cup changes this ball's bounciness and friction alone, so it gets a material of its own.
+        Collider2D collider = m_coll ? (Collider2D)m_coll : m_pollyColl;
+        if (collider && collider.sharedMaterial && m_rigidBody2D)
+        {
+            m_material = Instantiate(collider.sharedMaterial);
+            collider.sharedMaterial = m_material;
+            m_rigidBody2D.sharedMaterial = m_material;
+        }
+
         m_isAR = m_ballImage == null;
 
         if (m_ballImage)
@@ -51,6 +61,10 @@ public class Ball : DravoviaBaseBehaviour {
     protected override void OnDestroy()
     {
         Evrario.Utils.EvrarioEvents.GameSettingsUpdated -= HandleRecievedGameSettings;
+        if (m_material)
+        {
+            Destroy(m_material);
+        }
     }
 
     void HandleRecievedGameSettings()
@@ -97,8 +111,8 @@ public class Ball : DravoviaBaseBehaviour {
 
         if (m_rigidBody)
         {
-            Vector2 v = m_rigidBody.velocity;
-            v += dVel;
+            Vector3 v = m_rigidBody.velocity;
+            v += (Vector3)dVel;
             m_rigidBody.velocity = v;
         }
     }

@@ -88,7 +88,7 @@ public class BallSpawner : BaseBehaviour
             spawnPosition.x = Random.Range(-rectHalf.x * 0.5f, rectTransform.sizeDelta.x * 0.5f);
             Vector2 rectHalf2 = rectTransform.sizeDelta;
             spawnPosition.y = Random.Range(-rectHalf2.y * 0.5f, rectTransform.sizeDelta.y * 0.5f);
-            newBall.transform.position = transform.TransformPoint(transform.localPosition + spawnPosition);
+            newBall.transform.position = transform.TransformPoint(spawnPosition);
 
             if (m_spawnWithVFX)
             {

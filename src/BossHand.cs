@@ -107,7 +107,13 @@ public class BossHand : Core.Utils.BaseBehaviour
     private void SetActive()
     {
         m_paused = false;
-        Invoke(SetNewTargets, GetCooldown());
+        // A running batch schedules the next round when it ends; a pending round restarts its
+        // cooldown.
+        if (m_destroyTargets == null)
+        {
+            CancelInvoke(SetNewTargets);
+            Invoke(SetNewTargets, GetCooldown());
+        }
     }
 
     private void CanInteract(bool active)
@@ -250,7 +256,10 @@ public class BossHand : Core.Utils.BaseBehaviour
             // Once we have made it, tap and continue to move to the next target.
             if (timer >= 1.0f / m_speed)
             {
-                transform.position = m_target.transform.position;
+                if (m_target != null)
+                {
+                    transform.position = m_target.transform.position;
+                }
                 OnReachedTarget();
 
                 timer = 0;
@@ -293,6 +302,7 @@ public class BossHand : Core.Utils.BaseBehaviour
         {
             // Set up the next set of targets to destroy.
             StopCoroutine(m_destroyTargets);
+            m_destroyTargets = null;
             // After the last block in the batch, the next round is scheduled after a random
             // cooldown.
             Invoke(SetNewTargets, GetCooldown());

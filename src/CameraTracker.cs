@@ -265,6 +265,7 @@ public class CameraTracker : Core.Utils.BaseBehaviour
                         if (m_callback != null)
                         {
                             m_callback();
+                            m_callback = null;
                         }
 
                         // Once the lerp is done, the camera goes back to following the cup, which

@@ -24,8 +24,7 @@ public class ChallengeComplete : DravoviaBaseBehaviour
                 Instantiate(m_perfectVFX);
             }
         }
-
-        if (starsAwarded > 0)
+        else if (starsAwarded > 0)
         {
             m_completedText.text = TextManager.Get("ChallengeComplete.LevelComplete");
         }

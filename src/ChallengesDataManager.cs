@@ -179,6 +179,8 @@ public class ChallengesDataManager : MonoSingleton<ChallengesDataManager>,
     public void DeleteDataForCup(string cupId)
     {
         AdventureProgress newprogress = new AdventureProgress();
+        newprogress.cupType = cupId;
+        GotAdventureProgress(newprogress);
         m_server.UpdateAdventureData(newprogress, cupId);
     }
 

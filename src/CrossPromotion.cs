@@ -177,6 +177,11 @@ public class CrossPromotion : RequestBaseBehaviour
 			{
 				Destroy(m_videoPlayer);
 				m_videoPlayer = null;
+				if (m_audioSource != null)
+				{
+					Destroy(m_audioSource);
+					m_audioSource = null;
+				}
 			}
 			bool replay = m_currentLoopCounter != 0;
 			PlayAdInternal(replay);
@@ -423,7 +428,7 @@ public class CrossPromotion : RequestBaseBehaviour
 			yield return null;
 		}
 
-		if (m_audioSource != null)
+		if (m_audioSource != null && m_continuedPlay)
         {
 			Destroy(m_audioSource);
 			m_audioSource = null;
@@ -442,7 +447,7 @@ public class CrossPromotion : RequestBaseBehaviour
         long framesRemaining = (long)m_videoPlayer.frameCount - m_videoPlayer.frame;
         framesRemaining = Mathf.Min((int)m_videoPlayer.frame, (int)framesRemaining);
 
-        float timeToFade = FADE_TIME / Time.fixedDeltaTime;
+        float timeToFade = FADE_TIME * m_videoPlayer.frameRate;
 
         if (framesRemaining < timeToFade)
         {

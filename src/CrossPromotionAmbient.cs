@@ -12,6 +12,8 @@ public class CrossPromotionAmbient : BaseBehaviour
 	private string m_analyticsLocation;
 
 	private bool m_started;
+	// Whether the cross-promotion still waits for its Initialize
+	private bool m_first;
 
 	private List<CrossPromotion.VisualDependency> m_visualDependencies;
 
@@ -58,11 +60,10 @@ public class CrossPromotionAmbient : BaseBehaviour
 
 	private void Init()
 	{
-		bool first = false;
 		if (m_crossPromotion == null)
 		{
 			m_crossPromotion = GetComponent<CrossPromotion>();
-			first = true;
+			m_first = true;
 		}
 
 		// hide, in case
@@ -75,10 +76,11 @@ public class CrossPromotionAmbient : BaseBehaviour
 			Evrario.CrossPromotionLocation page = MonoSingleton<CrossPromotionManager>.Instance.GetLocationSettings(m_crossPromoLocation);
 			if (page != null && page.CanShow() && page.CanShow_BootsBetween() && page.CanShow_TimeBefore())
 			{
-				if (first)
+				if (m_first)
 				{
 					m_crossPromotion.Initialize(m_crossPromoLocation, m_visualDependencies);
 					m_visualDependencies = null;
+					m_first = false;
 				}
 				m_crossPromotion.PlayAd();
 			}

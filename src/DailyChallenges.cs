@@ -92,7 +92,7 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
         int numBalls = SaveDataManager.GetInt(BucketDailyChallenges.CHALLENGE_BALLS, m_today, 0);
         float time = SaveDataManager.GetFloat(BucketDailyChallenges.CHALLENGE_TIME, m_today, MAX_TIME);
 
-        return GetRank(time, numBalls);
+        return GetRank(time, numBalls, false);
     }
 
     protected override void Update()
@@ -103,7 +103,7 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
         m_minute = System.DateTime.Now.Minute;
     }
 
-    public int GetRank(float time, int numBalls)
+    public int GetRank(float time, int numBalls, bool record = true)
     {
         // time must be bewtween 0 and MAX_TIME
         // for now we are just assuming 100 balls 120s
@@ -114,6 +114,12 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
         float timeLeft = percentagePlayers * (1.0f - (time / MAX_TIME)); // players by time left is always under a percentage
 
         float rank = rankByBalls * percentagePlayers - timeLeft; // calculate the final rank based on ball and time score
+
+        // only a played challenge counts towards the best rank and the statistics, not a rank shown again
+        if (!record)
+        {
+            return Math.Max((int)rank, 1);
+        }
 
         // save data for best rank
         int bestRank = SaveDataManager.GetInt(BucketDailyChallenges.BEST_RANK, (int)totalPlayers);

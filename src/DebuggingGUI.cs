@@ -77,7 +77,7 @@ public class DebuggingGUI : MonoBehaviour {
 		Cup [] cups = LevelManager.Instance.GetCups ( false );
 		int levelIndex = int.Parse( m_levelInput.text ) - 1;
 
-		int cupIndex = int.Parse ( m_levelInput.text ) - 1;
+		int cupIndex = int.Parse ( m_cupInput.text ) - 1;
 
 		if ( cupIndex < 0 || cupIndex >= cups.Length ) {
 			cupIndex = 0;

@@ -42,7 +42,7 @@ public class FPSCounter : MonoBehaviour {
 			m_maxFPS = fps;
 		}
 
-		m_avgFPS = ( m_avgFPS * m_counter + fps ) / ( m_counter + 1.0f );
+		m_avgFPS = ( m_avgFPS * ( m_counter - 1 ) + fps ) / m_counter;
 
 		if ( m_updateFrameCounter < DisplayEveryFrames ) {
 			++m_updateFrameCounter;

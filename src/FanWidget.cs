@@ -239,7 +239,7 @@ public class FanWidget : DravoviaBaseBehaviour {
     void UpdateFanAudioVolume()
     {
         if (!Core.Audio.AudioManager.Instance.SFXEnabled ||
-            !Core.Audio.AudioManager.Instance.GetChannel((int)Core.Audio.AudioManager.StandardChannels.SoundEffects).GetChannelPaused() ||
+            Core.Audio.AudioManager.Instance.GetChannel((int)Core.Audio.AudioManager.StandardChannels.SoundEffects).GetChannelPaused() ||
             Time.timeScale == 0.0f)
         {
             m_fanVolume = 0.0f;

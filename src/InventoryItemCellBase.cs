@@ -146,7 +146,6 @@ public class InventoryItemCellBase : BaseBehaviour
     protected virtual void SetEquipped()
     {
         SetState(CellState.EQUIPPED);
-        m_equipButton.SetActive(false);
         m_unlockedOverlay.SetActive(false);
         m_equippedOverlay.SetActive(true);
         m_titleLockedImage.SetActive(false);
@@ -162,7 +161,6 @@ public class InventoryItemCellBase : BaseBehaviour
     protected virtual void SetRewardScreen()
     {
         SetState(CellState.REWARD);
-        m_equipButton.SetActive(false);
         m_unlockedOverlay.SetActive(false);
         m_equippedOverlay.SetActive(false);
         m_titleLockedImage.SetActive(false);

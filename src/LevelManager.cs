@@ -447,7 +447,7 @@ public class LevelManager : MonoSingleton< LevelManager >, LevelServer.IDelegate
         GameObject levelObject = GameObject.Instantiate(levelPrefab, newLevel.GetLevelContainer(), false);
         Level level = levelObject.GetComponent<Level>();
 
-        level.Configure(gameSettings, m_levelSettings[m_currentLevel], false, isAR);
+        level.Configure(gameSettings, isAR ? m_arLevelSettings[m_currentLevel] : m_levelSettings[m_currentLevel], false, isAR);
 
 		GameObject themeCup = GetCurrentThemeCup(isAR);
 		

@@ -189,7 +189,7 @@ public class LevelTile : MonoBehaviour
         RawImage pic = instance.GetComponentInChildren<RawImage>();
         FB.API(friend + "/picture?type=square&redirect=false", HttpMethod.GET, result =>
         {
-            if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
+            if (this != null && string.IsNullOrEmpty(result.Error) && !result.Cancelled)
             {
                 IDictionary dict = result.ResultDictionary["data"] as IDictionary;
                 string url = dict["url"] as string;
@@ -200,7 +200,7 @@ public class LevelTile : MonoBehaviour
 
     IEnumerator FetchProfilePic(string url, RawImage image)
     {
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
         yield return www;
         image.texture = www.texture;
     }

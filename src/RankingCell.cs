@@ -40,7 +40,8 @@ public class RankingCell : BaseBehaviour
 	
 	private void NameCallBack(IGraphResult result)
 	{
-		if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
+		// The cell may be gone, with its list, before the answer comes
+		if (this != null && string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 		{
 			string text = result.ResultDictionary["name"].ToString();
 			m_nameField.text = text;
@@ -49,7 +50,7 @@ public class RankingCell : BaseBehaviour
 
 	private void ProfilePhotoCallback(IGraphResult result)
 	{
-		if (string.IsNullOrEmpty(result.Error) && !result.Cancelled)
+		if (this != null && string.IsNullOrEmpty(result.Error) && !result.Cancelled)
 		{
 			var data = result.ResultDictionary["data"] as IDictionary; 
 
@@ -61,7 +62,7 @@ public class RankingCell : BaseBehaviour
 
 	private IEnumerator FetchProfilePic(string url)
 	{
-		WWW www = new WWW(url);
+		using WWW www = new WWW(url);
 		yield return www;
 
 		m_profilePic.texture = www.texture;

@@ -1,8 +1,8 @@
 /*
  * Downloads a versioned settings JSON when the object initialises and passes its text to
  * subscribers of a static event. Init appends a random query number to the URL and then starts a
- * coroutine. If the response text is empty, the coroutine waits, doubles the delay and starts a
- * fresh coroutine, so it keeps retrying until text arrives. The delay is static and is never
+ * coroutine. If the request fails or its text is empty, the coroutine waits, doubles the delay and
+ * starts a fresh coroutine, so it keeps retrying until text arrives. The delay is static and is never
  * reset.
  */
 using System;
@@ -53,10 +53,10 @@ public class S3Manager : MonoSingleton<S3Manager>
 	/// <returns>The game settings from s3.</returns>
 	public IEnumerator RequestGameSettingsFromS3()
 	{
-		WWW s3Request = new WWW(S3_GAME_SETTINGS_URL);
+		using WWW s3Request = new WWW(S3_GAME_SETTINGS_URL);
 		yield return s3Request;
 
-		if(!string.IsNullOrEmpty(s3Request.text))
+		if(string.IsNullOrEmpty(s3Request.error) && !string.IsNullOrEmpty(s3Request.text))
 		{
 			SendReceivedGameSettingsEvent(s3Request.text);
 		}

@@ -15,6 +15,14 @@ public class ShapeMask : BaseBehaviour
     public void SetMask(Texture mask)
     {
         m_mask = mask;
+
+        // After Awake the material already holds the old mask: it takes the new one and its factors.
+        if (m_image != null)
+        {
+            m_image.material.SetTexture("_Mask", m_mask);
+            m_image.material.SetFloat("_FactorX", m_mask.width / m_image.sprite.rect.width);
+            m_image.material.SetFloat("_FactorY", m_mask.height / m_image.sprite.rect.height);
+        }
     }
 
     protected override void Awake()
@@ -48,5 +56,13 @@ public class ShapeMask : BaseBehaviour
 
         m_image.material.SetFloat("_Repeat", m_repeat);
         m_image.material.SetFloat("_OffsetY", m_offsetY);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+
+        // The material made in Awake belongs to this mask alone.
+        Destroy(m_image.material);
     }
 }

@@ -35,6 +35,7 @@ public class TimeScaleIndependentAnimation : TimeScaleIndependentUpdate
         m_currentCompletionHandler = completionHandler;
         m_elapsedTime = 0;
         m_animationName = animationName;
+        m_playing = false;
 
         if( null == m_animation )
         {

@@ -170,12 +170,12 @@ public class XPBar : UI.Screen
         // Clamp time taken in any case to max of 3 seconds from m_settings.
         var distance = m_target - m_barValue;
         m_numPerFrame = settings.xpBarValueToGivePerFrame;
-        var totalTime = distance * m_numPerFrame * Time.fixedDeltaTime;
+        var totalTime = distance / m_numPerFrame * Time.fixedDeltaTime;
         m_maxTime = settings.xpBarMaxWaitTime;
         if (totalTime > m_maxTime)
         {
             // Moderate speed until it takes less than maxTime seconds.
-            m_numPerFrame = totalTime / m_maxTime;
+            m_numPerFrame *= totalTime / m_maxTime;
         }
 
         m_floatTempBarValue = m_barValue;
@@ -237,11 +237,11 @@ public class XPBar : UI.Screen
 
     protected virtual void LevelUpEvent()
     {
-        m_hasLeveledUp = true;
-
         // We need to ONLY do this if the OBJECT is on the screen.
         if (gameObject.activeInHierarchy)
         {
+            m_hasLeveledUp = true;
+
             // The level means a screen will come up!
             StartCoroutine(ShowRewardScreenAfterDelay(REWARD_SCREEN_DELAY));
         }

@@ -36,8 +36,6 @@ namespace UI
 
             SendDoubleXPPressedAnalytics();
 
-            AudioManager.Instance.PlayOneShot(AUDIO_DOUBLE_XP);
-
             AdsManager.Instance.ShowUserRequestedAd((AdsManager.VideoResult result) => 
             {
                 switch (result)

@@ -102,6 +102,8 @@ namespace UI
 
             if (m_numRequests > 0 && !m_active && !m_requestSent)
             {
+                // A fade-out still running would hide the spinner again
+                StopAllCoroutines();
                 gameObject.SetActive(true);
 
                 SetBackGroundAlpha(m_initialAlpha);
@@ -181,7 +183,7 @@ namespace UI
             while (backgroundTimer > 0f)
             {
                 backgroundTimer -= Time.deltaTime;
-                SetBackGroundAlpha(backgroundTimer / m_backgroundFadeOutTime);
+                SetBackGroundAlpha(m_initialAlpha * backgroundTimer / m_backgroundFadeOutTime);
                 yield return null;
             }
             SetBackGroundAlpha(0f);

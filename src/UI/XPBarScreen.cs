@@ -50,7 +50,7 @@ namespace UI
             base.OnEnable();
             if (m_XPBarGO != null)
             {   
-                m_XPBarGO.gameObject.SetActive(true);
+                m_XPBarGO.gameObject.SetActive(!m_xpBarIsHidden);
                 m_XPBarGO.SetValues();
             }
         }

@@ -78,6 +78,11 @@ namespace UnityEngine.Video
             get { return -1L; }
         }
 
+        public float frameRate
+        {
+            get { return 0f; }
+        }
+
         public void EnableAudioTrack(ushort trackIndex, bool enabled)
         {
         }

@@ -19,6 +19,14 @@ namespace Game.Tests
             JsonNode level = m_server.Store.GetProgress("player-1", "regular")["progress"][1];
             Assert.Equal(3, (int)level["max_stars"]);
             Assert.Equal(40, (int)level["high_score"]);
+
+            // The cup's data deleted: its stars are gone here and stay gone once all is saved.
+            ChallengesDataManager.Instance.DeleteDataForCup("regular");
+            Assert.Equal(0, ChallengesDataManager.Instance.GetLevelStars("regular", 0));
+            ChallengesDataManager.Instance.SaveAllProgress();
+            RunFor(300);
+            Assert.Equal(0, ChallengesDataManager.Instance.GetLevelStars("regular", 0));
+            Assert.Empty(m_server.Store.GetProgress("player-1", "regular")["progress"]?.AsArray() ?? new JsonArray());
         }
     }
 }

@@ -96,6 +96,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ShowingTheDaysRankAgainAddsNothingToTheTopRanks()
+        {
+            // The day's result, every ball saved: a rank in the top five at any hour.
+            MainScene.Load(false);
+            DailyChallenges.Instance.SetDailyChallengeBalls(100);
+            Engine.Quit();
+            MainScene.Load(false);
+            Engine.Frames(2);
+            Assert.Equal("1", TextOf(Object.FindObjectOfType<DailyChallengeWidget>(), "currentRank"));
+            Program.Run("tap", "DailyChallengeWidget.OnHistroyPressed");
+            Assert.Equal("-", TextOf(Object.FindObjectOfType<PopupDailyChallengeHistory>(), "top5"));
+        }
+
+        [Fact]
         public void AReplayAfterTheDaysTryNeedsARewardedVideo()
         {
             MainScene.Load(false);

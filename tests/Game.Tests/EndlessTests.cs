@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -19,8 +18,7 @@ namespace Game.Tests
         /// <summary>The server's config offers the spinner's one power-up.</summary>
         private void OfferPowerup(string name, int quantity)
         {
-            JsonObject content = (JsonObject)typeof(Store).GetField("m_content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_server.Store);
-            content["remote_config"]["powerUpInfos"] = JsonNode.Parse("[{\"name\": \"" + name + "\", \"probability\": 1, \"quantity\": " + quantity + ", \"description\": \"BonusSpinner." + name + "\"}]");
+            ServerContent()["remote_config"]["powerUpInfos"] = JsonNode.Parse("[{\"name\": \"" + name + "\", \"probability\": 1, \"quantity\": " + quantity + ", \"description\": \"BonusSpinner." + name + "\"}]");
         }
 
         void MenuObserver.IDelegate.Notify(object data)

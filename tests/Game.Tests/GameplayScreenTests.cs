@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Text.Json.Nodes;
 using Core.XP;
 using Evrario.Market;
 using UI;
@@ -91,16 +93,27 @@ namespace Game.Tests
 
             Program.Run("tap", "ChallengeSpout.OnSpoutPressed", "0");
             Engine.Frames(60);
-            Assert.Equal(2 * MainScene.BALLS, arena.GetComponentsInChildren<Ball>().Length);
+            Ball[] balls = arena.GetComponentsInChildren<Ball>();
+            Assert.Equal(2 * MainScene.BALLS, balls.Length);
+
+            // With the extra balls, all three stars: the end calls the level perfect.
+            CupTrigger cupTrigger = arena.GetComponentInChildren<CupTrigger>();
+            foreach (Ball ball in balls)
+                Enter(ball, cupTrigger);
+            Program.Run("trigger", "Cup", "Finish");
+            Assert.Equal("Perfect!", Object.FindObjectOfType<ChallengeComplete>().transform.Find("completedText").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]
         public void TheBossTapsBlocksBelowTheCupAndWaitsWhileAnAdShows()
         {
+            // The server's boss taps one block a round, after two seconds' cooldown and a second's move.
+            ServerContent()["levels"].AsArray().Single(level => (string)level["object_id"] == "level_5")["boss_settings"] =
+                JsonNode.Parse("{\"cooldown\": 2, \"cooldown_randomisation\": 0, \"speed\": 1, \"destroy_block_probabilities\": [1]}");
             MainScene.Load(false);
             RunUntil(() => LevelManager.Instance.GetLevelSettings(false) != null);
             // The level's blocks, below the cup.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 6; i++)
             {
                 GameObject block = new GameObject("Block");
                 block.AddComponent<Collider2D>();
@@ -114,11 +127,15 @@ namespace Game.Tests
             // An ad covers the game: the boss waits.
             global::Core.Events.AdEvents.SendAdStartedShowEvent();
             Engine.Frames(10 * 60);
-            Assert.Equal(3, Object.FindObjectsOfType<Shape>().Length);
+            Assert.Equal(6, Object.FindObjectsOfType<Shape>().Length);
 
+            // After the ad, a block at three seconds, six and nine; another ad, seen while the hand moves, adds no round.
             global::Core.Events.AdEvents.SendAdShownEvent();
-            Engine.Frames(30 * 60);
-            Assert.True(Object.FindObjectsOfType<Shape>().Length < 3);
+            Engine.Frames(150);
+            global::Core.Events.AdEvents.SendAdStartedShowEvent();
+            global::Core.Events.AdEvents.SendAdShownEvent();
+            Engine.Frames(510);
+            Assert.Equal(3, Object.FindObjectsOfType<Shape>().Length);
         }
 
         [Fact]
@@ -158,13 +175,21 @@ namespace Game.Tests
             StarRequirementPopup targets = Object.FindObjectOfType<StarRequirementPopup>();
             Assert.Equal("5", targets.transform.Find("text1StarRequirement").GetComponent<UnityEngine.UI.Text>().text);
 
+            // The cup's tray sits above its middle, as the inspector places it: the balls fall from within the tray.
+            Transform tray = arena.spawner.transform;
+            tray.localPosition = new Vector3(0, 200, 0);
             Program.Run("tap", "StarRequirementPopup.OnStartPressed");
             Engine.Frames(60);
             Ball[] balls = arena.GetComponentsInChildren<Ball>();
             Assert.Equal(MainScene.BALLS, balls.Length);
+            Assert.All(balls, ball => Assert.True(Mathf.Abs(ball.transform.position.y - tray.position.y) <= 50));
+            // A ball in the cup changes its own bounciness, not that of the balls still above.
+            float above = balls[9].GetComponent<Collider2D>().sharedMaterial.bounciness;
             CupTrigger cupTrigger = arena.GetComponentInChildren<CupTrigger>();
             for (int i = 0; i < 7; i++)
                 Enter(balls[i], cupTrigger);
+            Assert.Equal(above, balls[9].GetComponent<Collider2D>().sharedMaterial.bounciness);
+            Assert.NotEqual(above, balls[0].GetComponent<Collider2D>().sharedMaterial.bounciness);
 
             GameObject shape = new GameObject("Shape");
             shape.AddComponent<Collider2D>();

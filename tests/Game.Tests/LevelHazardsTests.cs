@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LevelHazardsTests : EngineTest
+    public class LevelHazardsTests : ServerTest
     {
         private static Rigidbody2D BallAt(Vector3 position)
         {
@@ -17,6 +17,7 @@ namespace Game.Tests
         [Fact]
         public void AFanPushesBallsAndAnExplodingShapeExplodesWhenTouched()
         {
+            MainScene.Load(false);
             // A fan as a level holds it: its widget prefab, forces and timings set in the inspector.
             GameObject fanHolder = new GameObject("Fan");
             fanHolder.SetActive(false);
@@ -32,6 +33,9 @@ namespace Game.Tests
             fanHolder.GetComponentInChildren<FanWidget>().gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
             Engine.Frames(30);
             Assert.True(ball.velocity.y > 0);
+            // With the sound effects on, the running fan is heard.
+            AudioSource fanSound = (AudioSource)typeof(FanWidget).GetField("m_fanAudioSource", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(fanHolder.GetComponentInChildren<FanWidget>());
+            Assert.True(fanSound.volume > 0);
 
             GameObject shape = new GameObject("Bomb");
             shape.AddComponent<RectTransform>();

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading;
 using Evrario;
 using EvrarioRequests;
@@ -39,6 +41,12 @@ namespace Game.Tests
         {
             Stopwatch watch = Stopwatch.StartNew();
             RunUntil(() => watch.ElapsedMilliseconds > milliseconds);
+        }
+
+        /// <summary>The content the server serves, read at each request, for a test to change.</summary>
+        protected JsonObject ServerContent()
+        {
+            return (JsonObject)typeof(Store).GetField("m_content", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_server.Store);
         }
 
         /// <summary>Creates the player the game's later requests are signed as.</summary>

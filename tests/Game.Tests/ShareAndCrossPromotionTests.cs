@@ -55,7 +55,15 @@ namespace Game.Tests
         {
             MainScene.Load(false);
             RunUntil(() => CrossPromotionManager.Instance.GetLocationSettings("Ambient") != null);
+            // First shown offline, the start screen plays it once it shows again with a connection.
+            System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", "NotReachable");
             DravoviaScreenManager.ReplaceScreen(ScreenID.START_SCREEN);
+            Engine.Frames(2);
+            System.Environment.SetEnvironmentVariable("UNITY_INTERNET_REACHABILITY", null);
+            Assert.False(Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
+            DravoviaScreenManager.PushScreen(ScreenID.CHALLENGES_MAP_SCREEN);
+            Engine.Frame();
+            global::UI.ScreenManager.Instance.PopScreen();
             Engine.Frame();
             RunUntil(() => Object.FindObjectOfType<CrossPromotion>().transform.Find("visualContainer").gameObject.activeSelf);
             Program.Run("tap", "CrossPromotionAmbient.PressedButton");

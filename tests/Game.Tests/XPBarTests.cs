@@ -1,3 +1,4 @@
+using System.Text.Json.Nodes;
 using Core.XP;
 using Evrario.Market;
 using UnityEngine;
@@ -33,6 +34,8 @@ namespace Game.Tests
         [Fact]
         public void TheMapsBarShowsTheXPOfALevelAndALevelUpGrantsTheRewardXPManagerPicks()
         {
+            // The catalogue also holds a cup this edition does not know, with no rarity: the reward is picked among the rest.
+            ServerContent()["inventory_items"].AsArray().Add(JsonNode.Parse("{\"object_type\": \"InventoryItem\", \"object_id\": \"item-cup-gold\", \"code\": \"cup_gold\", \"client_id\": \"cup_gold\", \"category_id\": \"category-cup\"}"));
             StartAtTheMap();
             WinALevel(0, 10);
             Program.Run("tap", "GameplayScreen.OnQuitPressed");

@@ -58,9 +58,8 @@ namespace Core.Utils
       public static bool PrecedesVersion( string version, string versionToCompare )
       {
          // The loop count comes from versionToCompare, so extra parts in version are ignored:
-         // "1.2.3" against "1.2" returns false. A non-numeric part makes Int32.Parse throw, and if
-         // version has fewer parts than versionToCompare and all shared parts match, indexing it
-         // throws IndexOutOfRangeException.
+         // "1.2.3" against "1.2" returns false. A part missing from version counts as 0, so "1.2"
+         // precedes "1.2.3". A non-numeric part makes Int32.Parse throw.
          string[] versionNumbersSplit = versionToCompare.Split( '.' );
 
          int numVersionNumbers = versionNumbersSplit.Length;
@@ -70,7 +69,7 @@ namespace Core.Utils
          for( int numIndex = 0; numIndex < numVersionNumbers; numIndex++ )
          {
             int intNumToCompare = Int32.Parse( versionNumbersSplit[numIndex] );
-            int intSourceNum = Int32.Parse( sourceVersionNumbers[numIndex] );
+            int intSourceNum = numIndex < sourceVersionNumbers.Length ? Int32.Parse( sourceVersionNumbers[numIndex] ) : 0;
 
             if( intNumToCompare != intSourceNum )
                return ( intNumToCompare > intSourceNum );

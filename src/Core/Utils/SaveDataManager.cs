@@ -296,8 +296,8 @@ namespace Core.Utils
 
 			if(!keyExists)
 			{
-				if(PlayerPrefs.HasKey(key))
-					floatValue = PlayerPrefs.GetFloat(key, defaultValue);
+				if(PlayerPrefs.HasKey(innerKey))
+					floatValue = PlayerPrefs.GetFloat(innerKey, defaultValue);
 			}
 
 			return floatValue;
@@ -324,8 +324,8 @@ namespace Core.Utils
 			bool keyExists = false;
 			string stringValue = (string)bucket.GetValue(innerKey, defaultValue, ref keyExists);
 			
-			if(!keyExists && PlayerPrefs.HasKey(key))
-				stringValue = PlayerPrefs.GetString(key, defaultValue);
+			if(!keyExists && PlayerPrefs.HasKey(innerKey))
+				stringValue = PlayerPrefs.GetString(innerKey, defaultValue);
 			
 			return stringValue;
 		}
@@ -354,8 +354,8 @@ namespace Core.Utils
 			
 			if(!keyExists)
 			{
-				if(PlayerPrefs.HasKey(key))
-					intValue = PlayerPrefs.GetInt(key, defaultValue);
+				if(PlayerPrefs.HasKey(innerKey))
+					intValue = PlayerPrefs.GetInt(innerKey, defaultValue);
 			}
 			
 			return intValue;
@@ -366,11 +366,11 @@ namespace Core.Utils
 			BucketBase bucket = GetBucketForKey(key);
 			bool keyExists = false;
 			object obj = bucket.GetValue(key, (object)defaultValue, ref keyExists);
-			long l = 0;
+			long l = defaultValue;
 
 			// Longs are written as decimal strings by SetLongInternal, so reading parses the text;
-			// a stored "9000000000" returns 9000000000. Anything that is not a string, or text
-			// that fails to parse, yields 0.
+			// a stored "9000000000" returns 9000000000. A missing key gives back the default, and
+			// text that fails to parse yields 0.
 			if( obj.GetType() == typeof(string) ) {
 				var str = (string)obj;
 				long.TryParse(str, out l);
@@ -385,7 +385,7 @@ namespace Core.Utils
 			string innerKey = key + subKey;
 			bool keyExists = false;
 			object obj = bucket.GetValue(innerKey, (object)defaultValue, ref keyExists);
-			long l = 0;
+			long l = defaultValue;
 
 			if( obj.GetType() == typeof(string) ) {
 				var str = (string)obj;

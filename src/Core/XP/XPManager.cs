@@ -219,7 +219,7 @@ namespace Core.XP
                 for (int i = items.Count - 1; i >= 0; i--)
                 {
                     var invItemAccessor = InventoryItemThemeManager.Instance.GetItemInformation(items[i]);
-                    if (items[i].clientID == clientIDToNotAward || invItemAccessor.isDefault)
+                    if (items[i].clientID == clientIDToNotAward || (invItemAccessor != null && invItemAccessor.isDefault))
                     {
                         items.Remove(items[i]);
                     }
@@ -252,7 +252,7 @@ namespace Core.XP
                     }
                     else
                     {
-                        return null;
+                        continue;
                     }
                 }  
             }
@@ -323,7 +323,7 @@ namespace Core.XP
                 {
                     bool hasBeenUnlockedByUser = Evrario.Market.InventoryItemManager.Instance.GetPlayerInventoryQuantityOfInventoryItem(items[itemI]) <= 0;
                     var itemInfo = InventoryItemThemeManager.Instance.GetItemInformation(items[itemI].clientID);
-                    if (hasBeenUnlockedByUser && !itemInfo.isDefault)
+                    if (hasBeenUnlockedByUser && (itemInfo == null || !itemInfo.isDefault))
                     {
                         numberLeft++;
                     }

@@ -80,6 +80,7 @@ namespace Evrario.Market
             {
                 //failed to get image
                 //fail silently and just show no image
+                AddImageForID(specialOffer.objectID, null);
             },
             null,
             GetInstanceID().ToString(),
@@ -90,7 +91,7 @@ namespace Evrario.Market
 
         public bool CanShowSpecialOfferAtLocation(string location)
         {
-            if (PopupBase.IsTherePopupActive())
+            if (!PopupBase.IsTherePopupActive())
             {
                 ProductSpecialOffer so = FindValidSpecialOfferAtLocation(location);
                 return (so != null);

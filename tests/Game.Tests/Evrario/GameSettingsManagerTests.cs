@@ -1,4 +1,8 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Core.XP;
 using Evrario;
 using UnityEngine;
@@ -42,10 +46,38 @@ namespace Game.Tests.Evrario
             Engine.Frames(30);
             Assert.Equal(3, ReviewThreshold());
 
+            // The host answers with an error page, not the file: the settings stay and the download tries again.
+            using HttpListener missing = new HttpListener();
+            int port = FreePort();
+            missing.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            missing.Start();
+            int asked = 0;
+            Task.Run(() =>
+            {
+                HttpListenerContext context = missing.GetContext();
+                asked++;
+                context.Response.StatusCode = 404;
+                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("<html>Not Found</html>"));
+                context.Response.Close();
+            });
+            Environment.SetEnvironmentVariable("UNITY_HOST_MAP", "storage.example=127.0.0.1:" + port);
+            Time.timeScale = 1000;
+            RunUntil(() => asked == 1);
+            Engine.Frames(30);
+            Assert.Equal(3, ReviewThreshold());
+
             // The connection comes back; the retry waits its long delay, here passed quickly.
             Environment.SetEnvironmentVariable("UNITY_HOST_MAP", server);
-            Time.timeScale = 1000;
             RunUntil(() => ReviewThreshold() == 4);
+        }
+
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
     }
 }

@@ -32,9 +32,10 @@ namespace Game.Tests.Core.Utils
         }
 
         [Fact]
-        public void ShorterVersionWithMatchingPartsThrows()
+        public void AShorterVersionsMissingPartsCountAsZeroAndANonNumberThrows()
         {
-            Assert.Throws<IndexOutOfRangeException>(() => Application.PrecedesVersion("1.2", "1.2.3"));
+            Assert.True(Application.PrecedesVersion("1.2", "1.2.3"));
+            Assert.False(Application.PrecedesVersion("1.2", "1.2.0"));
             Assert.Throws<FormatException>(() => Application.PrecedesVersion("1.x", "1.2"));
         }
     }

@@ -17,6 +17,9 @@ namespace Game.Tests.Core.Utils
             Engine.Quit();
             Assert.Equal(3, SaveDataManager.GetInt("level"));
             Assert.Equal(9000000000L, SaveDataManager.GetLong("time_agreed_", "v2"));
+            // A long never saved reads as its default.
+            Assert.Equal(7L, SaveDataManager.GetLong("time_agreed_", "v1", 7L));
+            Assert.Equal(7L, SaveDataManager.GetLong("never_saved", 7L));
             Assert.True(SaveDataManager.GetBool("agreed_", "v2"));
             Assert.False(SaveDataManager.GetBool("agreed_", "v1"));
             Assert.Equal("kept", SaveDataManager.GetString("anything", null));
