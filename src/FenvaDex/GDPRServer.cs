@@ -25,7 +25,7 @@ namespace FenvaDex
 		
 		public void UpdateGDPRAgreed(string version, bool agreed, long time)
 		{
-			Debugger.Log("gdpr (" + version + ") agreed: " + agreed + ", at time: " + time, Debugger.Severity.MESSAGE, 21);
+			Debugger.Log("gdpr (" + version + ") agreed: " + agreed + ", at time: " + time, Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.GDPR);
 			
 			var element = new GDPRConsentRecord.Element();
 			element.consentID = version;
@@ -38,7 +38,7 @@ namespace FenvaDex
 
 		private void GDPRSuccess(ResponseObjectHandler response)
 		{
-			Debugger.Log("GDPRSuccess", Debugger.Severity.MESSAGE, 21);
+			Debugger.Log("GDPRSuccess", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.GDPR);
         }
         private void GDPRError(Hashtable error)
         {

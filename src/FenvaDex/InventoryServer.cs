@@ -79,7 +79,7 @@ namespace FenvaDex
 
 		private void InventoryFailCallback(Hashtable errorTable)
 		{
-            Debugger.Log("InventoryFailCallback", Debugger.Severity.MESSAGE, 19);
+            Debugger.Log("InventoryFailCallback", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.MARKET);
             m_delegate.FailedInventory();
 		}
 
@@ -105,7 +105,7 @@ namespace FenvaDex
 
 		private void InventoryItemsFailCallback(Hashtable errorTable)
 		{
-			Debugger.Log("InventoryItemsFailCallback", Debugger.Severity.MESSAGE, 19);
+			Debugger.Log("InventoryItemsFailCallback", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.MARKET);
             m_delegate.FailedInventoryItems();
 		}
 	}

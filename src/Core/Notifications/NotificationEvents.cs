@@ -36,7 +36,7 @@ namespace Core.Notifications
             if (SendUnseenMessages != null)
             {
                 // For location "shop" and num 3, this logs "Event Unseen Messages Sent shop, 3".
-                Debugger.Log("Event Unseen Messages Sent " + location + ", " + num, Debugger.Severity.MESSAGE, 26);
+                Debugger.Log("Event Unseen Messages Sent " + location + ", " + num, Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.NOTIFICATIONS);
                 SendUnseenMessages(location, num);
             }
         }
@@ -45,7 +45,7 @@ namespace Core.Notifications
         {
             if (GotNotifications != null)
             {
-                Debugger.Log("Got notifications", Debugger.Severity.MESSAGE, 26);
+                Debugger.Log("Got notifications", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.NOTIFICATIONS);
                 GotNotifications();
             }
         }
@@ -54,7 +54,7 @@ namespace Core.Notifications
         {
             if (RefreshingNotifications != null)
             {
-                Debugger.Log("Refreshing notifications", Debugger.Severity.MESSAGE, 26);
+                Debugger.Log("Refreshing notifications", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.NOTIFICATIONS);
                 RefreshingNotifications();
             }
         }
@@ -64,7 +64,7 @@ namespace Core.Notifications
             if (AddLocalNotification != null)
             {
                 // Unlike the unseen-messages log, this message leaves out the item and location.
-                Debugger.Log("AddLocalNotification", Debugger.Severity.MESSAGE, 26);
+                Debugger.Log("AddLocalNotification", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.NOTIFICATIONS);
                 AddLocalNotification(item, location);
             }
         }
@@ -73,7 +73,7 @@ namespace Core.Notifications
         {
             if (ClearNotificationsLocation != null)
             {
-                Debugger.Log("SendClearNotificationsLocationDelegateEvent", Debugger.Severity.MESSAGE, 26);
+                Debugger.Log("SendClearNotificationsLocationDelegateEvent", Debugger.Severity.MESSAGE, (int)SharedSystems.Systems.NOTIFICATIONS);
                 ClearNotificationsLocation(location);
             }
         }
