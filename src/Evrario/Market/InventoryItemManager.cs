@@ -94,7 +94,7 @@ namespace Evrario.Market
 
         public List<EvrarioObjects.InventoryItem> GetInventoryItemsByCategory(string categoryCode)
         {
-            List<EvrarioObjects.InventoryItem> list = new List<EvrarioObjects.InventoryItem>();
+            List<EvrarioObjects.InventoryItem> items = new List<EvrarioObjects.InventoryItem>();
             if (this.m_inventoryItems != null)
             {
                 EvrarioObjects.InventoryCategory category = this.m_inventoryCategories[categoryCode];
@@ -102,40 +102,40 @@ namespace Evrario.Market
                 {
                     if (item.categoryID == category.objectID)
                     {
-                        list.Add(item);
+                        items.Add(item);
                     }
                 }
             }
-            return list;
+            return items;
         }
 
         public List<EvrarioObjects.InventoryItem> GetInventoryItemsByRarity(string rarity)
         {
-            List<EvrarioObjects.InventoryItem> list = new List<EvrarioObjects.InventoryItem>();
+            List<EvrarioObjects.InventoryItem> items = new List<EvrarioObjects.InventoryItem>();
             if (this.m_inventoryItems != null)
             {
-                EvrarioObjects.ItemRarity rarity2 = null;
-                foreach (EvrarioObjects.ItemRarity rarity3 in this.m_itemRarities)
+                EvrarioObjects.ItemRarity itemRarity = null;
+                foreach (EvrarioObjects.ItemRarity candidate in this.m_itemRarities)
                 {
-                    if (rarity3.code == rarity)
+                    if (candidate.code == rarity)
                     {
-                        rarity2 = rarity3;
+                        itemRarity = candidate;
                     }
                 }
                 foreach (EvrarioObjects.InventoryItem item in this.m_inventoryItems)
                 {
-                    if (item.itemRarityID == rarity2.objectID)
+                    if (item.itemRarityID == itemRarity.objectID)
                     {
-                        list.Add(item);
+                        items.Add(item);
                     }
                 }
             }
-            return list;
+            return items;
         }
 
         public string GetCategoryCode(string categoryID)
         {
-            string str = string.Empty;
+            string categoryCode = string.Empty;
             using (Dictionary<string, EvrarioObjects.InventoryCategory>.Enumerator enumerator = this.m_inventoryCategories.GetEnumerator())
             {
                 while (enumerator.MoveNext())
@@ -143,11 +143,11 @@ namespace Evrario.Market
                     EvrarioObjects.InventoryCategory category = enumerator.Current.Value;
                     if (category.objectID == categoryID)
                     {
-                        str = category.code;
+                        categoryCode = category.code;
                     }
                 }
             }
-            return str;
+            return categoryCode;
         }
 
         public EvrarioObjects.InventoryItem GetInventoryItemWithClientID(string clientID)
@@ -241,47 +241,46 @@ namespace Evrario.Market
         {
             if ((product != null) && (product.costs != null))
             {
-                Guid guid = Guid.NewGuid();
-                string str = guid.ToString();
+                string purchaseId = Guid.NewGuid().ToString();
                 foreach (EvrarioObjects.Product.Cost cost in product.costs)
                 {
-                    Core.Analytics.Dispatcher.Param[] paramArray1 = new Core.Analytics.Dispatcher.Param[7];
+                    Core.Analytics.Dispatcher.Param[] eventData = new Core.Analytics.Dispatcher.Param[7];
                     Core.Analytics.Dispatcher.Param param = new Core.Analytics.Dispatcher.Param {
                         name = "product_code",
                         value = product.code
                     };
-                    paramArray1[0] = param;
+                    eventData[0] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "purchase_id",
-                        value = str
+                        value = purchaseId
                     };
-                    paramArray1[1] = param;
+                    eventData[1] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "is_cash_spend",
                         value = false
                     };
-                    paramArray1[2] = param;
+                    eventData[2] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "cost_code",
                         value = cost.relatedCode
                     };
-                    paramArray1[3] = param;
+                    eventData[3] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "cost_type",
                         value = cost.relatedObjectType
                     };
-                    paramArray1[4] = param;
+                    eventData[4] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "cost_value",
                         value = cost.value
                     };
-                    paramArray1[5] = param;
+                    eventData[5] = param;
                     param = new Core.Analytics.Dispatcher.Param {
                         name = "cost_value_usd",
                         value = 0
                     };
-                    paramArray1[6] = param;
-                    Core.Analytics.Dispatcher.SendEvent("evrario_purchase_spend", paramArray1);
+                    eventData[6] = param;
+                    Core.Analytics.Dispatcher.SendEvent("evrario_purchase_spend", eventData);
                 }
             }
         }
