@@ -84,10 +84,9 @@ public class BallSpawner : BaseBehaviour
             }
 
             Vector3 spawnPosition = Vector3.zero;
-            Vector2 rectHalf = rectTransform.sizeDelta;
-            spawnPosition.x = Random.Range(-rectHalf.x * 0.5f, rectTransform.sizeDelta.x * 0.5f);
-            Vector2 rectHalf2 = rectTransform.sizeDelta;
-            spawnPosition.y = Random.Range(-rectHalf2.y * 0.5f, rectTransform.sizeDelta.y * 0.5f);
+            Vector2 rectSize = rectTransform.sizeDelta;
+            spawnPosition.x = Random.Range(-rectSize.x * 0.5f, rectTransform.sizeDelta.x * 0.5f);
+            spawnPosition.y = Random.Range(-rectSize.y * 0.5f, rectTransform.sizeDelta.y * 0.5f);
             newBall.transform.position = transform.TransformPoint(spawnPosition);
 
             if (m_spawnWithVFX)

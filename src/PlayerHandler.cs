@@ -169,34 +169,34 @@ public class PlayerHandler : MonoSingleton<PlayerHandler>, PlayerServer.IDelegat
 
     private void SendAcquisitionEvent(Player.Acquisition playerAcquisition, string eventName)
     {
-        Dispatcher.Param param1 = new Dispatcher.Param()
+        Dispatcher.Param statusParam = new Dispatcher.Param()
         {
             name = "status",
             value = (playerAcquisition.status == null ? string.Empty : playerAcquisition.status)
         };
-        Dispatcher.Param param2 = new Dispatcher.Param()
+        Dispatcher.Param sourceParam = new Dispatcher.Param()
         {
             name = "source",
             value = (playerAcquisition.source == null ? string.Empty : playerAcquisition.source)
         };
-        Dispatcher.Param param3 = new Dispatcher.Param()
+        Dispatcher.Param sourceHashParam = new Dispatcher.Param()
         {
             name = "source_hash",
             value = (playerAcquisition.sourceHash == null ? string.Empty : playerAcquisition.sourceHash)
         };
-        Dispatcher.Param param4 = new Dispatcher.Param()
+        Dispatcher.Param campaignParam = new Dispatcher.Param()
         {
             name = "campaign",
             value = (playerAcquisition.campaign == null ? string.Empty : playerAcquisition.campaign)
         };
-        Dispatcher.Param param5 = new Dispatcher.Param()
+        Dispatcher.Param campaignHashParam = new Dispatcher.Param()
         {
             name = "campaign_hash",
             value = (playerAcquisition.campaignHash == null ? string.Empty : playerAcquisition.campaignHash)
         };
         Dispatcher.Param[] customAttributes = new Dispatcher.Param[]
         {
-            param1, param2, param3, param4, param5
+            statusParam, sourceParam, sourceHashParam, campaignParam, campaignHashParam
         };
         Dispatcher.SendEvent(eventName, customAttributes);
     }
