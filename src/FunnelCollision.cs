@@ -7,7 +7,7 @@ public class FunnelCollision : MonoBehaviour
 	private void OnTriggerEnter2D( Collider2D other )
 	{
 		Shape shape = other.gameObject.GetComponent<Shape>();
-		if( (bool)shape )
+		if( shape )
 		{
 			shape.OnMouseDown();
 		}

@@ -5,14 +5,14 @@ public class KillZone : MonoBehaviour
 	private void OnTriggerExit2D( Collider2D other )
 	{
 		Ball ball = other.gameObject.GetComponent<Ball>();
-		if( (bool)ball )
+		if( ball )
 		{
 			Destroy( ball.gameObject );
 		}
 		else
 		{
 			Shape shape = other.gameObject.GetComponent<Shape>();
-			if( (bool)shape )
+			if( shape )
 			{
 				shape.KillShape();
 			}

@@ -274,7 +274,7 @@ namespace Core.Utils
 			bool keyExists = false;
 			// Convert.ToSingle accepts whatever numeric type the bucket returns, so a stored int
 			// such as 3 reads back as 3.0f.
-			float floatValue = (float)Convert.ToSingle(bucket.GetValue(key, (object)defaultValue, ref keyExists));
+			float floatValue = Convert.ToSingle(bucket.GetValue(key, defaultValue, ref keyExists));
 			
 			if(!keyExists)
 			{
@@ -292,7 +292,7 @@ namespace Core.Utils
 			BucketBase bucket = GetBucketForKey(key);
 			string innerKey = key + subKey;
 			bool keyExists = false;
-			float floatValue = (float)Convert.ToSingle(bucket.GetValue(innerKey, (object)defaultValue, ref keyExists));
+			float floatValue = Convert.ToSingle(bucket.GetValue(innerKey, defaultValue, ref keyExists));
 
 			if(!keyExists)
 			{
@@ -334,7 +334,7 @@ namespace Core.Utils
 		{
 			BucketBase bucket = GetBucketForKey(key);
 			bool keyExists = false;
-			int intValue = (int)bucket.GetValue(key, (object)defaultValue, ref keyExists);
+			int intValue = (int)bucket.GetValue(key, defaultValue, ref keyExists);
 
 			if(!keyExists)
 			{
@@ -350,7 +350,7 @@ namespace Core.Utils
 			BucketBase bucket = GetBucketForKey(key);
 			string innerKey = key + subKey;
 			bool keyExists = false;
-			int intValue = (int)bucket.GetValue(innerKey, (object)defaultValue, ref keyExists);
+			int intValue = (int)bucket.GetValue(innerKey, defaultValue, ref keyExists);
 			
 			if(!keyExists)
 			{
@@ -365,7 +365,7 @@ namespace Core.Utils
 		{
 			BucketBase bucket = GetBucketForKey(key);
 			bool keyExists = false;
-			object obj = bucket.GetValue(key, (object)defaultValue, ref keyExists);
+			object obj = bucket.GetValue(key, defaultValue, ref keyExists);
 			long l = defaultValue;
 
 			// Longs are written as decimal strings by SetLongInternal, so reading parses the text;
@@ -384,7 +384,7 @@ namespace Core.Utils
 			BucketBase bucket = GetBucketForKey(key);
 			string innerKey = key + subKey;
 			bool keyExists = false;
-			object obj = bucket.GetValue(innerKey, (object)defaultValue, ref keyExists);
+			object obj = bucket.GetValue(innerKey, defaultValue, ref keyExists);
 			long l = defaultValue;
 
 			if( obj.GetType() == typeof(string) ) {
@@ -397,27 +397,27 @@ namespace Core.Utils
 		
 		private void SetBoolInternal(string key, bool value)
 		{
-			SetValue(key, (object)((value == true) ? 1 : 0));
+			SetValue(key, (value == true) ? 1 : 0);
 		}
 		
 		private void SetBoolInternal(string key, string subKey, bool value)
 		{
-			SetValue(key, subKey, (object)((value == true) ? 1 : 0));
+			SetValue(key, subKey, (value == true) ? 1 : 0);
 		}
 		
 		private void SetFloatInternal(string key, float value)
 		{
-			SetValue(key, (object)value);
+			SetValue(key, value);
 		}
 		
 		private void SetFloatInternal(string key, string subKey, float value)
 		{
-			SetValue(key, subKey, (object)value);
+			SetValue(key, subKey, value);
 		}	
 		
 		private void SetStringInternal(string key, string value)
 		{
-			SetValue(key, (object)value);
+			SetValue(key, value);
 		}
 		
 		private void SetStringInternal(string key, string subKey, string value)
@@ -430,7 +430,7 @@ namespace Core.Utils
 			// Stored as decimal text rather than a number so the value round-trips exactly through
 			// GetLongInternal's long.TryParse.
 			var v = value.ToString();
-			SetValue(key, (object)v);
+			SetValue(key, v);
 		}
 
 		private void SetLongInternal(string key, string subKey, long value)
@@ -441,12 +441,12 @@ namespace Core.Utils
 		
 		private void SetIntInternal(string key, int value)
 		{
-			SetValue(key, (object)value);
+			SetValue(key, value);
 		}
 		
 		private void SetIntInternal(string key, string subKey, int value)
 		{
-			SetValue(key, subKey, (object)value);
+			SetValue(key, subKey, value);
 		}	
 
 		private void SetValue(string key, object value)
