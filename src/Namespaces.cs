@@ -1,5 +1,5 @@
 /*
- * Namespaces that first-commit files import but that hold none of this project's types, and those of
+ * Namespaces that the game's files import but that hold none of this project's types, and those of
  * libraries the game imports without calling any of their members; declared here so those using
  * lines resolve.
  */
