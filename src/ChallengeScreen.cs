@@ -104,8 +104,8 @@ public class ChallengeScreen : UI.Screen, CupSelectionWidget.IDelegate
 	private void SetStartCount()
 	{
 		string cup = Core.Utils.MonoSingleton<LevelManager>.Instance.GetCurrentCup().Identifier;
-		int zero = Core.Utils.MonoSingleton<ChallengesDataManager>.Instance.GetTotalStars(cup);
-		m_totalStarsGainedText.text = zero.ToString();
+		int totalStars = Core.Utils.MonoSingleton<ChallengesDataManager>.Instance.GetTotalStars(cup);
+		m_totalStarsGainedText.text = totalStars.ToString();
 	}
 
 	private void ClearAllLevelCells()

@@ -44,8 +44,8 @@ public class DailyChallenges : MonoSingleton<DailyChallenges>, MenuObserver.IDel
 
     public void PlayTodaysChallenge()
     {
-        bool raining = Application.internetReachability != NetworkReachability.NotReachable;
-        if (!raining)
+        bool hasConnection = Application.internetReachability != NetworkReachability.NotReachable;
+        if (!hasConnection)
         {
             PopupBase.ShowPopup<PopupNoConnection>("Prefabs/PopUps/PopUpNoConnection");
             return;

@@ -236,14 +236,14 @@ public class RateAppManager : MonoSingleton<RateAppManager>, MenuObserver.IDeleg
 			triggerGroup.triggered = true;
 		}
 
-		bool test = true;
+		bool allTriggered = true;
 		for (int i = 0; i < m_triggers.Length; i++) {
 			if (m_triggers[i].triggered == false) {
-				test = false;
+				allTriggered = false;
 			}
 		}
 
-		if (test) {
+		if (allTriggered) {
 			fireEvent = true;
 		}
 		
