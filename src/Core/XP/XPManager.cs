@@ -108,13 +108,12 @@ namespace Core.XP
         private bool LevelCheck(int xpValue)
         {
             int level = m_level;
-            int xpValueTemp = xpValue;
 
             var nextLevel = GetSettingsForLevel(level + 1);
 
             if (nextLevel != null)
             {
-                if (xpValueTemp >= nextLevel.xpToComplete)
+                if (xpValue >= nextLevel.xpToComplete)
                 {
                     return true;
                 }
@@ -123,7 +122,7 @@ namespace Core.XP
             {
                 nextLevel = GetSettingsForLastLevel();
 
-                if (xpValueTemp >= nextLevel.xpToComplete)
+                if (xpValue >= nextLevel.xpToComplete)
                 {
                     return true;
                 }

@@ -11,7 +11,7 @@ namespace Evrario.Market
 
     public class InventoryItemManager : MonoSingleton<InventoryItemManager>, FenvaDex.InventoryServer.IDelegate
     {
-        private const int INVENTORY_REQUEST_CACHE_TIME = 0x83d60;
+        private const int INVENTORY_REQUEST_CACHE_TIME = 540000;
         private FenvaDex.InventoryServer m_inventoryServer;
         private List<EvrarioObjects.InventoryItem> m_inventoryItems;
         private Dictionary<string, EvrarioObjects.InventoryItem> m_inventoryItemsByCode;
