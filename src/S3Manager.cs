@@ -73,8 +73,8 @@ public class S3Manager : MonoSingleton<S3Manager>
 
 	public static string GetApplicationVersion()
 	{
-		string oVersion = "1.1.8.3542";
-		return oVersion;
+		string appVersion = "1.1.8.3542";
+		return appVersion;
 	}
 
 	private static string CalculateVersion(string version, string suffix)

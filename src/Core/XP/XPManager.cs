@@ -201,8 +201,8 @@ namespace Core.XP
                 var clientOverrideID = xpSetting.unlockClientIDOverride;
                 if (!string.IsNullOrEmpty(clientOverrideID))
                 {
-                    var iis = Evrario.Market.InventoryItemManager.Instance;
-                    var invItem = iis.GetInventoryItemWithClientID(clientOverrideID);
+                    var itemManager = Evrario.Market.InventoryItemManager.Instance;
+                    var invItem = itemManager.GetInventoryItemWithClientID(clientOverrideID);
                     if (HasUnlockedThisItem(invItem) == false)
                     {
                         return invItem;
