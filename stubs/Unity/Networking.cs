@@ -291,11 +291,13 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly UnityWebRequest m_request;
+        private bool m_completed;
 
+        /// <summary>A coroutine that yields the request goes on in a frame after it ends, never in the one it was made in.</summary>
         public WWW(string url)
         {
             m_request = UnityWebRequest.Get(url);
-            m_request.SendWebRequest();
+            m_request.SendWebRequest().completed += operation => m_completed = true;
         }
 
         public string url
@@ -331,7 +333,7 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return !m_request.isDone; }
+            get { return !m_completed; }
         }
 
         public static string EscapeURL(string s)
