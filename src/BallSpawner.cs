@@ -85,8 +85,8 @@ public class BallSpawner : BaseBehaviour
 
             Vector3 spawnPosition = Vector3.zero;
             Vector2 rectSize = rectTransform.sizeDelta;
-            spawnPosition.x = Random.Range(-rectSize.x * 0.5f, rectTransform.sizeDelta.x * 0.5f);
-            spawnPosition.y = Random.Range(-rectSize.y * 0.5f, rectTransform.sizeDelta.y * 0.5f);
+            spawnPosition.x = Random.Range(-rectSize.x * 0.5f, rectSize.x * 0.5f);
+            spawnPosition.y = Random.Range(-rectSize.y * 0.5f, rectSize.y * 0.5f);
             newBall.transform.position = transform.TransformPoint(spawnPosition);
 
             if (m_spawnWithVFX)
