@@ -6,6 +6,8 @@
  * when asked and on pause and quit): cached documents,
  * newest first, answer first (cache callback) or alone (onlyUseCache), and a GET asked again within its cacheTimeOut is answered from the cache.
  * A request that needs the player (all but the one that makes it) waits until the player exists.
+ * One with the method and path of an earlier request still unanswered then waits until that one is
+ * answered, so the uploads of one document reach the server, and are answered, in the order made.
  * A request marked retryRequestFromDisk that cannot reach the server, or waits for the player, is
  * kept on disk (while it waits) and sent again at the next start or FlushQueue. Each answer also
  * brings the server's clock, which GetServerAdjustedEpochTimeMills follows, the oldest game edition
@@ -44,6 +46,7 @@ namespace Evrario
         private Hashtable m_cachedReplies = new Hashtable();
         private ArrayList m_retries = new ArrayList();
         private ArrayList m_waitingRetries = new ArrayList();
+        private readonly Dictionary<string, Coroutine> m_lastQueued = new Dictionary<string, Coroutine>();
         private long m_serverTimeOffset;
         private bool m_upgradeShown;
         private string m_lastGodMessage;
@@ -109,7 +112,9 @@ namespace Evrario
                 localKey = document.objectID ?? "local" + request.GetPath();
                 m_cachedObjects[localKey] = data;
             }
-            StartCoroutine(Send(request, groupId, errorCallback, successCallback, cacheCallback, cacheTimeOut, localKey));
+            string line = request.method + " " + request.GetPath();
+            m_lastQueued.TryGetValue(line, out Coroutine before);
+            m_lastQueued[line] = StartCoroutine(Send(request, groupId, errorCallback, successCallback, cacheCallback, cacheTimeOut, localKey, before));
         }
 
         /// <summary>Keeps the requests still to be retried on disk and tries them again.</summary>
@@ -139,7 +144,7 @@ namespace Evrario
             WriteFile(CACHE_FILE, JSON.JsonEncode(cache));
         }
 
-        private IEnumerator Send(Request request, string groupId, Action<Hashtable> errorCallback, Action<ResponseObjectHandler> successCallback, Action<ResponseObjectHandler> cacheCallback, long cacheTimeOut, string localKey)
+        private IEnumerator Send(Request request, string groupId, Action<Hashtable> errorCallback, Action<ResponseObjectHandler> successCallback, Action<ResponseObjectHandler> cacheCallback, long cacheTimeOut, string localKey, Coroutine before)
         {
             // An answer never comes back inside the call that asked, as over a network.
             yield return null;
@@ -182,6 +187,9 @@ namespace Evrario
                 m_waitingRetries.Remove(waiting);
                 WriteRetries();
             }
+            // One with the method and path of an earlier request goes once that one is answered.
+            if (before != null)
+                yield return before;
 
             // A request someone waits for shows the loading spinner while it is out.
             bool spinner = (successCallback != null || errorCallback != null) && MonoSingleton<ScreenManager>.Instance.GetCanvas() != null;

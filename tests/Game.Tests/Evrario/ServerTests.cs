@@ -50,6 +50,22 @@ namespace Game.Tests.Evrario
         }
 
         [Fact]
+        public void UploadsOfOneDocumentGoOutOneAfterAnother()
+        {
+            CreatePlayer();
+            GDPRServer gdpr = new GDPRServer();
+            gdpr.UpdateGDPRAgreed("v1", true, 1L);
+            gdpr.UpdateGDPRAgreed("v2", true, 2L);
+            gdpr.UpdateGDPRAgreed("v3", true, 3L);
+
+            // The first is out in the next frame; the others wait for its answer, so they meet the cut link.
+            Engine.Frame();
+            ServerUnreachable();
+            RunUntil(() => m_log.Count(line => line == "[HTTP_REQUEST] Kept to send again: PUT /gdpr") == 2);
+            Assert.Equal(new[] { "v1" }, m_server.Store.GetConsents("player-1")["consents"].AsArray().Select(c => (string)c["consent_id"]));
+        }
+
+        [Fact]
         public void AConsentAgreedOnAnOfflineFirstStartReachesTheServerOnceAPlayerIsMadeAtALaterStart()
         {
             string reachable = System.Environment.GetEnvironmentVariable("UNITY_HOST_MAP");
